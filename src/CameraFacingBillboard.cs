@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class CameraFacingBillboard : MonoBehaviour
+{
+
+    private Transform trans;
+    public bool followCameraUp = true;
+    void Awake()
+    {
+        trans = transform;
+    }
+    void LateUpdate()
+    {
+   
+        if (Camera.main == null) return;
+        Transform Camtrans = Camera.main.transform;	
+        if(followCameraUp)
+        {
+            // Looks at the point mirrored away from the camera, so the forward axis points away
+            // from it and camera-up keeps the roll matched.
+            trans.LookAt(trans.position - (Camtrans.position - trans.position), Camtrans.up);
+            return;
+        }
+        // Both angles are taken before either rotation, so the second rotation uses the
+        // pre-rotation direction.
+        float Yang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.up);
+        float Zang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.right);
+        trans.Rotate(Vector3.up, Yang, Space.Self);
+        trans.Rotate(Vector3.right, Zang, Space.Self);
+    }
+}

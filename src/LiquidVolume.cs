@@ -1,0 +1,61 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Collider))]
+[AddComponentMenu("Effects/Liquid Volume")]
+public class LiquidVolume : MonoBehaviour
+{
+	/// Particle effect for splashing.
+	[SerializeField]
+	public GameObject splashParticleEffect;
+	[SerializeField]
+	public float splashOffset = 0.85f;
+
+	private void OnCollisionEnter(Collision collision)
+	{
+		// Logs for every collider, including those without SwimBehavior.
+		Debug.Log("A collider has entered");
+		Enter(collision.gameObject);
+	}
+
+	private void OnControllerColliderHit(ControllerColliderHit hit)
+	{
+		Enter(hit.controller.gameObject);
+	}
+
+	private void OnControllerColliderExit(ControllerColliderHit hit)
+	{
+		Leave(hit.controller.gameObject);
+	}
+
+	private void OnCollisionExit(Collision coll)
+	{
+		Leave(coll.gameObject);
+	}
+
+	private void Enter(GameObject collider)
+	{
+		SwimBehavior component = collider.GetComponent<SwimBehavior>();
+		// Objects without SwimBehavior neither splash nor change swim state.
+		if ((bool)component)
+		{
+			component.OnLiquidVolumeEnter(this);
+			Vector3 position = collider.transform.position;
+			// Splash is raised by splashOffset above the entering object's pivot, 0.85 by default.
+			position.y += splashOffset;
+			GameObject original = Object.Instantiate(splashParticleEffect) as GameObject;
+			original.transform.position = position;
+			// Each splash is destroyed after five seconds, whether or not its particles have
+			// finished.
+			Object.Destroy(original, 5f);
+		}
+	}
+
+	private void Leave(GameObject collider)
+	{
+		SwimBehavior component = collider.GetComponent<SwimBehavior>();
+		if ((bool)component)
+		{
+			component.OnLiquidVolumeExit();
+		}
+	}
+}

@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using LoE.Data;
+using UnityEngine;
+using PNetU;
+using LoE.Data.Main;
+using PNet;
+using Lidgren.Network;
+using LoE.UI             ;
+
+/// <summary>
+/// Represents a spell effect.
+/// </summary>
+public class SkillBehaviour : MonoBehaviour
+{
+	#region Inspector fields
+	[SerializeField]
+	private Transform _caster;
+	#endregion Inspector fields
+
+	#region Backing fields
+	private PNetU.NetworkView _netView;
+	#endregion Backing fields
+
+	static Dictionary<int,int> _skills;
+
+	#region Properties
+
+	public Transform Caster
+	{
+		get
+		{
+			return _caster;
+		}
+	}
+	#endregion Properties
+
+	private readonly PNetU.Vector3Serializer _vecSerializer = new PNetU.Vector3Serializer( Vector3.zero );
+
+	void Awake()
+	{
+		this.enabled = false;
+		_netView = GetComponent<PNetU.NetworkView>();
+		if ( _caster == null )
+			_caster = this.transform;
+	}
+	
+	/// <summary>
+	/// Determines if this behaviour is linked to a local PNetU View.
+	/// </summary>
+	/// <returns>True if this spell is performed by the local player.</returns>
+	public bool IsMine()
+	{
+		return _netView.IsMine;
+	}
+
+	internal void Perform( int skillID, Vector3 target )
+	{
+		this._vecSerializer.vector3 = target;
+		// Sends only the skill id, the send time and the target position; the payload's order must
+		// match what RpcPerformMagic reads.
+		_netView.RPC( PRpc.PerformMagic, PNetU.RPCMode.Others, PInt.Instance.Update( skillID ), PTime.Instance.Update( Net.Time ), _vecSerializer );
+	}
+    
+    public void Perform(int skillID, PNetU.NetworkView target)
+	{
+		if ( target == null )
+			return;
+
+		// Sends a view id instead of a position; a receiver tells the two apart by the 16 bits
+		// left after the fixed fields.
+		_netView.RPC( PRpc.PerformMagic, PNetU.RPCMode.Others, PInt.Instance.Update( skillID ), PTime.Instance.Update( Net.Time ), target.viewID );
+	}
+
+    void PerformSkill( int spell, int upgrade, GameObject target )
+	{
+		PNetU.NetworkView targetNetView = target.GetComponent<PNetU.NetworkView>();
+        if ( targetNetView == null )
+		{
+			// Objects without a network view are aimed at by position.
+			this.PerformSkill( spell, upgrade, target.transform.position );
+			return;
+		}
+
+		Skill skill;
+		if ( StaticData.Skills.TryGetValue( spell, out skill ) )
+		{
+			SkillUpgrade upgradeInstance = skill.GetLevelOrDefault( upgrade );
+			SkillProcessor.Perform( this, skill, upgradeInstance, target );
+		}
+	}
+
+	void PerformSkill( int spell, int level, Vector3 target )
+	{
+		Skill skill;
+		if ( !StaticData.Skills.TryGetValue( spell, out skill ) )
+			return;
+
+        // Unlike the GameObject overload, this uses GetLevel rather than GetLevelOrDefault.
+        SkillUpgrade upgradeInstance = skill.GetLevel(level);
+		SkillProcessor.Perform( this, skill, upgradeInstance, target );
+	}
+
+	internal bool ComputeTarget( int skillID, out Vector3 target, ref GameObject hitObject )
+	{
+		return SkillProcessor.ComputeTarget( this, skillID, GetSkillLevel(skillID), out target, ref hitObject );
+	}
+
+	[PNet.RpcAttribute(61)]
+	void RpcPerformMagic(NetIncomingMessage msg)
+	{
+		int skillId = msg.ReadInt32();
+		this._vecSerializer.OnDeserialize( msg );
+		Vector3 target = this._vecSerializer.vector3;
+		int skillLevel = msg.ReadInt32();
+		double time = msg.ReadTime(false);
+
+		PNetU.NetworkView targetNetView = null;
+		// A 16-bit remainder is read as a target view id; otherwise, or when no view is found, the
+		// deserialized position is used.
+		if ( msg.RemainingBits == 16 && PNetU.NetworkView.Find(ref msg, ref targetNetView) )
+		{
+			var hitObject = targetNetView.gameObject;
+			this.PerformSkill( skillId, skillLevel, hitObject );
+		}
+		else
+		{
+			this.PerformSkill( skillId, skillLevel, target );
+		}
+	}
+
+	public static SkillUpgrade GetSkillLevel(int skillID)
+	{
+		// Throws if the skill has not been received through RpcGetSkills yet or is missing from
+		// StaticData.
+		return StaticData.Skills[skillID].GetLevelOrDefault(_skills[skillID]);
+	}
+
+	[PNet.RpcAttribute(195)]
+	void RpcGetSkills (NetIncomingMessage msg)
+	{
+        // Type 0 replaces the whole skill table and fills the hotbar; any other value updates one
+        // skill level and does not touch the hotbar.
+        if(msg.ReadByte() == 0)
+		{
+            var d = new DictionarySerializer<int, int>();
+            d.OnDeserialize(msg);
+			_skills = d.dictionary;
+			foreach(var kvp in _skills)
+			{
+				var sk=StaticData.Skills[kvp.Key];
+				var skup=sk.GetLevelOrDefault(kvp.Value);
+				DfHotBar.Instance.AddSlot(new SkillTile(kvp.Key, skup));
+			}
+		}
+		else
+		{
+			var key = msg.ReadInt32();
+			var value = msg.ReadInt32();
+			// Fails if no full table has been received yet, because _skills is still null.
+			_skills[key] = value;
+		}
+		
+	}
+}

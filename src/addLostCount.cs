@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class addLostCount : MonoBehaviour {
+	public Transform GUICon;
+	public int num;
+	
+	void OnTriggerEnter() {
+	}
+}
