@@ -1,0 +1,51 @@
+// Stand-in of UnityEngine's audio (engine stand-in, see README): no sound; sources keep their clip,
+// volume and playing state, a clip plays for its length.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public int samples { get { return (int)(length * frequency); } }
+        public int frequency { get { return 44100; } }
+        public int channels { get { return 2; } }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        float playStart = -1f;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float minDistance { get; set; } = 1f;
+        public float maxDistance { get; set; } = 500f;
+        public float time { get { return isPlaying ? Time.time - playStart : 0f; } set { playStart = Time.time - value; } }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (playStart < 0 || clip == null) return false;
+                return loop || Time.time - playStart < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
+            }
+        }
+
+        public void Play() { playStart = Time.time; }
+        public void Play(ulong delay) { playStart = Time.time; }
+        public void PlayDelayed(float delay) { playStart = Time.time + delay; }
+        public void Stop() { playStart = -1f; }
+        public void Pause() { playStart = -1f; }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}
