@@ -60,11 +60,16 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
+    public enum AnisotropicFiltering { Disable = 0, Enable = 1, ForceEnable = 2 }
+
     public static class QualitySettings
     {
         public static float lodBias { get; set; } = 1f;
         public static int antiAliasing { get; set; }
         public static int vSyncCount { get; set; }
+        public static int masterTextureLimit { get; set; }
+        public static int pixelLightCount { get; set; } = 2;
+        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }

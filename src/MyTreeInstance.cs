@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>One tree placed in the world, as TData keeps it.</summary>
+[System.Serializable]
+public class MyTreeInstance
+{
+    public Vector3 position;
+}
