@@ -22,6 +22,14 @@ public abstract class Scene : IDisposable
         Host.Start();
     }
 
+    /// <summary>Sets a serialized field, as the inspector does.</summary>
+    protected static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    protected static void Frames(float seconds) { Host.RunFrames(Mathf.CeilToInt(seconds / Time.FrameTime)); }
+
     public void Dispose()
     {
         Host.Reset();
