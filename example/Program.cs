@@ -14,11 +14,10 @@ static class Program
     {
         Host.IsDebugBuild = args.Contains("--debug");
         Scenes.Register();
-        Console.WriteLine("--- start");
+        Host.Out.WriteLine("--- start");
         Host.Start();
         Host.RunFrames(FramesPerLine);
-        int logged = 0;
-        logged = Show(logged);
+        Show();
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -38,24 +37,23 @@ static class Program
                 case "key":
                     KeyCode key;
                     if (Enum.TryParse(rest, true, out key)) Host.Key(key);
-                    else Console.WriteLine("no such key: " + rest);
+                    else Host.Out.WriteLine("no such key: " + rest);
                     break;
                 case "wait": int.TryParse(rest, out frames); break;
                 case "quit": return 0;
-                default: Console.WriteLine("input: click <caption> | type <text> | type <field>=<text> | key <KeyCode> | wait <frames> | quit"); continue;
+                default: Host.Out.WriteLine("input: click <caption> | type <text> | type <field>=<text> | key <KeyCode> | wait <frames> | quit"); continue;
             }
-            Console.WriteLine("--- " + line);
+            Host.Out.WriteLine("--- " + line);
             Host.RunFrames(frames);
-            logged = Show(logged);
+            Show();
         }
         return 0;
     }
 
     /// <summary>Prints the screen of the last frame (the log was echoed as it was written).</summary>
-    static int Show(int logged)
+    static void Show()
     {
-        Console.WriteLine("[screen: " + Application.loadedLevelName + ", frame " + Time.frameCount + "]");
-        foreach (var l in Host.Screen) Console.WriteLine("  " + l);
-        return Host.Log.Count;
+        Host.Out.WriteLine("[screen: " + Application.loadedLevelName + ", frame " + Time.frameCount + "]");
+        foreach (var l in Host.Screen) Host.Out.WriteLine("  " + l);
     }
 }

@@ -49,4 +49,12 @@ public class MessagesTests : Scene
         Assert.Equal(4, changes);
         Assert.Equal(second.Id + 1, expired.Id);
     }
+
+    [Fact]
+    public void ConsoleOutputGoesToTheGameLogFromStartUp()
+    {
+        Load(() => { });
+        System.Console.WriteLine("from the console");
+        Assert.Contains("from the console", Host.Log);
+    }
 }

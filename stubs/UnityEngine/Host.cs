@@ -20,7 +20,9 @@ namespace UnityEngine
         public static string PersistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "GameClient");
         public static bool IsDebugBuild { get; set; }
         public static bool QuitRequested { get; internal set; }
-        /// <summary>Whether Debug output is also written to the console.</summary>
+        /// <summary>Standard output, kept apart from Console.Out, which the game may redirect into its log.</summary>
+        public static readonly TextWriter Out = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
+        /// <summary>Whether Debug output is also written to standard output.</summary>
         public static bool Echo { get; set; } = true;
 
         /// <summary>UI libraries hook in here: a click that no IMGUI control took goes to each in turn until one takes it.</summary>
@@ -143,7 +145,7 @@ namespace UnityEngine
         {
             var line = prefix + (message == null ? "Null" : message.ToString());
             log.Add(line);
-            if (Echo) Console.WriteLine(line);
+            if (Echo) Out.WriteLine(line);
         }
     }
 }
