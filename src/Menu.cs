@@ -1,5 +1,4 @@
 using Athena;
-using LegendsOfEquestria;
 using LoE.Shared;
 using Steganography;
 using System;

@@ -8,7 +8,6 @@ using LoE.Data.Items;
 using UnityEngine;
 using CGS;
 using LoE.Shared;
-using LegendsOfEquestria.Components;
 /// <summary>
 /// The shop window. It draws the merchant's shelves, the dialog panel with the avatar, and the Buy,
 /// Sell and Exit choices. Queue holds the selected item indices, which mean shop items in Buy mode
