@@ -146,6 +146,12 @@ namespace UnityEngine
         public bool IsName(string name) { return false; }
     }
 
+    /// <summary>A transition between states; the stand-in's Animator runs no state machine, so it is never in one.</summary>
+    public struct AnimatorTransitionInfo
+    {
+        public int userNameHash { get { return 0; } }
+    }
+
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
@@ -187,6 +193,8 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) { }
         public float GetLayerWeight(int layerIndex) { return 1f; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public bool IsInTransition(int layerIndex) { return false; }
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
         public void Play(string stateName) { }
         public void Play(string stateName, int layer) { }
         public void CrossFade(string stateName, float transitionDuration) { }
