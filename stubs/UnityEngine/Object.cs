@@ -120,6 +120,9 @@ namespace UnityEngine
                 clone.name = sourceGo.name + "(Clone)";
                 if (position.HasValue) clone.transform.position = position.Value;
                 if (rotation.HasValue) clone.transform.rotation = rotation.Value;
+                // the copy's scripts are new: they wake (once all of the copy is there) like added ones
+                foreach (var b in map.Values.OfType<Behaviour>()) { b.awoken = false; b.started = false; b.enableSent = false; }
+                if (clone.Live) PlayerLoop.Activate(clone);
             }
             if (original is GameObject) return clone;
             return (Object)map[original];
