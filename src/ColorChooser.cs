@@ -12,9 +12,9 @@ public class ColorChooser {
     private bool circleChanged;
     private Color _prevColor, _color;
 
-    public ColorChooser(string label, Texture colorCircle) {
-        this.label = label;
-        this.colorCircle = colorCircle;
+    public ColorChooser(string name, Texture colorPicker) {
+        this.label = name;
+        this.colorCircle = colorPicker;
     }
 
     public Color color {

@@ -173,6 +173,7 @@ namespace UnityEngine
         public static Rect GetRect(float width, float height, GUIStyle style, params GUILayoutOption[] options) { return GetRect(width, height, options); }
         public static Rect GetRect(GUIContent content, GUIStyle style) { return GUILayout.Next(null); }
         public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUILayout.Next(options); }
+        public static Rect GetRect(float minWidth, float maxWidth, float minHeight, float maxHeight, GUIStyle style) { return GUILayout.Next(new[] { GUILayout.Width(maxWidth) }, maxHeight); }
         public static Rect GetAspectRect(float aspect) { return GUILayout.Next(null, 100f / Mathf.Max(aspect, 0.01f)); }
         public static Rect GetAspectRect(float aspect, params GUILayoutOption[] options) { return GUILayout.Next(options, 100f / Mathf.Max(aspect, 0.01f)); }
         public static Rect GetLastRect() { return GUILayout.Last; }

@@ -9,6 +9,7 @@ namespace UnityEngine
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
     public enum TransparencySortMode { Default, Perspective, Orthographic }
     public enum LightType { Spot, Directional, Point, Area }
+    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public static class RenderSettings
@@ -26,6 +27,7 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
+        public static void WarmupAllShaders() { }
     }
 
     public class Material : Object
@@ -186,7 +188,13 @@ namespace UnityEngine
         public float aspect { get { return (float)pixelWidth / pixelHeight; } }
         public int pixelWidth { get { return Mathf.Max(1, Mathf.RoundToInt(Screen.width * rect.width)); } }
         public int pixelHeight { get { return Mathf.Max(1, Mathf.RoundToInt(Screen.height * rect.height)); } }
-        public Rect pixelRect { get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); } }
+        public Rect pixelRect
+        {
+            get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); }
+            set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
+        }
+
+        public RenderingPath renderingPath { get; set; }
 
         float TanHalf { get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
 
@@ -274,9 +282,26 @@ namespace UnityEngine
 
     public enum TextAlignment { Left, Center, Right }
 
+    /// <summary>A terrain's size and its splat map: one weight per texture layer at each point.</summary>
     public class TerrainData : Object
     {
-        public int alphamapLayers { get; set; }
+        float[,,] alphamaps = new float[1, 1, 1];
+        public Vector3 size { get; set; } = new Vector3(1000, 600, 1000);
+        public int alphamapLayers { get { return alphamaps.GetLength(2); } }
+        public int alphamapWidth { get { return alphamaps.GetLength(1); } }
+        public int alphamapHeight { get { return alphamaps.GetLength(0); } }
+
+        public float[,,] GetAlphamaps(int x, int y, int width, int height)
+        {
+            var block = new float[height, width, alphamapLayers];
+            for (int j = 0; j < height; j++)
+                for (int i = 0; i < width; i++)
+                    for (int l = 0; l < alphamapLayers; l++)
+                        block[j, i, l] = alphamaps[Mathf.Clamp(y + j, 0, alphamapHeight - 1), Mathf.Clamp(x + i, 0, alphamapWidth - 1), l];
+            return block;
+        }
+
+        public void SetAlphamaps(int x, int y, float[,,] map) { alphamaps = map; }
     }
 
     public class Terrain : Behaviour

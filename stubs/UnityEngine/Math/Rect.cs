@@ -12,6 +12,8 @@ namespace UnityEngine
         public float width;
         public float height;
 
+        public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
+
         public Rect(float x, float y, float width, float height)
         {
             this.x = x; this.y = y; this.width = width; this.height = height;
