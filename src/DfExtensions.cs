@@ -7,7 +7,7 @@ using System.Linq;
 /// <summary>
 /// The new atlas sits on a fresh GameObject on each call, and the caller owns it.
 /// </summary>
-public class DfExtensions
+public static class DfExtensions
 {
     /// <summary>
     /// Generates and populates a dfAtlas from the given texture
@@ -15,7 +15,7 @@ public class DfExtensions
     /// <param name="atlasTexture">The texture to generate an atlas from</param>
     /// <param name="spriteWidth">The width of each sprite in pixels; atlasTexture's width must be a multiple of it</param>
     /// <param name="spriteHeight">The height of each sprite in pixels; atlasTexture's height must be a multiple of it</param>
-    public static dfAtlas GenerateAtlas(Texture atlasTexture, int spriteWidth, int spriteHeight)
+    public static dfAtlas GenerateAtlas(this Texture atlasTexture, int spriteWidth, int spriteHeight)
     {
         // A zero sprite size throws DivideByZeroException here before any size check.
         if (atlasTexture.width % spriteWidth != 0)

@@ -21,6 +21,8 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; private set; }
+        public float mipMapBias { get; set; }
+        public void Compress(bool highQuality) { }
 
         void Resize(int w, int h)
         {
