@@ -32,6 +32,7 @@ namespace UnityEngine
         public float length { get { return clip != null ? clip.length : 1f; } }
         public float time { get { return enabled ? Time.time - startTime : 0f; } set { startTime = Time.time - value; } }
         public float normalizedTime { get { return time / length; } set { time = value * length; } }
+        public static implicit operator bool(AnimationState state) { return state != null; }
         public void AddMixingTransform(Transform mix) { }
         public void AddMixingTransform(Transform mix, bool recursive) { }
     }
@@ -113,6 +114,7 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
         public AnimationCurve() : this(new Keyframe[0]) { }
         public int length { get { return keys.Length; } }
+        public Keyframe this[int index] { get { return keys[index]; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -144,6 +146,7 @@ namespace UnityEngine
         public float normalizedTime { get { return 0f; } }
         public float length { get { return 1f; } }
         public bool IsName(string name) { return false; }
+        public int nameHash { get { return 0; } }
     }
 
     /// <summary>A transition between states; the stand-in's Animator runs no state machine, so it is never in one.</summary>
@@ -193,6 +196,7 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) { }
         public float GetLayerWeight(int layerIndex) { return 1f; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
         public void Play(string stateName) { }

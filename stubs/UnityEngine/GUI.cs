@@ -203,6 +203,7 @@ namespace UnityEngine
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return Grid(selected, texts); }
         public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount, GUIStyle style) { return Grid(selected, content.Select(Caption).ToArray()); }
         public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount) { return Grid(selected, images.Select(i => i != null ? i.name : "").ToArray()); }
+        public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount, GUIStyle style) { return SelectionGrid(position, selected, images, xCount); }
 
         // ---- art: nothing to record ----
         public static void DrawTexture(Rect position, Texture image) { }
