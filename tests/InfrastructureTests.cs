@@ -16,7 +16,7 @@ public class InfrastructureTests : Scene
         string assets = Host.DataPath;
         // The settings file sits beside the data folder: here, in this test's own folder.
         Host.DataPath = Path.Combine(Host.PersistentDataPath, "Assets");
-        Directory.CreateDirectory(Host.PersistentDataPath);
+        Directory.CreateDirectory(Path.Combine(Host.DataPath, "default", "cutiemarks"));
         try
         {
             Load(() => { });
