@@ -42,11 +42,22 @@ namespace UnityEngine
             }
             if (type == typeof(Object) || type == typeof(TextAsset))
             {
-                var file = textEndings.Select(e => Path.Combine(Host.DataPath, "Resources", path + e)).FirstOrDefault(File.Exists);
-                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                var file = File(path, textEndings);
+                if (file != null) return new TextAsset(System.IO.File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
                 if (type == typeof(TextAsset)) return null;
             }
-            return Placeholder(path, type == typeof(Object) ? typeof(GameObject) : type);
+            if (type == typeof(Object) || type == typeof(Shader))
+            {
+                var file = File(path, ".shader");
+                if (file != null) return new Shader { name = Path.GetFileName(path) };
+            }
+            // Art that the project doesn't have: most untyped loads are textures; prefabs come from the host.
+            return Placeholder(path, type == typeof(Object) ? typeof(Texture2D) : type);
+        }
+
+        static string File(string path, params string[] endings)
+        {
+            return endings.Select(e => Path.Combine(Host.DataPath, "Resources", path + e)).FirstOrDefault(System.IO.File.Exists);
         }
 
         /// <summary>Missing art: a blank asset of the asked type, named after the path.</summary>

@@ -1,0 +1,1 @@
+// Placeholder of the UI shader (no rendering here).
