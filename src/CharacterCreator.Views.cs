@@ -11,20 +11,23 @@ public partial class CharacterCreator
     /// </summary>
     void ChoosePonyView()
     {
-        // Selectors set in one go (pick, import, randomize) don't raise their change events, so
-        // the preview is rebuilt from all of them.
+        if (showCharacterDetails)
+            DetailsPonyView();
+        else
+            CharacterList();
+
+        // Selectors set in one go (pick, import, randomize) don't raise their change events. A new
+        // race rebuilds the preview anyway; with the same race it is rebuilt here.
         if (reloadCharacterPreview)
         {
             reloadCharacterPreview = false;
-            oldCharacterType = CharacterType.Unknown;
+            if (oldCharacterType == characterType)
+                oldCharacterType = CharacterType.Unknown;
         }
+    }
 
-        if (showCharacterDetails)
-        {
-            DetailsPonyView();
-            return;
-        }
-
+    void CharacterList()
+    {
         Title("Characters");
         // The list is null until the server sends it, and again after a disconnect.
         if (netCharacters == null)
