@@ -7,6 +7,11 @@ public static class Prefabs
     public static void Register()
     {
         Host.RegisterPrefab("GUI/ServerEntry", ServerEntry);
+        Host.RegisterPrefab("GUI/MinimapContainer", Minimap);
+        foreach (var mane in CharacterPropertiesLookupTables.Manes)
+            Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
+        foreach (var tail in CharacterPropertiesLookupTables.Tails)
+            Host.RegisterPrefab("Tails/" + tail, () => Hair(tail));
         foreach (var model in new[] { "Mare", "Stallion", "Moose" })
         {
             Host.RegisterPrefab(model, () => Model(model));
@@ -17,6 +22,21 @@ public static class Prefabs
 
     public static GameObject Get(string path) { return (GameObject)Resources.Load(path); }
 
+    static GameObject Minimap()
+    {
+        var container = new GameObject("MinimapContainer");
+        container.Child("Minimap Camera").AddComponent<Camera>();
+        var minimap = container.AddComponent<MinimapCamera>();
+        minimap.skin = new GUISkin { name = "minimap" };
+        minimap.MinimapTexture = container.Child("Map").transform;
+        Mesh<MeshRenderer>(minimap.MinimapTexture.gameObject, 1);
+        minimap.Set("minimapBack", Mesh<MeshRenderer>(container.Child("Back"), 1));
+        minimap.PlayerMarker = container.Child("Player Marker").transform;
+        minimap.Compass = container.Child("Compass").transform;
+        minimap.TimeCircle = container.Child("Time Circle").transform;
+        return container;
+    }
+
     static GameObject ServerEntry()
     {
         var entry = new GameObject("Server Entry");
@@ -25,13 +45,34 @@ public static class Prefabs
         return entry;
     }
 
+    /// <summary>A mesh with the given number of material slots.</summary>
+    static T Mesh<T>(GameObject go, int materials) where T : Renderer
+    {
+        var renderer = go.AddComponent<T>();
+        var slots = new Material[materials];
+        for (int i = 0; i < materials; i++) slots[i] = new Material(Shader.Find("Diffuse"));
+        renderer.sharedMaterials = slots;
+        return renderer;
+    }
+
+    static GameObject Hair(string name)
+    {
+        var hair = new GameObject(name);
+        hair.AddComponent<HairColorer>().Set("hairRenderer", Mesh<SkinnedMeshRenderer>(hair, 2));
+        return hair;
+    }
+
     static GameObject Model(string name)
     {
         var model = new GameObject(name);
-        model.AddComponent<SkinnedMeshRenderer>();
-        model.AddComponent<CharacterAppendageSpawner>();
-        model.AddComponent<BodyColorer>();
-        model.AddComponent<CutieMarkLoader>();
+        var body = Mesh<SkinnedMeshRenderer>(model, 4);
+        model.AddComponent<CharacterAppendageSpawner>()
+            .Set("maneMount", model.Child("MOUNT_HEAD").transform)
+            .Set("tailMount", model.Child("MOUNT_TAIL").transform)
+            .Set("_hornPrefab", Hair("Horn"))
+            .Set("_wingsPrefab", Hair("Wings"));
+        model.AddComponent<BodyColorer>().Set("hairRenderer", body);
+        model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body);
         return model;
     }
 
@@ -52,7 +93,11 @@ public static class Prefabs
         pony.AddComponent<PositionRotationSynchronization>();
         var cameraTarget = pony.Child("CameraTarget");
         cameraTarget.transform.localPosition = new Vector3(0, 1.5f, 0);
-        pony.AddComponent<MainCamera>().target = cameraTarget.transform;
+        var camera = pony.Child("PonyCamera");
+        camera.tag = "MainCamera";
+        var mainCamera = pony.AddComponent<MainCamera>();
+        mainCamera.target = cameraTarget.transform;
+        mainCamera.PonyCamera = camera.AddComponent<Camera>();
         var bubble = pony.Child("Speech Bubble");
         bubble.AddComponent<TextMesh>();
         pony.AddComponent<OverHeadTextHandler>()

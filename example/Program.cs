@@ -2,6 +2,7 @@
 // prefabs (Scenes.cs), starts the program, then takes the player's input, a line at a time:
 //   click <caption or control name> | type <text> | type <field>=<text> | key <KeyCode> | wait <frames> | quit
 // and after each line prints what the screen shows and what the game logged.
+// Options: --debug (a development build), --level <scene> (start in that scene, as the editor's play button).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -15,7 +16,8 @@ static class Program
         Host.IsDebugBuild = args.Contains("--debug");
         Scenes.Register();
         Host.Out.WriteLine("--- start");
-        Host.Start();
+        int level = Array.IndexOf(args, "--level");
+        Host.Start(level >= 0 && level + 1 < args.Length ? args[level + 1] : null);
         Host.RunFrames(FramesPerLine);
         Show();
         string line;

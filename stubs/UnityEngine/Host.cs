@@ -69,10 +69,12 @@ namespace UnityEngine
             TypeTargets.Clear();
             ScreenWriters.Clear();
             QuitRequested = false;
+            IsDebugBuild = false;
         }
 
-        /// <summary>Starts the program: calls the game's [RuntimeInitializeOnLoadMethod] methods, then loads scene 0.</summary>
-        public static void Start()
+        /// <summary>Starts the program: calls the game's [RuntimeInitializeOnLoadMethod] methods, then loads scene 0,
+        /// or the named scene (the editor's "play this scene").</summary>
+        public static void Start(string firstScene = null)
         {
             try { Assembly.Load("Assembly-CSharp"); } catch (IOException) { }
             var engine = typeof(Host).Assembly;
@@ -80,7 +82,8 @@ namespace UnityEngine
                 foreach (var type in asm.GetTypes())
                     foreach (var m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false)) m.Invoke(null, null);
-            if (scenes.Count > 0) LoadScene(0);
+            if (firstScene != null) QueueLevel(firstScene);
+            else if (scenes.Count > 0) LoadScene(0);
         }
 
         internal static void QueueLevel(string name)

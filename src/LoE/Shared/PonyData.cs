@@ -23,7 +23,7 @@ namespace LoE.Shared
 		public Color32 bodyColor, eyeColor, hairColor0, hairColor1, hoofColor;
 		public float HornSize = 1f;
 		public float BodySize = 1f;
-		public CutieMark[] CutieMarks = new CutieMark[3];
+		public CutieMark[] CutieMarks = { Mark(0), Mark(0), Mark(0) };
 
 		public void OnSerialize(NetOutgoingMessage message)
 		{
@@ -65,14 +65,16 @@ namespace LoE.Shared
 			BodySize = message.ReadFloat();
 			CutieMarks = new CutieMark[3];
 			for (int i = 0; i < 3; i++)
-			{
-				int id = message.ReadInt32();
-				CutieMark mark;
-				// A mark this client doesn't know still keeps its ID, with no image.
-				if (StaticData.CutieMarks == null || !StaticData.CutieMarks.TryGetValue(id, out mark))
-					mark = new CutieMark(id, string.Empty, string.Empty, string.Empty);
-				CutieMarks[i] = mark;
-			}
+				CutieMarks[i] = Mark(message.ReadInt32());
+		}
+
+		/// <summary>The mark of this ID in StaticData; a mark this client doesn't know keeps its ID, with no image.</summary>
+		static CutieMark Mark(int id)
+		{
+			CutieMark mark;
+			if (StaticData.CutieMarks == null || !StaticData.CutieMarks.TryGetValue(id, out mark))
+				mark = new CutieMark(id, string.Empty, string.Empty, string.Empty);
+			return mark;
 		}
 
 		static Color32 ReadColor(NetIncomingMessage message)
