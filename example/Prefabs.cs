@@ -8,6 +8,7 @@ public static class Prefabs
     {
         Host.RegisterPrefab("GUI/ServerEntry", ServerEntry);
         Host.RegisterPrefab("GUI/MinimapContainer", Minimap);
+        Host.RegisterPrefab("GUI/HotbarTile", HotbarTile);
         foreach (var mane in CharacterPropertiesLookupTables.Manes)
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
@@ -35,6 +36,16 @@ public static class Prefabs
         minimap.Compass = container.Child("Compass").transform;
         minimap.TimeCircle = container.Child("Time Circle").transform;
         return container;
+    }
+
+    static GameObject HotbarTile()
+    {
+        var tile = new GameObject("Hotbar Tile");
+        tile.AddComponent<dfPanel>();
+        tile.AddComponent<DfHotbarTile>()
+            .Set("_fillSprite", tile.Child("Fill").AddComponent<dfSprite>())
+            .Set("_iconSprite", tile.Child("Icon").AddComponent<dfSprite>());
+        return tile;
     }
 
     static GameObject ServerEntry()
