@@ -14,6 +14,7 @@ static class Program
     static int Main(string[] args)
     {
         Host.IsDebugBuild = args.Contains("--debug");
+        Host.RealTime = true;
         Scenes.Register();
         Host.Out.WriteLine("--- start");
         int level = Array.IndexOf(args, "--level");

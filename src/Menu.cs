@@ -356,13 +356,14 @@ public partial class Menu : MonoBehaviour
     void ServerSelection()
     {
         string status;
-        // The server list is shown only once the game data download reports completion.
+        // The download status shows until the game data is there; the servers are listed either
+        // way, since choosing one is what starts the download.
         if (!TwilightSparkle.DownloadingDataStatus(out status))
             GUILayout.Label("Downloading game files\n\n" + status);
-		else
 		{
             GUILayout.Label("Server listing");
-			foreach (ServerInfo info in TwilightSparkle.GameServerListing)
+			// ChoseServer refills this list, so the loop runs over a copy.
+			foreach (ServerInfo info in TwilightSparkle.GameServerListing.ToList())
 			{
 				// A separate local copy is captured for each iteration.
 				ServerInfo info2 = info; // for closure's sake.

@@ -57,12 +57,17 @@ public class NetworkCharacterController : MonoBehaviour
 		ModelObject.transform.SetParent(transform, false);
 	}
 
-	/// <summary>The character is ready: it becomes a Player, the local one when its view is ours.</summary>
+	/// <summary>The character is ready: it becomes a Player, the local one when its view is ours, and then
+	/// the game's in-game objects come on.</summary>
 	void FinishedCreating()
 	{
 		player = new Player(gameObject);
 		if (netview.IsMine)
+		{
 			Player.local = player;
+			if (GameManager.instance != null)
+				GameManager.instance.OnSpawning();
+		}
 		Player.ByName[ponyData.name] = player;
 
 		var overHead = GetComponent<OverHeadTextHandler>();
@@ -94,6 +99,8 @@ public class NetworkCharacterController : MonoBehaviour
 	{
 		if (player == null)
 			return;
+		if (player == Player.local && GameManager.instance != null)
+			GameManager.instance.OnLeaving();
 		Player.Players.Remove(player);
 		Player named;
 		if (Player.ByName.TryGetValue(ponyData.name, out named) && named == player)

@@ -86,8 +86,8 @@ public static class NetworkLoadLevel
         if (gametipLines.Length > 0)
         {
             int index = Random.Range(0, gametipLines.Length);
-            // Never returns the same tip twice in a row.
-            while (lastGameTipIndex == index)
+            // Never returns the same tip twice in a row, unless there is only one.
+            while (lastGameTipIndex == index && gametipLines.Length > 1)
             {
                 index = Random.Range(0, gametipLines.Length);
             }

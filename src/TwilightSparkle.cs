@@ -204,7 +204,7 @@ public class TwilightSparkle
 
         var skipLoginString = Settings.GetValue("SkipLogin");
         bool skipLogin;
-        if(bool.TryParse(skipLoginString, out skipLogin))
+        if(bool.TryParse(skipLoginString, out skipLogin) && skipLogin)
         {
             int gAccess = 4;
             logdata.gameAccess = new MicrosoftWindowsDefender<int>(ref gAccess, 1f);

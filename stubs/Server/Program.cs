@@ -1,5 +1,5 @@
 // The server stand-in as a console program (see StandIn.cs):
-//   dotnet run --project stubs/Server [-- --http 1031 --game 14000 --level Ponyville --accounts FILE --data DIR]
+//   dotnet run --project stubs/Server [-- --http 1031 --game 14000 --level Town --accounts FILE --data DIR]
 // Each line on standard input is a console command (help lists them).
 using System;
 using System.Threading;

@@ -24,7 +24,7 @@ namespace Server
         public string DataDirectory = FindDataDirectory();
 
         /// <summary>The game level a character enters the world in.</summary>
-        public string Level = "Ponyville";
+        public string Level = "Town";
 
         public int HttpPort { get; private set; }
         public int GamePort { get; private set; }

@@ -19,6 +19,11 @@ namespace UnityEngine
         public static string DataPath { get; set; } = FindAssets();
         public static string PersistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "GameClient");
         public static bool IsDebugBuild { get; set; }
+        /// <summary>Whether frames keep pace with the clock (a frame each Time.FrameTime), as a player's do;
+        /// otherwise they run as fast as they can. Network replies take real time.</summary>
+        public static bool RealTime { get; set; }
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        static double nextFrame;
         public static bool QuitRequested { get; internal set; }
         /// <summary>Standard output, kept apart from Console.Out, which the game may redirect into its log.</summary>
         public static readonly TextWriter Out = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
@@ -70,6 +75,7 @@ namespace UnityEngine
             ScreenWriters.Clear();
             QuitRequested = false;
             IsDebugBuild = false;
+            RealTime = false;
         }
 
         /// <summary>Starts the program: calls the game's [RuntimeInitializeOnLoadMethod] methods, then loads scene 0,
@@ -102,10 +108,21 @@ namespace UnityEngine
 
         static void LoadScene(int index) { PlayerLoop.LoadLevel(index, scenes[index].Key, scenes[index].Value); }
 
+        static void Frame()
+        {
+            if (RealTime)
+            {
+                double wait = nextFrame - clock.Elapsed.TotalSeconds;
+                if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
+                nextFrame = Math.Max(nextFrame, clock.Elapsed.TotalSeconds - Time.FrameTime) + Time.FrameTime;
+            }
+            PlayerLoop.Frame();
+        }
+
         /// <summary>Runs the given number of frames.</summary>
         public static void RunFrames(int frames)
         {
-            for (int i = 0; i < frames && !QuitRequested; i++) PlayerLoop.Frame();
+            for (int i = 0; i < frames && !QuitRequested; i++) Frame();
         }
 
         /// <summary>Runs frames until the condition holds or the limit is reached; true when it held.</summary>
@@ -114,7 +131,7 @@ namespace UnityEngine
             for (int i = 0; i < maxFrames && !QuitRequested; i++)
             {
                 if (condition()) return true;
-                PlayerLoop.Frame();
+                Frame();
             }
             return condition();
         }

@@ -51,6 +51,17 @@ namespace UnityEngine
                 var file = File(path, ".shader");
                 if (file != null) return new Shader { name = Path.GetFileName(path) };
             }
+            if (type == typeof(Object) || type == typeof(GUISkin))
+            {
+                // A skin is its list of custom style names, a line each; the built-in styles are the defaults.
+                var file = File(path, ".guiskin");
+                if (file != null)
+                    return new GUISkin
+                    {
+                        name = Path.GetFileName(path),
+                        customStyles = System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0).Select(l => new GUIStyle { name = l.Trim() }).ToArray()
+                    };
+            }
             // Art that the project doesn't have: most untyped loads are textures; prefabs come from the host.
             return Placeholder(path, type == typeof(Object) ? typeof(Texture2D) : type);
         }
