@@ -32,14 +32,12 @@ public static class MonoBehaviours
     }
 
     /// <summary>
-    /// Made on first use. A new one (the engine was started afresh) starts with no listeners.
+    /// Made on first use, and again if the engine was started afresh; the listeners are static and stay.
     /// </summary>
     static Forwarder Runner()
     {
         if (runner == null)
         {
-            gui = null;
-            levelWasLoaded = null;
             var go = new GameObject("MonoBehaviours");
             go.hideFlags = HideFlags.HideAndDontSave;
             UnityEngine.Object.DontDestroyOnLoad(go);
