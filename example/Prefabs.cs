@@ -28,7 +28,7 @@ public static class Prefabs
         var container = new GameObject("MinimapContainer");
         container.Child("Minimap Camera").AddComponent<Camera>();
         var minimap = container.AddComponent<MinimapCamera>();
-        minimap.skin = new GUISkin { name = "minimap" };
+        minimap.skin = new GUISkin { name = "minimap", customStyles = new[] { new GUIStyle { name = "plusbutton" }, new GUIStyle { name = "minusbutton" } } };
         minimap.MinimapTexture = container.Child("Map").transform;
         Mesh<MeshRenderer>(minimap.MinimapTexture.gameObject, 1);
         minimap.Set("minimapBack", Mesh<MeshRenderer>(container.Child("Back"), 1));

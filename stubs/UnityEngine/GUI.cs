@@ -34,7 +34,9 @@ namespace UnityEngine
             foreach (var key in Input.KeysThisFrame.ToList())
             {
                 if (key == KeyCode.Tab) pendingTab = true;
-                foreach (var b in scripts) Pass(b, new Event { type = EventType.KeyDown, keyCode = key, character = KeyChar(key) }, null);
+                // One event for all scripts: one that uses it takes it from the others.
+                var e = new Event { type = EventType.KeyDown, keyCode = key, character = KeyChar(key) };
+                foreach (var b in scripts) Pass(b, e, null);
             }
             foreach (var b in scripts) Pass(b, new Event { type = EventType.Repaint, mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) }, lines);
             pendingTab = false;
