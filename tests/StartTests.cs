@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class StartTests : Scene
+public class StartTests : World
 {
     [Fact]
     public void TheMainMenuOffersLoginAfterTheStartUpHooks()
@@ -17,10 +17,7 @@ public class StartTests : Scene
     [Fact]
     public void ADevelopmentBuildWithoutLoginSpawnsTheLocalPony()
     {
-        Host.IsDebugBuild = true;
-        Scenes.Register();
-        Host.Start(Scenes.Level);
-        Host.RunFrames(3);
+        SinglePlayer();
         Assert.Equal("LOCAL", Player.local.name);
         Assert.Same(Player.local, Player.ByName["LOCAL"]);
         Assert.NotNull(Player.local.ncc.ModelObject);

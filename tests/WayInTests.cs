@@ -1,54 +1,14 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 /// <summary>From the main menu into the world, as a player goes, against the server stand-in.</summary>
-public class WayInTests : Scene, IDisposable
+public class WayInTests : World
 {
-    readonly Server.StandIn server = new Server.StandIn { Log = line => { } };
-
     public WayInTests()
     {
-        // The client fetches the game data from port 1031 of the chosen server, whatever its game port.
-        server.Start(1031, 0);
-        Host.RealTime = true;
-        Scenes.Register();
-        Host.Start();
-    }
-
-    public new void Dispose()
-    {
-        PNetU.Net.Disconnect();
-        server.Stop();
-        // A fresh process has no login status, which single-player needs.
-        TwilightSparkle.Status = null;
-        base.Dispose();
-    }
-
-    static bool Shows(string line) { return Host.Screen.Contains(line); }
-
-    static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 500), string.Join("\n", Host.Screen)); }
-
-    static void LogIn(string password)
-    {
-        Host.Click("Login");
-        Host.RunFrames(2);
-        Host.Type("demo", "Username");
-        Host.Type(password, "Password");
-        Host.RunFrames(2);
-        Host.Click("Log in");
-    }
-
-    void EnterServer()
-    {
-        LogIn("demo");
-        Wait(() => Shows("button: [Local stand-in]"));
-        Host.Click("Local stand-in");
-        Wait(() => Application.loadedLevelName == "Characters" && Shows("button: [New Pony]"));
+        StartOnline();
     }
 
     [Fact]
@@ -72,12 +32,7 @@ public class WayInTests : Scene, IDisposable
     public void ANewCharacterSavedAndPlayedStandsInTheWorld()
     {
         EnterServer();
-        Host.Click("New Pony");
-        Host.RunFrames(2);
-        Host.Type("Dusk", "Name");
-        Host.RunFrames(2);
-        Host.Click("Play");
-        Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
+        Play("Dusk");
         Assert.Equal("Dusk", Player.local.name);
         Assert.True(Player.local.ncc.netview.IsMine);
     }

@@ -1,0 +1,82 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Tests of in-world jobs start here: in the game level as the single-player pony of a development
+/// build, or online through the server stand-in (login, server, a new character, Play).
+/// </summary>
+public abstract class World : Scene, IDisposable
+{
+    protected Server.StandIn server;
+
+    protected static bool Shows(string line) { return Host.Screen.Contains(line); }
+
+    protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 500), string.Join("\n", Host.Screen)); }
+
+    protected static void SinglePlayer()
+    {
+        Host.IsDebugBuild = true;
+        Scenes.Register();
+        Host.Start(Scenes.Level);
+        Wait(() => Player.local.gameObject != null);
+    }
+
+    /// <summary>Starts the server stand-in (its web side on the port the client downloads from) and the game's main menu.</summary>
+    protected void StartOnline()
+    {
+        server = new Server.StandIn { Log = line => { } };
+        server.Start(1031, 0);
+        Host.RealTime = true;
+        Scenes.Register();
+        Host.Start();
+    }
+
+    protected static void LogIn(string password)
+    {
+        Host.Click("Login");
+        Host.RunFrames(2);
+        Host.Type("demo", "Username");
+        Host.Type(password, "Password");
+        Host.RunFrames(2);
+        Host.Click("Log in");
+    }
+
+    protected static void EnterServer()
+    {
+        LogIn("demo");
+        Wait(() => Shows("button: [Local stand-in]"));
+        Host.Click("Local stand-in");
+        Wait(() => Application.loadedLevelName == "Characters" && Shows("button: [New Pony]"));
+    }
+
+    protected static void Play(string name)
+    {
+        Host.Click("New Pony");
+        Host.RunFrames(2);
+        Host.Type(name, "Name");
+        Host.RunFrames(2);
+        Host.Click("Play");
+        Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
+    }
+
+    /// <summary>Online and in the world as a new character of the demo account.</summary>
+    protected void Online(string name)
+    {
+        StartOnline();
+        EnterServer();
+        Play(name);
+    }
+
+    public new void Dispose()
+    {
+        if (server != null)
+        {
+            PNetU.Net.Disconnect();
+            server.Stop();
+            // A fresh process has no login status, which single-player needs.
+            TwilightSparkle.Status = null;
+        }
+        base.Dispose();
+    }
+}
