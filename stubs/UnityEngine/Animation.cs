@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
     public enum AnimationBlendMode { Blend, Additive }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
@@ -31,7 +30,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public float length { get { return clip != null ? clip.length : 1f; } }
         public float time { get { return enabled ? Time.time - startTime : 0f; } set { startTime = Time.time - value; } }
-        public float normalizedTime { get { return time / length; } set { time = value * length; } }
         public static implicit operator bool(AnimationState state) { return state != null; }
         public void AddMixingTransform(Transform mix) { }
         public void AddMixingTransform(Transform mix, bool recursive) { }
@@ -41,7 +39,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name]
@@ -58,8 +55,6 @@ namespace UnityEngine
             states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default };
         }
 
-        public void RemoveClip(string clipName) { states.Remove(clipName); }
-        public int GetClipCount() { return states.Count; }
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
         public bool isPlaying { get { return states.Values.Any(Playing); } }
@@ -92,11 +87,8 @@ namespace UnityEngine
         public void Blend(string animation) { var s = this[animation]; if (s != null) { s.enabled = true; s.startTime = Time.time; } }
         public void Blend(string animation, float targetWeight) { Blend(animation); }
         public void Blend(string animation, float targetWeight, float fadeLength) { Blend(animation); }
-        public AnimationState CrossFadeQueued(string animation) { Play(animation); return this[animation]; }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { Play(animation); return this[animation]; }
         public void Stop() { foreach (var s in states.Values) s.enabled = false; }
         public void Stop(string name) { var s = this[name]; if (s != null) s.enabled = false; }
-        public void Sample() { }
     }
 
     public struct Keyframe
@@ -139,13 +131,9 @@ namespace UnityEngine
         }
     }
 
-    public class RuntimeAnimatorController : Object { }
-
     public struct AnimatorStateInfo
     {
-        public float normalizedTime { get { return 0f; } }
         public float length { get { return 1f; } }
-        public bool IsName(string name) { return false; }
         public int nameHash { get { return 0; } }
     }
 
@@ -158,10 +146,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public int layerCount { get { return 1; } }
 
         /// <summary>A stable hash of a parameter or state name.</summary>
         public static int StringToHash(string name)
@@ -178,8 +163,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { parameters[id] = value; }
-        public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        public bool GetBool(int id) { return Get<bool>(id); }
         public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { parameters[id] = value; }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
@@ -192,9 +175,6 @@ namespace UnityEngine
         public int GetInteger(int id) { return Get<int>(id); }
         public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
         public void SetTrigger(int id) { parameters[id] = true; }
-        public void ResetTrigger(string name) { parameters[StringToHash(name)] = false; }
-        public void SetLayerWeight(int layerIndex, float weight) { }
-        public float GetLayerWeight(int layerIndex) { return 1f; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }

@@ -11,23 +11,15 @@ namespace UnityEngine
         public static string dataPath { get { return Host.DataPath; } }
         public static string persistentDataPath { get { Directory.CreateDirectory(Host.PersistentDataPath); return Host.PersistentDataPath; } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isLoadingLevel { get { return PlayerLoop.PendingLevelLoad != null; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "4.6.0"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; } = string.Empty;
-        public static int levelCount { get { return Host.SceneCount; } }
 
         public static void LoadLevel(string name) { Host.QueueLevel(name); }
         public static void LoadLevel(int index) { Host.QueueLevel(index); }
-        public static AsyncOperation LoadLevelAsync(string name) { Host.QueueLevel(name); return new AsyncOperation(); }
-        public static AsyncOperation LoadLevelAsync(int index) { Host.QueueLevel(index); return new AsyncOperation(); }
 
         public static void Quit()
         {
@@ -46,9 +38,7 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static bool showCursor { get; set; } = true;
         public static bool lockCursor { get; set; }
-        public static float dpi { get { return 96f; } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
+        public static Resolution[] resolutions { get { return new[] { new Resolution { width = width, height = height, refreshRate = 60 } }; } }
 
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
@@ -70,10 +60,5 @@ namespace UnityEngine
         public static int masterTextureLimit { get; set; }
         public static int pixelLightCount { get; set; } = 2;
         public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-        public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-        static int level = 3;
     }
 }

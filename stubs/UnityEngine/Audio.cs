@@ -5,9 +5,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; } = 1f;
-        public int samples { get { return (int)(length * frequency); } }
-        public int frequency { get { return 44100; } }
-        public int channels { get { return 2; } }
     }
 
     public class AudioSource : Behaviour
@@ -18,7 +15,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public float time { get { return isPlaying ? Time.time - playStart : 0f; } set { playStart = Time.time - value; } }
@@ -39,8 +35,6 @@ namespace UnityEngine
         public void Pause() { playStart = -1f; }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
     public class AudioListener : Behaviour

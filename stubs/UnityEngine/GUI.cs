@@ -145,8 +145,6 @@ namespace UnityEngine
         }
 
         public static void SetNextControlName(string name) { nextControlName = name; }
-        public static void FocusControl(string name) { focusedControl = name; }
-        public static string GetNameOfFocusedControl() { return focusedControl ?? string.Empty; }
 
         /// <summary>A text field: typing queued for its name, its label, or the focused field replaces its text.</summary>
         internal static string Field(string text, bool password)
@@ -248,7 +246,6 @@ namespace UnityEngine
         public static void DragWindow(Rect position) { }
         public static void FocusWindow(int windowID) { }
         public static void UnfocusWindow() { }
-        public static void BringWindowToFront(int windowID) { }
     }
 
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }

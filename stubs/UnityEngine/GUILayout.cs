@@ -71,10 +71,7 @@ namespace UnityEngine
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("height", height); }
-        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption("minwidth", minWidth); }
         public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption("maxwidth", maxWidth); }
-        public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption("minheight", minHeight); }
-        public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption("maxheight", maxHeight); }
         public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("expandwidth", expand ? 1 : 0); }
         public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("expandheight", expand ? 1 : 0); }
 

@@ -131,7 +131,6 @@ namespace UnityEngine
     public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12,
         mouseDown = 0, mouseUp = 1, repaint = 7, layout = 8 }
 
-    public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8 }
 
     public class Event
     {
@@ -142,14 +141,11 @@ namespace UnityEngine
         public Vector2 mousePosition;
         public Vector2 delta;
         public int button;
-        public int clickCount;
-        public EventModifiers modifiers;
 
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
         public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag || type == EventType.MouseMove; } }
-        public bool shift { get { return (modifiers & EventModifiers.Shift) != 0; } }
-        public bool control { get { return (modifiers & EventModifiers.Control) != 0; } }
-        public bool alt { get { return (modifiers & EventModifiers.Alt) != 0; } }
+        public bool shift { get { return Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift); } }
+        public bool control { get { return Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl); } }
 
         public void Use() { type = EventType.Used; }
         public EventType GetTypeForControl(int controlID) { return type; }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
         /// <summary>Live in the scene: active, not a prefab asset, not destroyed.</summary>
         internal bool Live { get { return !destroyed && !isAsset && activeInHierarchy; } }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         internal void SetActiveQuiet(bool value) { activeSelfValue = value; }
 
@@ -194,7 +192,6 @@ namespace UnityEngine
             return PlayerLoop.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 

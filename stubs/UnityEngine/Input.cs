@@ -19,8 +19,6 @@ namespace UnityEngine
         internal static readonly List<KeyCode> KeysThisFrame = new List<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
         public static string inputString { get; private set; } = string.Empty;
 
         internal static void Reset()
@@ -94,9 +92,5 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-        public static bool GetButtonDown(string buttonName) { return GetAxis(buttonName) != 0f; }
-        public static bool GetButtonUp(string buttonName) { return false; }
     }
 }

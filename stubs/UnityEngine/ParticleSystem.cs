@@ -5,22 +5,11 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
-        public bool playOnAwake { get; set; } = true;
         public bool loop { get; set; } = true;
-        public bool enableEmission { get; set; } = true;
-        public float emissionRate { get; set; } = 10f;
         public float duration { get; set; } = 5f;
-        public float startDelay { get; set; }
-        public float startLifetime { get; set; } = 5f;
-        public float startSpeed { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
-        public float startRotation { get; set; }
-        public float gravityModifier { get; set; }
-        public float playbackSpeed { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public int particleCount { get; private set; }
-        public int maxParticles { get; set; } = 1000;
         public float time { get; set; }
 
         public void Play() { Play(true); }
@@ -39,11 +28,8 @@ namespace UnityEngine
 
         public void Pause() { isPlaying = false; }
         public void Clear() { particleCount = 0; }
-        public void Emit(int count) { particleCount = Mathf.Min(maxParticles, particleCount + count); }
-        public bool IsAlive() { return isPlaying || particleCount > 0; }
+        public void Emit(int count) { particleCount += count; }
     }
-
-    public class ParticleSystemRenderer : Renderer { }
 }
 
 namespace UnityEngine

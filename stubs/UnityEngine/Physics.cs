@@ -44,7 +44,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public Vector3 relativeVelocity;
         public ContactPoint[] contacts = new ContactPoint[0];
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }

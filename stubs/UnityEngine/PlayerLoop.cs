@@ -284,8 +284,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     /// <summary>A running coroutine: a stack of iterators with what the top one waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {

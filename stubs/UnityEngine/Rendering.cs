@@ -17,7 +17,6 @@ namespace UnityEngine
         public static bool fog { get; set; }
         public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
         public static float fogDensity { get; set; } = 0.01f;
-        public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
         public static Color fogColor { get; set; } = Color.gray;
         public static Color ambientLight { get; set; } = Color.gray;
@@ -38,7 +37,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; properties = new Dictionary<string, object>(source.properties); }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
@@ -46,7 +44,6 @@ namespace UnityEngine
 
         T Get<T>(string name, T fallback) { object v; return properties.TryGetValue(name, out v) && v is T ? (T)v : fallback; }
 
-        public bool HasProperty(string propertyName) { return properties.ContainsKey(propertyName); }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
         public void SetColor(string propertyName, Color color) { properties[propertyName] = color; }
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
@@ -65,9 +62,6 @@ namespace UnityEngine
         bool ownMaterials;
 
         public bool enabled { get; set; } = true;
-        public bool castShadows { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Bounds bounds
@@ -107,7 +101,6 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
     }
 
     public class Mesh : Object
@@ -116,11 +109,9 @@ namespace UnityEngine
         public Vector3[] vertices { get { return verts.ToArray(); } set { verts = value.ToArray(); RecalculateBounds(); } }
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return verts.Length; } }
         public int subMeshCount { get; set; } = 1;
 
         public void RecalculateBounds()
@@ -131,7 +122,6 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void RecalculateNormals() { normals = verts.Select(v => Vector3.up).ToArray(); }
         public void Clear() { verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; colors = new Color[0]; }
     }
 
@@ -150,12 +140,9 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
 
@@ -171,7 +158,6 @@ namespace UnityEngine
         }
 
         public static Camera current { get { return main; } }
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -184,7 +170,6 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public TransparencySortMode transparencySortMode { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public RenderTexture targetTexture { get; set; }
         public float aspect { get { return (float)pixelWidth / pixelHeight; } }
         public int pixelWidth { get { return Mathf.Max(1, Mathf.RoundToInt(Screen.width * rect.width)); } }
         public int pixelHeight { get { return Mathf.Max(1, Mathf.RoundToInt(Screen.height * rect.height)); } }
@@ -223,8 +208,6 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3((p.x - pixelRect.x) / pixelWidth, (p.y - pixelRect.y) / pixelHeight, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(pixelRect.x + v.x * pixelWidth, pixelRect.y + v.y * pixelHeight, v.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 v)
         {
@@ -250,12 +233,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
     }
-
-    public enum LightShadows { None, Hard, Soft }
 
     public class Projector : Behaviour
     {
@@ -301,7 +279,6 @@ namespace UnityEngine
             return block;
         }
 
-        public void SetAlphamaps(int x, int y, float[,,] map) { alphamaps = map; }
     }
 
     public class Terrain : Behaviour
@@ -315,22 +292,14 @@ namespace UnityEngine
     {
         public Texture texture { get; set; }
         public Color color { get; set; } = Color.gray;
-        public Rect pixelInset { get; set; }
     }
 
     public class GUIText : GUIElement
     {
         public string text { get; set; } = string.Empty;
         public Material material { get; set; }
-        public Vector2 pixelOffset { get; set; }
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
-    }
-
-    public class LensFlare : Behaviour
-    {
-        public float brightness { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 
     public static class Gizmos
@@ -339,8 +308,6 @@ namespace UnityEngine
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawIcon(Vector3 center, string name) { }

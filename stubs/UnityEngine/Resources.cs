@@ -102,7 +102,6 @@ namespace UnityEngine
 
         public static void UnloadAsset(Object assetToUnload) { }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
     public class TextAsset : Object

@@ -8,13 +8,9 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get { return FrameTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = FrameTime;
-        public static float fixedTime { get { return time; } }
         public static float realtimeSinceStartup { get; private set; }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 

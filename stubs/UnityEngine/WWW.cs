@@ -80,8 +80,6 @@ namespace UnityEngine
 
         public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 
         public void Dispose() { }
     }

@@ -181,6 +181,7 @@ namespace UnityEngine
             return new Quaternion((float)(cx / n), (float)(cy / n), (float)(cz / n), (float)(cw / n));
         }
 
+
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
