@@ -172,13 +172,11 @@ namespace Lidgren.Network
 
         public bool ReadBoolean() { return ReadBits(1) != 0; }
         public byte ReadByte() { return (byte)ReadBits(8); }
-        public sbyte ReadSByte() { return (sbyte)(byte)ReadBits(8); }
         public short ReadInt16() { return (short)(ushort)ReadBits(16); }
         public ushort ReadUInt16() { return (ushort)ReadBits(16); }
         public int ReadInt32() { return (int)(uint)ReadBits(32); }
         public uint ReadUInt32() { return (uint)ReadBits(32); }
         public long ReadInt64() { return (long)ReadBits(64); }
-        public ulong ReadUInt64() { return ReadBits(64); }
         public float ReadFloat() { return BitConverter.Int32BitsToSingle((int)(uint)ReadBits(32)); }
         public float ReadSingle() { return ReadFloat(); }
         public double ReadDouble() { return BitConverter.Int64BitsToDouble((long)ReadBits(64)); }

@@ -91,14 +91,6 @@ namespace PNet
         }
 
         /// <summary>Waits up to timeoutMilliseconds for the next received message; null if none came.</summary>
-        public NetIncomingMessage Receive(int timeoutMilliseconds)
-        {
-            NetIncomingMessage message;
-            if (received.TryTake(out message, timeoutMilliseconds))
-                return message;
-            return null;
-        }
-
         /// <summary>True when closed and every received message has been taken.</summary>
         public bool IsFinished { get { return closed && received.Count == 0; } }
 

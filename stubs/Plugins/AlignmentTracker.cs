@@ -5,7 +5,6 @@ using UnityEngine;
 public class AlignmentTracker : MonoBehaviour
 {
     public float smoothing = 10f;
-    public bool fixedUpdate;
 
     public Vector3 velocity { get; private set; }
     public Vector3 velocitySmoothed { get; private set; }
