@@ -65,6 +65,8 @@ public class NetworkCharacterController : MonoBehaviour
 		if (netview.IsMine)
 		{
 			Player.local = player;
+			if (MinimapCamera.Instance != null)
+				MinimapCamera.Instance.SetCameraTarget(gameObject);
 			if (GameManager.instance != null)
 				GameManager.instance.OnSpawning();
 		}

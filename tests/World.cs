@@ -70,13 +70,15 @@ public abstract class World : Scene, IDisposable
 
     public new void Dispose()
     {
+        // Notices are static, as in a running game; each test starts with none.
+        NotificationQueue.Remove(NotificationQueue.Queue);
         if (server != null)
         {
             PNetU.Net.Disconnect();
             server.Stop();
-            // A fresh process has no login status, which single-player needs.
-            TwilightSparkle.Status = null;
         }
+        // A fresh process has no login status, which single-player needs (a log-out sets one).
+        TwilightSparkle.Status = null;
         base.Dispose();
     }
 }
