@@ -9,6 +9,7 @@ public static class Prefabs
         Host.RegisterPrefab("GUI/ServerEntry", ServerEntry);
         Host.RegisterPrefab("GUI/MinimapContainer", Minimap);
         Host.RegisterPrefab("GUI/HotbarTile", HotbarTile);
+        Host.RegisterPrefab("Skills/heal", () => new GameObject("Heal").AddComponent<PerformSkillAtTarget>().gameObject);
         foreach (var mane in CharacterPropertiesLookupTables.Manes)
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)

@@ -136,6 +136,10 @@ namespace Server
                 case Protocol.Kind.ViewRpc:
                     ViewRpc(c, message);
                     break;
+                case Protocol.Kind.SceneObjectRpc:
+                    Protocol.SceneObjectHeader so = Protocol.ReadSceneObjectRpc(message);
+                    server.Log("scene object RPC " + so.RpcId + " of " + so.TypeName + " " + so.ObjectData + " from " + c.Who + ": not handled");
+                    break;
                 case Protocol.Kind.Stream:
                     ushort streamView = Protocol.ReadStream(message);
                     if (streamView == c.ViewId)
@@ -323,6 +327,7 @@ namespace Server
                 server.Log("view RPC " + rpcId + " of view " + viewId + " from " + c.Who + " (" + message.RemainingBits + " bits of arguments): not handled");
                 return;
             }
+            server.Log("view RPC " + rpcId + " of view " + viewId + " from " + c.Who + " passed on (" + mode + ")");
             NetOutgoingMessage copy = Protocol.Copy(message);
             SendToRoom(c.Room, copy, c);
             if (mode == Protocol.Mode.OthersBuffered || mode == Protocol.Mode.AllBuffered)

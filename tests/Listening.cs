@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+/// <summary>Online in the world, with the server stand-in's log kept, to see what reached the server.</summary>
+public abstract class Listening : World
+{
+    readonly List<string> heard = new List<string>();
+
+    protected void Join(string name)
+    {
+        Online(name);
+        server.Log = line => { lock (heard) heard.Add(line); };
+    }
+
+    protected bool Heard(string text)
+    {
+        lock (heard) return heard.Exists(line => line.Contains(text));
+    }
+
+    protected ushort MyView { get { return Player.local.ncc.netview.viewID.guid; } }
+}
