@@ -44,7 +44,9 @@ public class TradingTests : Listening
         Trade("1", Request);
         Wait(() => Shows("button: [Accept]"));
         Trade("2", Request);
-        Wait(() => NotificationQueue.Queue.Any(n => n is TradingFailureNotification));
+        Wait(() => Host.Screen.Any(line => line.EndsWith(": Trade Failed")));
         Assert.DoesNotContain(NotificationQueue.Queue, n => n is TradingRequestNotification);
+        Host.Click("Dismiss");
+        Wait(() => NotificationQueue.Queue.Length == 0);
     }
 }

@@ -293,6 +293,18 @@ namespace PNet
             reason = message.ReadByte();
         }
 
+        public static SceneObjectHeader ReadSceneObjectRpc(NetIncomingMessage message)
+        {
+            ReadKind(message);
+            SceneObjectHeader h = new SceneObjectHeader();
+            h.SceneObjectId = message.ReadUInt16();
+            h.TypeName = message.ReadString();
+            h.ObjectName = message.ReadString();
+            h.ObjectData = message.ReadString();
+            h.RpcId = message.ReadByte();
+            return h;
+        }
+
         /// <summary>The fixed fields of an Instantiate frame.</summary>
         public sealed class InstantiateHeader
         {
