@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>HUD jobs the server drives, sent from the stand-in's console to a player in the world.</summary>
+public class ServerDrivenHudTests : World
+{
+    readonly List<string> received = new List<string>();
+
+    public ServerDrivenHudTests()
+    {
+        Online("Dusk");
+        server.Log = line => { lock (received) received.Add(line); };
+    }
+
+    void WaitForServer(string part) { Wait(() => { lock (received) return received.Any(l => l.Contains(part)); }); }
+
+    static void Say(string text)
+    {
+        Host.Type(text, "Chat Input");
+        Host.RunFrames(2);
+        Host.Key(KeyCode.Return);
+        Host.RunFrames(3);
+    }
+
+    static string LastChat { get { return ChatBox.Instance.ChatStrings.Last().text; } }
+
+    string View { get { return "view Dusk " + Player.local.ncc.netview.viewID.guid + " "; } }
+
+    [Fact]
+    public void AnnouncementShowsUntilItsTimeRunsOut()
+    {
+        server.Command("rpc Dusk 3 s:\"Server restart\" f:1");
+        Wait(() => Shows("label: Server restart"));
+        Frames(1.5f);
+        Assert.DoesNotContain("label: Server restart", Host.Screen);
+    }
+
+    [Fact]
+    public void DialogShowsTheLineAndSendsTheChosenOption()
+    {
+        server.Command("rpc Dusk 10");
+        server.Command("rpc Dusk 11 s:\"Hello there, traveller.\" s:Mayor_npc_1 u:0");
+        server.Command("rpc Dusk 12 i:2 o:true s:Yes o:true s:No");
+        Wait(() => Shows("button: [Yes]"));
+        Assert.Contains("button: [Hello there, traveller.]", Host.Screen);
+        Assert.Contains("label: Mayor", Host.Screen);
+        Host.Click("Yes");
+        WaitForServer("static RPC 12 from Dusk");
+        server.Command("rpc Dusk 13");
+        Wait(() => !Shows("label: Mayor"));
+    }
+
+    [Fact]
+    public void AFriendGoingOfflineIsNotifiedAfterTheFirstList()
+    {
+        server.Command("rpc Dusk 20 b:22 i:1 o:true b:1 s:Ace s:\"Ace Star\" u:5 i:7");
+        Host.RunFrames(10);
+        Assert.DoesNotContain("label: Ace is online.", Host.Screen);
+        server.Command("rpc Dusk 20 b:22 i:1 o:true b:0 s:Ace s:\"Ace Star\" u:0 i:7");
+        Wait(() => Shows("label: Ace is offline."));
+    }
+
+    [Fact]
+    public void InventoryFromTheServerIsListedAndWornOnRequest()
+    {
+        server.Command(View + "5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Host.RunFrames(10);
+        Say("/inventory");
+        Assert.Equal("Inventory:\nApple (3)\nScarf (1)", LastChat);
+        Say("/wearitem 1 5");
+        WaitForServer("view RPC 8 of view");
+    }
+}
