@@ -55,6 +55,8 @@ public class ServerDrivenHudTests : World
     [Fact]
     public void AFriendGoingOfflineIsNotifiedAfterTheFirstList()
     {
+        // As in a fresh process, no friend list has come yet.
+        NetworkMenu.FriendUpdateCount = 0;
         server.Command("rpc Dusk 20 b:22 i:1 o:true b:1 s:Ace s:\"Ace Star\" u:5 i:7");
         Host.RunFrames(10);
         Assert.DoesNotContain("label: Ace is online.", Host.Screen);
@@ -71,5 +73,24 @@ public class ServerDrivenHudTests : World
         Assert.Equal("Inventory:\nApple (3)\nScarf (1)", LastChat);
         Say("/wearitem 1 5");
         WaitForServer("view RPC 8 of view");
+    }
+
+    [Fact]
+    public void AFriendRequestIsAcceptedInTheBook()
+    {
+        server.Command("rpc Dusk 20 b:22 i:1 o:true b:4 s:Bee s:\"Bee Bop\" u:0 i:8");
+        Host.Click("Book");
+        Wait(() => Shows("label: Bee Bop"));
+        Host.Click("Accept");
+        WaitForServer("static RPC 20 from Dusk");
+    }
+
+    [Fact]
+    public void JournalEntriesFromTheServerAreListed()
+    {
+        server.Command("rpc Dusk 7 i:1 s:\"Lost Cat\" s:\"Find the cat.\"");
+        Host.RunFrames(10);
+        Say("/listjournals");
+        Assert.Contains("Lost Cat: Find the cat.", LastChat);
     }
 }

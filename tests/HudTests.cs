@@ -1,0 +1,39 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The in-game HUD of the single-player pony: the interface key and the info book.</summary>
+public class HudTests : World
+{
+    public HudTests() { SinglePlayer(); }
+
+    [Fact]
+    public void TheInterfaceKeyHidesAndShowsTheHud()
+    {
+        Host.RunFrames(2);
+        Assert.Contains("label: Town", Host.Screen);
+        Host.Key(KeyCode.F1);
+        Host.RunFrames(2);
+        Assert.DoesNotContain("label: Town", Host.Screen);
+        Host.Key(KeyCode.F1);
+        Host.RunFrames(2);
+        Assert.Contains("label: Town", Host.Screen);
+    }
+
+    [Fact]
+    public void TheBookOpensOnItsTabsAndHoldsGameInput()
+    {
+        Host.Click("Book");
+        Host.RunFrames(2);
+        Assert.Contains("button: [Send Friend Request]", Host.Screen);
+        Host.KeyDown(KeyCode.W);
+        Host.RunFrames(1);
+        Assert.False(CInput.Held("forward"));
+        Host.Click("Quests");
+        Host.RunFrames(2);
+        Assert.Contains("label: Journal Entries", Host.Screen);
+        Host.Click("Book");
+        Host.RunFrames(2);
+        Assert.DoesNotContain("label: Journal Entries", Host.Screen);
+        Assert.True(CInput.Held("forward"));
+    }
+}
