@@ -36,18 +36,17 @@ public class LampDimmer : MonoBehaviour
             return;
         }
 
-        // The curves are later multiplied by this value, so a default curve built from the
-        // intensity applies it twice.
+        // The curves are later multiplied by this value, so the default curves run from 0 to 1.
         _defaultIntensity = _light.intensity;
 
         if (_offAnimation == null)
         {
-            _offAnimation = AnimationCurve.Linear(0, _light.intensity, 0.1f, 0);
+            _offAnimation = AnimationCurve.Linear(0, 1, 0.1f, 0);
         }
 
         if (_onAnimation == null)
         {
-            _onAnimation = AnimationCurve.EaseInOut(0, 0, 5.0f, _light.intensity);
+            _onAnimation = AnimationCurve.EaseInOut(0, 0, 5.0f, 1);
         }
 
         _offTime = _offAnimation[_offAnimation.length - 1].time;
@@ -140,10 +139,9 @@ public class LampDimmer : MonoBehaviour
         float evalTime = Time.time + _offTime;
         while (Time.time < evalTime)
         {
-            // The curve is read backward from its end, and each frame eases the light toward that
-            // value.
-            _light.intensity = UEx.MathX.Lerp(_light.intensity, _offAnimation.Evaluate(evalTime - Time.time), Time.deltaTime * 5.0f)
-                * _defaultIntensity;
+            // Each frame eases the light toward the curve's value, scaled by the starting intensity.
+            _light.intensity = UEx.MathX.Lerp(_light.intensity, _offAnimation.Evaluate(_offTime - (evalTime - Time.time))
+                * _defaultIntensity, Time.deltaTime * 5.0f);
             yield return null;
         }
         _light.intensity = OffIntensity;
@@ -154,8 +152,8 @@ public class LampDimmer : MonoBehaviour
         float evalTime = Time.time;
         while (Time.time - evalTime < _onTime)
         {
-            _light.intensity = UEx.MathX.Lerp(_light.intensity, _onAnimation.Evaluate(Time.time - evalTime), Time.deltaTime * 5.0f)
-                * _defaultIntensity;
+            _light.intensity = UEx.MathX.Lerp(_light.intensity, _onAnimation.Evaluate(Time.time - evalTime)
+                * _defaultIntensity, Time.deltaTime * 5.0f);
             yield return null;
         }
         _light.intensity = OnIntensity;

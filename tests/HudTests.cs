@@ -37,3 +37,36 @@ public class HudTests : World
         Assert.True(CInput.Held("forward"));
     }
 }
+
+/// <summary>World objects of the game level that follow the clock and the player.</summary>
+public class TownTests : World
+{
+    public TownTests() { SinglePlayer(); }
+
+    static void Say(string text)
+    {
+        Host.Type(text, "Chat Input");
+        Host.RunFrames(2);
+        Host.Key(KeyCode.Return);
+        Host.RunFrames(2);
+    }
+
+    [Fact]
+    public void StreetLampFadesOnAtNightAndOffByDay()
+    {
+        var lamp = GameObject.Find("Street Lamp").GetComponent<Light>();
+        Say("/time 12");
+        Frames(0.5f);
+        Assert.Equal(0, lamp.intensity);
+        Say("/time 22");
+        Frames(1);
+        Assert.InRange(lamp.intensity, 0.01f, 1.99f);
+        Frames(5);
+        Assert.Equal(2, lamp.intensity, 3);
+        Say("/time 12");
+        Frames(0.05f);
+        Assert.InRange(lamp.intensity, 0.01f, 1.99f);
+        Frames(0.2f);
+        Assert.Equal(0, lamp.intensity, 3);
+    }
+}
