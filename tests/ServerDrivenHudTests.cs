@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>HUD jobs the server drives, sent from the stand-in's console to a player in the world.</summary>
-public class ServerDrivenHudTests : World
+public class ServerDrivenHudTests : World, System.IDisposable
 {
     readonly List<string> received = new List<string>();
 
@@ -12,6 +12,13 @@ public class ServerDrivenHudTests : World
     {
         Online("Dusk");
         server.Log = line => { lock (received) received.Add(line); };
+    }
+
+    /// <summary>The popups these leave would outlive the test in the static queue, as they don't outlive a process.</summary>
+    public new void Dispose()
+    {
+        NotificationQueue.Remove(NotificationQueue.Queue.ToArray());
+        base.Dispose();
     }
 
     void WaitForServer(string part) { Wait(() => { lock (received) return received.Any(l => l.Contains(part)); }); }
