@@ -9,6 +9,9 @@ public static class Prefabs
         Host.RegisterPrefab("GUI/ServerEntry", ServerEntry);
         Host.RegisterPrefab("GUI/MinimapContainer", Minimap);
         Host.RegisterPrefab("GUI/HotbarTile", HotbarTile);
+        Host.RegisterPrefab("Cinema Camera", CinemaCamera);
+        foreach (var sky in new[] { "Sprites/Moon", "Sprites/star cloud" })
+            Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
         foreach (var mane in CharacterPropertiesLookupTables.Manes)
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
@@ -36,6 +39,13 @@ public static class Prefabs
         minimap.Compass = container.Child("Compass").transform;
         minimap.TimeCircle = container.Child("Time Circle").transform;
         return container;
+    }
+
+    static GameObject CinemaCamera()
+    {
+        var camera = new GameObject("Cinema Camera", typeof(Camera));
+        camera.AddComponent("CinemaCamera");
+        return camera;
     }
 
     static GameObject HotbarTile()
@@ -100,7 +110,14 @@ public static class Prefabs
         pony.AddComponent<Combat>();
         pony.AddComponent<InventoryBehaviour>();
         pony.AddComponent<SkillBehaviour>();
-        pony.AddComponent<AnimationSynchronizer>();
+        var animation = pony.AddComponent<Animation>();
+        foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit" })
+            animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Loop }, clip);
+        pony.AddComponent<AlignmentTracker>();
+        pony.AddComponent<LegAnimator>();
+        var locomotion = pony.AddComponent<LocomotionAnimationBehaviour>();
+        locomotion.ani = animation;
+        pony.AddComponent<AnimationSynchronizer>().AnimationBehaviour = locomotion;
         pony.AddComponent<PositionRotationSynchronization>();
         var cameraTarget = pony.Child("CameraTarget");
         cameraTarget.transform.localPosition = new Vector3(0, 1.5f, 0);

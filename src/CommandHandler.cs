@@ -262,9 +262,8 @@ public class CommandHandler : MonoBehaviour
         // are added after that stored line.
         Register("/function", true, (cmd) =>
 		{
-			// At least a name and one word of the body are needed. With "overwrite", the first
-			// body word is still counted toward this minimum.
-			if( cmd.Length < 3 )
+			// At least a name and one word of the body are needed.
+			if( cmd.Length < 2 )
 			{
 				return "syntax: " + cmd.command + " [overwrite] <name> <command [arguments]>|<commandblock>";
 			}
@@ -299,9 +298,9 @@ public class CommandHandler : MonoBehaviour
             commandList.Add(name, delegate(CommandProcessor cmd2)
             {
                 // The body is read from the defining call's arguments when the new command runs.
-                // Index 3 or 2 skips "overwrite", if present, and the name. The caller's own
-                // arguments are taken from index 1 onward.
-                return Execute(JoinToEnd(cmd.args, overwrite ? 3 : 2) + " " + JoinToEnd(cmd2.args, 1));
+                // Index 2 or 1 skips "overwrite", if present, and the name. The caller's own
+                // arguments are all added.
+                return Execute(JoinToEnd(cmd.args, overwrite ? 2 : 1) + " " + JoinToEnd(cmd2.args, 0));
 			});
 
             return "\"" + name + "\" successfully registered.";
@@ -645,33 +644,31 @@ public class CommandHandler : MonoBehaviour
 
 #region /say
 		Register("/say", 2, delegate(CommandProcessor cmd) {
-			// cmd.Length counts arguments after the command word, yet the text is joined from
-			// index 1. With a single argument, nothing is sent.
-			if (cmd.Length <= 1)
+			if (cmd.Length < 1)
 			{
 				return "nothing said.";
 			}
-            ChatBox.Instance.SendMessage(ChatType.SupportAnnounce, JoinToEnd(cmd.args, 1));
+            ChatBox.Instance.SendMessage(ChatType.SupportAnnounce, JoinToEnd(cmd.args, 0));
 			return string.Empty;
 		});
 
         Register("/print", 2, delegate(CommandProcessor cmd)
 		{
-			if (cmd.Length <= 1)
+			if (cmd.Length < 1)
 			{
 				return string.Empty;
 			}
-            return JoinToEnd(cmd.args, 1);
+            return JoinToEnd(cmd.args, 0);
 		});
 
 		Register("/quiet", 2, delegate(CommandProcessor cmd) {
-			if (cmd.Length <= 1)
+			if (cmd.Length < 1)
 			{
 				return "syntax: " + cmd.command + " <command [arguments]>|<commandblock>";
 			}
             // The output of the wrapped command is thrown away, which is how scripts and timers
             // run commands silently.
-            Execute(JoinToEnd(cmd.args, 1));
+            Execute(JoinToEnd(cmd.args, 0));
 			return string.Empty;
 		});
 #endregion

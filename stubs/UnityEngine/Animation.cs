@@ -40,6 +40,9 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        // the clips as a prefab keeps them: a copy (Instantiate) makes its own states from these
+        List<AnimationClip> clips = new List<AnimationClip>();
+        List<string> clipNames = new List<string>();
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
@@ -49,18 +52,31 @@ namespace UnityEngine
             get
             {
                 AnimationState s;
-                return states.TryGetValue(name, out s) ? s : null;
+                return States.TryGetValue(name, out s) ? s : null;
             }
         }
 
         public void AddClip(AnimationClip clip, string newName)
         {
+            clips.Add(clip);
+            clipNames.Add(newName);
             states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default };
         }
 
-        public void RemoveClip(string clipName) { states.Remove(clipName); }
-        public int GetClipCount() { return states.Count; }
-        public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
+        Dictionary<string, AnimationState> States
+        {
+            get
+            {
+                if (states.Count == 0)
+                    for (int i = 0; i < clips.Count; i++)
+                        states[clipNames[i]] = new AnimationState { name = clipNames[i], clip = clips[i], wrapMode = clips[i] != null ? clips[i].wrapMode : WrapMode.Default };
+                return states;
+            }
+        }
+
+        public void RemoveClip(string clipName) { States.Remove(clipName); int i = clipNames.IndexOf(clipName); if (i >= 0) { clips.RemoveAt(i); clipNames.RemoveAt(i); } }
+        public int GetClipCount() { return States.Count; }
+        public IEnumerator GetEnumerator() { return States.Values.ToList().GetEnumerator(); }
 
         public bool isPlaying { get { return states.Values.Any(Playing); } }
 

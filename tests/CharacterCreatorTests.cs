@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The character creator against the server stand-in: a new pony's selectors, its PonyCode, a random name.</summary>
+public class CharacterCreatorTests : World
+{
+    const string PasteBox = "Paste your PonyCode into the text box below.\n\nNOTE: This will overwrite your current pony. Make sure you've saved first!";
+
+    public CharacterCreatorTests()
+    {
+        StartOnline();
+        EnterServer();
+        Host.Click("New Pony");
+        Host.RunFrames(3);
+    }
+
+    static string Field(string name)
+    {
+        var line = Host.Screen.First(l => l.StartsWith("field: " + name + " = "));
+        return line.Substring(("field: " + name + " = ").Length);
+    }
+
+    static bool PreviewHas(string part)
+    {
+        return Object.FindObjectsOfType<CharacterAppendageSpawner>().Any(s => s.GetComponentsInChildren<Transform>().Any(t => t.name.StartsWith(part)));
+    }
+
+    [Fact]
+    public void PickingPegasusGivesThePreviewWings()
+    {
+        Host.Click("earthIcon");
+        Wait(() => !PreviewHas("Wings"));
+        Host.Click("pegasusIcon");
+        Wait(() => PreviewHas("Wings"));
+        Assert.Contains("button: [*pegasusIcon]", Host.Screen);
+    }
+
+    [Fact]
+    public void AnExportedPonyCodeImportsBack()
+    {
+        Host.Type("Star", "Name");
+        Host.Type("Dust", "field1");
+        Host.RunFrames(2);
+        Host.Click("Export");
+        Host.RunFrames(2);
+        string code = Field("Please select and copy the following PonyCode");
+        Host.Click("Ok");
+        Host.Click("Name");
+        Host.RunFrames(2);
+        Assert.NotEqual("Star", Field("Name"));
+
+        Host.Click("Import");
+        Host.RunFrames(2);
+        Host.Type(code, PasteBox);
+        Host.RunFrames(1);
+        Host.Click("Ok");
+        Host.RunFrames(2);
+        Assert.Equal("Star", Field("Name"));
+        Assert.Equal("Dust", Field("field1"));
+    }
+
+    [Fact]
+    public void ABrokenPonyCodeIsRefused()
+    {
+        Host.Click("Import");
+        Host.RunFrames(2);
+        Host.Type("not a code!", PasteBox);
+        Host.RunFrames(1);
+        Host.Click("Ok");
+        Host.RunFrames(2);
+        // The creator puts an empty box over the error, which the player closes first.
+        Host.Click("OK");
+        Wait(() => Host.Screen.Any(l => l.Contains("Invalid PonyCode!")));
+    }
+
+    [Fact]
+    public void RandomNameFillsBothNameFields()
+    {
+        Host.Click("Name");
+        Host.RunFrames(2);
+        Assert.NotEmpty(Field("Name"));
+        Assert.NotEmpty(Field("field1"));
+    }
+}
