@@ -12,6 +12,7 @@ public static class Prefabs
         Host.RegisterPrefab("Cinema Camera", CinemaCamera);
         foreach (var sky in new[] { "Sprites/Moon", "Sprites/star cloud" })
             Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
+        Host.RegisterPrefab("Skills/heal", () => new GameObject("Heal").AddComponent<PerformSkillAtTarget>().gameObject);
         foreach (var mane in CharacterPropertiesLookupTables.Manes)
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
