@@ -100,7 +100,7 @@ public static class Prefabs
 
     public static GameObject PlayerBase()
     {
-        var pony = new GameObject("PlayerBase") { tag = "Player" };
+        var pony = new GameObject("PlayerBase") { tag = "Player", layer = LayerMask.NameToLayer("Player") };
         pony.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
         pony.AddComponent<PNetU.NetworkView>();
         pony.AddComponent<NetworkCharacterController>();
@@ -126,6 +126,7 @@ public static class Prefabs
         camera.tag = "MainCamera";
         var mainCamera = pony.AddComponent<MainCamera>();
         mainCamera.target = cameraTarget.transform;
+        mainCamera.ignoreLayers = 1 << pony.layer;
         mainCamera.PonyCamera = camera.AddComponent<Camera>();
         var bubble = pony.Child("Speech Bubble");
         bubble.AddComponent<TextMesh>();

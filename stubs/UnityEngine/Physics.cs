@@ -127,9 +127,9 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit>();
             var dir = direction.normalized;
+            // As in the engine's default physics settings, rays and sphere casts hit triggers too.
             foreach (var c in Colliders(layerMask))
             {
-                if (c.isTrigger) continue;
                 var b = c.bounds;
                 if (radius > 0) b.Expand(radius * 2);
                 float d; Vector3 n;

@@ -1,0 +1,87 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>How a pony moves and looks: emotes that hold it still, jiggling bones, a pegasus's flight.</summary>
+public class CharacterMotionTests : World
+{
+    static void Say(string line)
+    {
+        Host.Type(line, "Chat Input");
+        Host.RunFrames(1);
+        Host.Key(KeyCode.Return);
+        Host.RunFrames(3);
+    }
+
+    [Fact]
+    public void AnEmoteHoldsThePonyStillUntilItStands()
+    {
+        SinglePlayer();
+        var animation = Player.local.gameObject.GetComponent<Animation>();
+        Say("/dance");
+        Assert.True(Player.local.movement.stunned);
+        var at = Player.local.trans.position;
+        Host.KeyDown(KeyCode.W);
+        Frames(0.5f);
+        Host.KeyUp(KeyCode.W);
+        Assert.Equal(at, Player.local.trans.position);
+        Say("/e wave");
+        Frames(0.6f);
+        Assert.False(Player.local.movement.stunned);
+        Assert.True(animation.IsPlaying("locomotion"));
+    }
+
+    [Fact]
+    public void AJiggleBoneSagsAndStretchesOnlyNearTheCamera()
+    {
+        JiggleBone near = null, far = null;
+        Load(() =>
+        {
+            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            near = Bone(new Vector3(0, 0, 3));
+            far = Bone(new Vector3(0, 0, 30));
+        });
+        Frames(1);
+        Assert.True(near.transform.forward.y < -0.1f, near.transform.forward.ToString());
+        Assert.NotEqual(Vector3.one, near.transform.localScale);
+        Assert.Equal(Vector3.forward, far.transform.forward);
+        Assert.Equal(Vector3.one, far.transform.localScale);
+    }
+
+    static JiggleBone Bone(Vector3 at)
+    {
+        var bone = new GameObject("Bone").AddComponent<JiggleBone>();
+        bone.transform.position = at;
+        bone.MaximumMovement = 1;
+        return bone;
+    }
+
+    [Fact]
+    public void APegasusTakesOffWithJumpAndLandsOnTheGround()
+    {
+        StartOnline();
+        EnterServer();
+        Host.Click("New Pony");
+        Host.RunFrames(3);
+        Host.Click("pegasusIcon");
+        Host.RunFrames(2);
+        Host.Type("Cloud Chaser", "Name");
+        Host.RunFrames(2);
+        Host.Click("Play");
+        Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
+        Host.RunFrames(5);
+        Host.KeyDown(KeyCode.Space);
+        Frames(0.2f);
+        Host.KeyUp(KeyCode.Space);
+        Host.RunFrames(1);
+        Host.Key(KeyCode.Space);
+        Wait(() => Player.local.flightMode == FlightMode.Flying);
+        Host.KeyDown(KeyCode.Space);
+        Frames(1);
+        Host.KeyUp(KeyCode.Space);
+        Assert.True(Player.local.trans.position.y > 1, Player.local.trans.position.ToString());
+        Host.KeyDown(KeyCode.C);
+        Wait(() => Player.local.flightMode == FlightMode.Grounded);
+        Host.KeyUp(KeyCode.C);
+        Assert.True(Player.local.trans.position.y < 0.5f);
+    }
+}

@@ -1,0 +1,41 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The chat window's settings, kept in the settings file from one run to the next.</summary>
+public class ChatWindowTests : World
+{
+    [Fact]
+    public void AMinimizedChatAndItsOpacityComeBackNextRun()
+    {
+        string assets = Host.DataPath;
+        // The settings file sits beside the data folder: here, a copy of it in this test's own folder.
+        Host.DataPath = Path.Combine(Host.PersistentDataPath, "Assets");
+        Directory.CreateDirectory(Host.DataPath);
+        foreach (var entry in Directory.GetFileSystemEntries(assets))
+            File.CreateSymbolicLink(Path.Combine(Host.DataPath, Path.GetFileName(entry)), entry);
+        try
+        {
+            SinglePlayer();
+            var chat = GameObject.Find("Chat").GetComponent<dfPanel>();
+            GuiSettings.settings.ChatOpacity = .5f;
+            Assert.Equal(.5f, chat.Opacity);
+            Host.Click("Minimize");
+            Host.RunFrames(2);
+
+            // A fresh process starts from the defaults.
+            GuiSettings.settings = new GuiSetting();
+            Host.Reset();
+            SinglePlayer();
+            chat = GameObject.Find("Chat").GetComponent<dfPanel>();
+            Assert.Equal(.5f, chat.Opacity);
+            Assert.True(GameObject.Find("Maximize").GetComponent<dfButton>().IsVisible);
+            Assert.False(GameObject.Find("Minimize").GetComponent<dfButton>().IsVisible);
+        }
+        finally
+        {
+            GuiSettings.settings = new GuiSetting();
+            Host.DataPath = assets;
+        }
+    }
+}

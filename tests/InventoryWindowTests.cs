@@ -1,0 +1,24 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The bag window over the inventory the server sends.</summary>
+public class InventoryWindowTests : Listening
+{
+    [Fact]
+    public void TheBagShowsTheItemsAndWearsTheClickedOne()
+    {
+        Join("Rarity");
+        server.Command("view Rarity " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Host.RunFrames(10);
+        Host.Click("Bag");
+        Wait(() => Shows("label: 3\nApple"));
+        Assert.Contains("label: 30 bits", Host.Screen);
+        Host.Click("Warm and woolly.");
+        Wait(() => Shows("button: [Wear]"));
+        Host.Click("Wear");
+        Wait(() => Heard("view RPC 8 of view " + MyView));
+        Host.Click("Bag");
+        Host.RunFrames(2);
+        Assert.DoesNotContain("label: 30 bits", Host.Screen);
+    }
+}
