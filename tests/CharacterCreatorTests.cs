@@ -82,4 +82,19 @@ public class CharacterCreatorTests : World
         Assert.NotEmpty(Field("Name"));
         Assert.NotEmpty(Field("field1"));
     }
+
+    static bool PreviewIs(string model) { return Object.FindObjectsOfType<CharacterAppendageSpawner>().Any(s => s.name.StartsWith(model)); }
+
+    [Fact]
+    public void TheGenderSpinnerStepsWithoutWrappingAndRebuildsThePreview()
+    {
+        Wait(() => Shows("label: Gender"));
+        for (int i = 0; i < 3; i++) { Host.Click("leftArrow"); Host.RunFrames(2); }
+        Assert.Contains("label: Mare", Host.Screen);
+        Wait(() => PreviewIs("Mare"));
+        Host.Click("rightArrow");
+        Wait(() => PreviewIs("Stallion"));
+        for (int i = 0; i < 2; i++) { Host.Click("rightArrow"); Host.RunFrames(2); }
+        Assert.Contains("label: LegacyStallion", Host.Screen);
+    }
 }

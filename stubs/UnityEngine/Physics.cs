@@ -1,7 +1,7 @@
 // Stand-in of UnityEngine's physics (engine stand-in, see README): no forces; colliders are tested as
 // axis-aligned bounds for rays, sphere casts and overlaps, a CharacterController's Move stops on them,
 // and once per fixed step overlapping triggers send OnTriggerEnter/OnTriggerExit (and solid bodies with a
-// Rigidbody OnCollisionEnter/OnCollisionExit).
+// Rigidbody OnCollisionEnter/OnCollisionStay/OnCollisionExit).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -199,7 +199,7 @@ namespace UnityEngine
 
         static bool Moves(Collider c) { return c.attachedRigidbody != null || c is CharacterController; }
 
-        /// <summary>The fixed step: enter and exit messages for triggers and bodies whose bounds began or ceased to overlap.</summary>
+        /// <summary>The fixed step: enter and exit messages for triggers and bodies whose bounds began or ceased to overlap, stay for bodies still touching.</summary>
         internal static void Step()
         {
             var all = Colliders(~0);
@@ -216,6 +216,11 @@ namespace UnityEngine
             }
             foreach (var p in now.Where(p => !touching.Contains(p)).ToList()) Contact(p.Key, p.Value, true);
             foreach (var p in touching.Where(p => !now.Contains(p)).ToList()) Contact(p.Key, p.Value, false);
+            foreach (var p in now.Where(p => touching.Contains(p) && !p.Key.isTrigger && !p.Value.isTrigger).ToList())
+            {
+                if (!p.Key.destroyed && !p.Value.destroyed) Messages.Send(p.Key.gameObject, "OnCollisionStay", new Collision { collider = p.Value });
+                if (!p.Key.destroyed && !p.Value.destroyed) Messages.Send(p.Value.gameObject, "OnCollisionStay", new Collision { collider = p.Key });
+            }
             touching.Clear();
             touching.UnionWith(now);
         }
