@@ -9,6 +9,7 @@ public static class Prefabs
         Host.RegisterPrefab("GUI/ServerEntry", ServerEntry);
         Host.RegisterPrefab("GUI/MinimapContainer", Minimap);
         Host.RegisterPrefab("GUI/HotbarTile", HotbarTile);
+        Host.RegisterPrefab("GUI/Inventory/DfInventorySlot", InventorySlot);
         Host.RegisterPrefab("Cinema Camera", CinemaCamera);
         foreach (var sky in new[] { "Sprites/Moon", "Sprites/star cloud" })
             Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
@@ -57,6 +58,20 @@ public static class Prefabs
             .Set("_fillSprite", tile.Child("Fill").AddComponent<dfSprite>())
             .Set("_iconSprite", tile.Child("Icon").AddComponent<dfSprite>());
         return tile;
+    }
+
+    static GameObject InventorySlot()
+    {
+        var slot = new GameObject("Inventory Slot");
+        slot.AddComponent<dfPanel>();
+        slot.Child("FgSprite").AddComponent<dfSprite>();
+        slot.Child("lblAmount").AddComponent<dfLabel>().Text = "0";
+        var use = slot.AddComponent<RightInteractBehaviour>();
+        use.Left = true;
+        use.Right = false;
+        slot.AddComponent<RightInteractBehaviour>();
+        slot.AddComponent<InventorySlotButtonBehaviour>();
+        return slot;
     }
 
     static GameObject ServerEntry()

@@ -9,11 +9,12 @@ public class ChatWindowTests : World
     public void AMinimizedChatAndItsOpacityComeBackNextRun()
     {
         string assets = Host.DataPath;
-        // The settings file sits beside the data folder: here, a copy of it in this test's own folder.
+        // The settings file sits beside the data folder: here, copies of both in this test's own folder.
         Host.DataPath = Path.Combine(Host.PersistentDataPath, "Assets");
         Directory.CreateDirectory(Host.DataPath);
         foreach (var entry in Directory.GetFileSystemEntries(assets))
             File.CreateSymbolicLink(Path.Combine(Host.DataPath, Path.GetFileName(entry)), entry);
+        File.Copy(Path.Combine(assets, "..", "settings.ini"), Path.Combine(Host.PersistentDataPath, "settings.ini"));
         try
         {
             SinglePlayer();

@@ -79,6 +79,8 @@ public abstract class World : Scene, IDisposable
         }
         // A fresh process has no login status, which single-player needs (a log-out sets one).
         TwilightSparkle.Status = null;
+        // Nor an inventory from the server.
+        InventoryBehaviour.myInventory = null;
         base.Dispose();
     }
 }

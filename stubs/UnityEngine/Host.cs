@@ -88,6 +88,7 @@ namespace UnityEngine
                 foreach (var type in asm.GetTypes())
                     foreach (var m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false)) m.Invoke(null, null);
+            PlayerLoop.StartingUp = true;
             if (firstScene != null) QueueLevel(firstScene);
             else if (scenes.Count > 0) LoadScene(0);
         }

@@ -261,6 +261,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Set while the player starts: its first scene gets no OnLevelWasLoaded, as in the engine.</summary>
+        internal static bool StartingUp;
+
         /// <summary>Loads a level: destroys what is not kept, builds the scene, wakes it, sends OnLevelWasLoaded.</summary>
         internal static void LoadLevel(int index, string name, Action build)
         {
@@ -270,7 +273,8 @@ namespace UnityEngine
             Time.LevelLoaded();
             using (DeferAwake())
                 if (build != null) build();
-            Broadcast("OnLevelWasLoaded", index);
+            if (StartingUp) StartingUp = false;
+            else Broadcast("OnLevelWasLoaded", index);
         }
     }
 
