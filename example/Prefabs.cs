@@ -13,6 +13,8 @@ public static class Prefabs
         foreach (var sky in new[] { "Sprites/Moon", "Sprites/star cloud" })
             Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
         Host.RegisterPrefab("Skills/heal", () => new GameObject("Heal").AddComponent<PerformSkillAtTarget>().gameObject);
+        Host.RegisterPrefab("Skills/spark", () => new GameObject("Spark").AddComponent<AnimateToSkillTarget>().Set("_curve", AnimationCurve.Linear(0, 0, 1, 1)).gameObject);
+        Host.RegisterPrefab("Apparel/Scarf", () => new GameObject("Scarf"));
         foreach (var mane in CharacterPropertiesLookupTables.Manes)
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
@@ -108,7 +110,7 @@ public static class Prefabs
         pony.AddComponent<SwimBehavior>();
         pony.AddComponent<CollisionSupport>();
         pony.AddComponent<PegasusFlying>();
-        pony.AddComponent<Combat>();
+        pony.AddComponent<Combat>().Set("_animationOnDeath", "Death");
         pony.AddComponent<InventoryBehaviour>();
         pony.AddComponent<SkillBehaviour>();
         var animation = pony.AddComponent<Animation>();

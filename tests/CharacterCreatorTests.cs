@@ -75,6 +75,16 @@ public class CharacterCreatorTests : World
     }
 
     [Fact]
+    public void CheckNameShowsTheServersAnswer()
+    {
+        Host.Type("Star", "Name");
+        Host.Type("Dust", "field1");
+        Host.RunFrames(2);
+        Host.Click("Check Name");
+        Wait(() => Host.Screen.Any(l => l.Contains("The name Star Dust is free.")));
+    }
+
+    [Fact]
     public void RandomNameFillsBothNameFields()
     {
         Host.Click("Name");

@@ -47,6 +47,17 @@ public class SkillTests : Listening
     }
 
     [Fact]
+    public void ASparkFliesFromTheCasterToTheTarget()
+    {
+        Join("Twilight");
+        server.Command("view Twilight " + MyView + " 61 i:2 v:3,0,4 i:1 f:0");
+        Wait(() => GameObject.Find("Spark(Clone)") != null);
+        var spark = GameObject.Find("Spark(Clone)").transform;
+        Assert.True(Vector3.Distance(spark.position, Player.local.trans.position) < 1f);
+        Wait(() => spark.position == new Vector3(3, 0, 4));
+    }
+
+    [Fact]
     public void ClickingATargetableMakesItTheTarget()
     {
         SinglePlayer();

@@ -15,6 +15,7 @@ namespace Server
             "players                                    list the connected players\n" +
             "rpc <player> <rpc id> [args]               send a static RPC\n" +
             "view <player> <view id> <rpc id> [args]    send an RPC of a network view\n" +
+            "remove <player> <view id> <reason>         remove a network view (reason 1: death)\n" +
             "  <player>: player id, user or character name, or * for all\n" +
             "  args: b:byte u:uint16 h:int16 i:int32 f:float d:double o:bool s:string v:x,y,z (Vector3);\n" +
             "        quote a string with spaces: s:\"hello there\"\n" +
@@ -46,6 +47,12 @@ namespace Server
                         : Protocol.StaticRpc(byte.Parse(words[2]), args);
                     foreach (Client c in to) c.Connection.Send(message);
                     server.Log("sent to " + to.Count + " player(s)");
+                    break;
+                case "remove":
+                    if (words.Count < 4) throw new FormatException("too few words; see help");
+                    List<Client> gone = Players(words[1]);
+                    foreach (Client c in gone) c.Connection.Send(Protocol.RemoveView(ushort.Parse(words[2]), byte.Parse(words[3])));
+                    server.Log("sent to " + gone.Count + " player(s)");
                     break;
                 default:
                     server.Log("unknown command '" + words[0] + "'; see help");
