@@ -16,13 +16,13 @@ public static class MonoBehaviours
 
     public static event Action onGUI
     {
-        add { Runner(); gui += value; }
+        add { Runner(); gui -= value; gui += value; }
         remove { gui -= value; }
     }
 
     public static event Action<int> onLevelWasLoaded
     {
-        add { Runner(); levelWasLoaded += value; }
+        add { Runner(); levelWasLoaded -= value; levelWasLoaded += value; }
         remove { levelWasLoaded -= value; }
     }
 
@@ -32,7 +32,8 @@ public static class MonoBehaviours
     }
 
     /// <summary>
-    /// Made on first use, and again if the engine was started afresh; the listeners are static and stay.
+    /// Made on first use, and again if the engine was started afresh; the listeners are static and stay,
+    /// each once, however often start-up code adds it.
     /// </summary>
     static Forwarder Runner()
     {
