@@ -26,6 +26,19 @@ public class ScenePointTests : Listening
     }
 
     [Fact]
+    public void AFarmingPointFarmsByCommandWhileThePonyIsIn()
+    {
+        Join("Fluttershy");
+        Player.local.trans.position = new Vector3(0, 0, 10);
+        Wait(() => Heard("scene object RPC 1 of FarmingPoint 5"));
+        Say("/farm");
+        Wait(() => Heard("scene object RPC 3 of FarmingPoint 5"));
+        Player.local.trans.position = Vector3.zero;
+        Wait(() => Heard("scene object RPC 10 of FarmingPoint 5"));
+        Assert.NotEqual("Farming point", CommandHandler.Execute("/farm"));
+    }
+
+    [Fact]
     public void AQuestZoneTellsTheServerWhenEntered()
     {
         Join("Applejack");
