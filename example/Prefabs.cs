@@ -9,6 +9,7 @@ public static class Prefabs
         Host.RegisterPrefab("GUI/ServerEntry", ServerEntry);
         Host.RegisterPrefab("GUI/MinimapContainer", Minimap);
         Host.RegisterPrefab("GUI/HotbarTile", HotbarTile);
+        Host.RegisterPrefab("GUI/Inventory/DfInventorySlot", InventorySlot);
         Host.RegisterPrefab("Cinema Camera", CinemaCamera);
         foreach (var sky in new[] { "Sprites/Moon", "Sprites/star cloud" })
             Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
@@ -57,6 +58,19 @@ public static class Prefabs
             .Set("_fillSprite", tile.Child("Fill").AddComponent<dfSprite>())
             .Set("_iconSprite", tile.Child("Icon").AddComponent<dfSprite>());
         return tile;
+    }
+
+    /// <summary>An item slot of the inventory and trade panes: a left (use) and a right (menu) interaction.</summary>
+    static GameObject InventorySlot()
+    {
+        var slot = new GameObject("Inventory Slot");
+        slot.AddComponent<dfPanel>();
+        slot.AddComponent<RightInteractBehaviour>().Set("Left", true).Set("Right", false);
+        slot.AddComponent<RightInteractBehaviour>();
+        slot.Child("FgSprite").AddComponent<dfSprite>();
+        slot.Child("lblAmount").AddComponent<dfLabel>();
+        slot.AddComponent<InventorySlotButtonBehaviour>();
+        return slot;
     }
 
     static GameObject ServerEntry()

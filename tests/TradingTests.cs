@@ -38,6 +38,22 @@ public class TradingTests : Listening
     }
 
     [Fact]
+    public void TheTradeWindowListsMyItemsToOfferAndCancels()
+    {
+        Join("Pinkie");
+        server.Command("view Pinkie " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Trade("3", "u:9 u:" + Net.PlayerId + " o:false o:false o:false o:false o:false i:0 i:0");
+        var window = GameObject.Find("Trade Window").GetComponent<dfPanel>();
+        Wait(() => window.IsVisible);
+        var apple = Object.FindObjectsOfType<InventorySlotButtonBehaviour>().Single(s => s.InvItem != null && s.InvItem.Item.Name == "Apple");
+        Assert.Equal("Offer", apple.LeftInteract.GetMenuOptions()[0].Title);
+        Host.Click("Cancel");
+        Wait(() => Heard("static RPC 40 from Pinkie"));
+        Trade("4", "");
+        Wait(() => !window.IsVisible);
+    }
+
+    [Fact]
     public void AFailureReplacesItsRequestNotice()
     {
         Join("Pinkie");
