@@ -171,14 +171,16 @@ public class DayNightController : MonoBehaviour {
                 m_moonLight = moonObj.GetComponent<Light>();
             }
 
-            if(m_sunLight != null) {
+            // A second call for the same scene (GameManager's single-player set-up after the level's
+            // own) keeps the brightness read the first time, before the sky cycle dimmed the light.
+            if(m_sunLight != null && !m_bHasSun) {
                 m_bHasSun = true;
                 m_fSunBrightness = m_sunLight.intensity;
                 m_sunColor = m_sunLight.color;
                 m_v3SunEulerRot = new Vector3(0, 270, 1);
             }
 
-            if(m_moonLight != null) {
+            if(m_moonLight != null && !m_bHasMoon) {
                 m_bHasMoon = true;
                 m_fMoonBrightness = m_moonLight.intensity;
                 m_v3MoonEulerRot = new Vector3(0, 270, 1);
