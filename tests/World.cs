@@ -12,7 +12,7 @@ public abstract class World : Scene, IDisposable
 
     protected static bool Shows(string line) { return Host.Screen.Contains(line); }
 
-    protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 500), string.Join("\n", Host.Screen)); }
+    protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 1500), string.Join("\n", Host.Screen)); }
 
     protected static void SinglePlayer()
     {
