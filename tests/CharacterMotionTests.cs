@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>How a pony moves and looks: emotes that hold it still, jiggling bones, a pegasus's flight.</summary>
 public class CharacterMotionTests : World
 {
-    static void Say(string line)
-    {
-        Host.Type(line, "Chat Input");
-        Host.RunFrames(1);
-        Host.Key(KeyCode.Return);
-        Host.RunFrames(3);
-    }
-
     [Fact]
     public void AnEmoteHoldsThePonyStillUntilItStands()
     {

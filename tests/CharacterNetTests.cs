@@ -12,14 +12,6 @@ public class CharacterNetTests : Listening
 
     string View { get { return "Dusk " + MyView + " "; } }
 
-    static void Say(string line)
-    {
-        Host.Type(line, "Chat Input");
-        Host.RunFrames(1);
-        Host.Key(KeyCode.Return);
-        Host.RunFrames(3);
-    }
-
     [Fact]
     public void AnAnimationFromTheServerPlaysOnThePony()
     {

@@ -10,14 +10,6 @@ public class ChatCommandsTests : World
         SinglePlayer();
     }
 
-    static void Say(string line)
-    {
-        Host.Type(line, "Chat Input");
-        Host.RunFrames(1);
-        Host.Key(KeyCode.Return);
-        Host.RunFrames(3);
-    }
-
     static bool ChatShows(string text) { return Host.Screen.Any(l => l.StartsWith("df label: [") && l.EndsWith("]" + text)); }
 
     [Fact]

@@ -43,14 +43,6 @@ public class TownTests : World
 {
     public TownTests() { SinglePlayer(); }
 
-    static void Say(string text)
-    {
-        Host.Type(text, "Chat Input");
-        Host.RunFrames(2);
-        Host.Key(KeyCode.Return);
-        Host.RunFrames(2);
-    }
-
     [Fact]
     public void StreetLampFadesOnAtNightAndOffByDay()
     {
@@ -64,7 +56,6 @@ public class TownTests : World
         Frames(5);
         Assert.Equal(2, lamp.intensity, 3);
         Say("/time 12");
-        Frames(0.05f);
         Assert.InRange(lamp.intensity, 0.01f, 1.99f);
         Frames(0.2f);
         Assert.Equal(0, lamp.intensity, 3);

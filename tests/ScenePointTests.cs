@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>Places in the level that tell the server when the pony comes in.</summary>
 public class ScenePointTests : Listening
 {
-    static void Say(string text)
-    {
-        Host.Type(text, "Chat Input");
-        Host.RunFrames(2);
-        Host.Key(KeyCode.Return);
-        Host.RunFrames(2);
-    }
-
     [Fact]
     public void AShopPointTellsTheServerOnEnterShopAndLeave()
     {

@@ -23,14 +23,6 @@ public class ServerDrivenHudTests : World, System.IDisposable
 
     void WaitForServer(string part) { Wait(() => { lock (received) return received.Any(l => l.Contains(part)); }); }
 
-    static void Say(string text)
-    {
-        Host.Type(text, "Chat Input");
-        Host.RunFrames(2);
-        Host.Key(KeyCode.Return);
-        Host.RunFrames(3);
-    }
-
     static string LastChat { get { return ChatBox.Instance.ChatStrings.Last().text; } }
 
     string View { get { return "view Dusk " + Player.local.ncc.netview.viewID.guid + " "; } }

@@ -14,6 +14,15 @@ public abstract class World : Scene, IDisposable
 
     protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 1500), string.Join("\n", Host.Screen)); }
 
+    /// <summary>Types a line into the chat window and sends it with Return.</summary>
+    protected static void Say(string line)
+    {
+        Host.Type(line, "Chat Input");
+        Host.RunFrames(2);
+        Host.Key(KeyCode.Return);
+        Host.RunFrames(3);
+    }
+
     protected static void SinglePlayer()
     {
         Host.IsDebugBuild = true;
