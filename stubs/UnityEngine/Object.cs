@@ -163,14 +163,9 @@ namespace UnityEngine
             for (var t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.DeclaringType.Assembly == typeof(Object).Assembly && (from is Behaviour || from is Collider || from is Renderer))
-                    {
-                        // engine components keep their own state: copy it as it is
-                        if (!f.IsStatic && !f.IsInitOnly) f.SetValue(to, CopyValue(f.GetValue(from), map, false));
-                        continue;
-                    }
                     if (f.DeclaringType.Assembly == typeof(Object).Assembly)
                     {
+                        // engine objects keep their own state: copy it as it is
                         if (!f.IsStatic && !f.IsInitOnly) f.SetValue(to, CopyValue(f.GetValue(from), map, false));
                         continue;
                     }

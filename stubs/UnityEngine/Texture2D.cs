@@ -1,5 +1,5 @@
 // Stand-in of UnityEngine.Texture2D (engine stand-in, see README): keeps its size and pixels; LoadImage
-// reads the size from PNG or JPEG headers and keeps the bytes; EncodeToPNG writes a valid PNG.
+// reads the size from PNG or JPEG headers; EncodeToPNG writes a valid PNG.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color[] pixels;
-        byte[] encoded;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
@@ -61,13 +60,12 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-        /// <summary>Takes the size from a PNG or JPEG header and keeps the bytes; false for anything else.</summary>
+        /// <summary>Takes the size from a PNG or JPEG header; false for anything else.</summary>
         public bool LoadImage(byte[] data)
         {
             int w, h;
             if (!ImageSize(data, out w, out h)) return false;
             Resize(w, h);
-            encoded = data.ToArray();
             return true;
         }
 
