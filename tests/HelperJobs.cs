@@ -91,7 +91,7 @@ public class HelperJobs : Scene
         Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, mesh.triangles);
         Assert.Equal(new Vector3(2f, 1f, 0f), mesh.vertices[4]);
         Assert.False(root.transform.GetChild(0).renderer.enabled);
-        Assert.Same(material, root.renderer.material);
+        Assert.Same(material, root.renderer.sharedMaterial);
     }
 
     [Fact]

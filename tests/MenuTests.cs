@@ -38,6 +38,17 @@ public class MenuTests : World
     }
 
     [Fact]
+    public void TheInvertFlightPitchCheckboxFlips()
+    {
+        Host.Click("Settings"); Host.RunFrames(2);
+        Host.Click("Controls"); Host.RunFrames(2);
+        Host.Click("Movement"); Host.RunFrames(2);
+        Host.Click("Off"); Host.RunFrames(3);
+        Assert.Equal((KeyCode)1, CInput.inputs["invertPitch"].button);
+        Assert.Contains("button: [On]", Host.Screen);
+    }
+
+    [Fact]
     public void UnconfirmedVideoSettingsRevertAfterTenSeconds()
     {
         bool fullscreen = Screen.fullScreen;

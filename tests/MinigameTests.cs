@@ -1,7 +1,8 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The fruit belt and the checkers piece, each in a scene of its own parts.</summary>
+/// <summary>The fruit belt, the checkers piece and the sliding tiles, each in a scene of its own parts.</summary>
 public class MinigameTests : Scene
 {
     static GameObject Ball(string name, Vector3 at)
@@ -45,6 +46,62 @@ public class MinigameTests : Scene
         Host.Key(KeyCode.Escape);
         Host.RunFrames(2);
         Assert.Contains("Game Paused - Press Escape To Resume", Host.ScreenText);
+    }
+
+    [Fact]
+    public void SpawnedFruitsKeepTheirOwnColours()
+    {
+        GUIController belt = null;
+        Load(() =>
+        {
+            var controller = new GameObject("Belt");
+            controller.AddComponent<MeshFilter>();
+            controller.AddComponent<AnimateBelt>();
+            controller.AddComponent<ApplyBeltForce>();
+            belt = controller.AddComponent<GUIController>();
+            belt.useRed = true;
+            belt.defaultMaterial = belt.selectedMaterial = new Material(Shader.Find("Diffuse"));
+            var spawner = controller.AddComponent<spawnFruit>();
+            // The fruit that is copied stands under the selection ray, so it has the selection's material.
+            var fruit = Ball("Apple", new Vector3(-0.45f, 0.8f, 0.5f));
+            fruit.AddComponent<fruitMove>();
+            spawner.fruit = fruit.transform;
+        });
+        Host.RunFrames(2);
+        belt.useRed = false;
+        belt.useBlue = true;
+        Frames(1.1f);
+        var colours = Object.FindObjectsOfType<fruitMove>().Where(f => f.name == "Apple(Clone)").Select(f => f.renderer.material.color);
+        Assert.Equal(new[] { Color.red, Color.blue }, colours);
+    }
+
+    [Fact]
+    public void AClickedTileSlidesIntoTheGap()
+    {
+        Transform tile = null;
+        Load(() =>
+        {
+            var cam = new GameObject("Main Camera").AddComponent<Camera>();
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(0, 10, 0);
+            cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+            var controller = cam.gameObject.AddComponent<Controller>();
+            controller.cubePlanes = new Transform[9];
+            // Two tiles side by side; the cell in front of the first (+z) is the gap.
+            foreach (var at in new[] { new Vector3(0, 0.6f, 0), new Vector3(2.1f, 0.6f, 0) })
+            {
+                var parent = new GameObject("Tile");
+                parent.AddComponent<BoxCollider>().size = new Vector3(2, 1, 2);
+                parent.AddComponent<Rigidbody>().isKinematic = true;
+                parent.transform.position = at;
+                if (tile == null) tile = parent.transform;
+            }
+        });
+        Host.RunFrames(1);
+        Host.MousePosition(Camera.main.WorldToScreenPoint(tile.position));
+        Host.Key(KeyCode.Mouse0);
+        Frames(0.5f);
+        Assert.Equal(new Vector3(0, 0.6f, 2.1f), tile.position);
     }
 
     [Fact]

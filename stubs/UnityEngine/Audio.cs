@@ -1,5 +1,5 @@
 // Stand-in of UnityEngine's audio (engine stand-in, see README): no sound; sources keep their clip,
-// volume and playing state, a clip plays for its length.
+// volume and playing state, a clip plays for its length, and a one-shot prints a line.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -33,8 +33,9 @@ namespace UnityEngine
         public void PlayDelayed(float delay) { playStart = Time.time + delay; }
         public void Stop() { playStart = -1f; }
         public void Pause() { playStart = -1f; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        /// <summary>Nothing to hear: each one-shot is a line in the output, as the log is.</summary>
+        public void PlayOneShot(AudioClip clip) { Host.WriteLog("sound: ", (clip != null ? clip.name : "Null") + " (" + gameObject.name + ")"); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
     }
 
     public class AudioListener : Behaviour

@@ -27,17 +27,19 @@ namespace UnityEngine
         public static string tooltip { get; set; } = string.Empty;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
-        /// <summary>One frame's OnGUI: a KeyDown pass per key pressed, then the recorded pass.</summary>
+        /// <summary>One frame's OnGUI: a KeyDown pass per key pressed, then the recorded pass, each after a Layout pass as in the engine.</summary>
         internal static void RunFrame(List<MonoBehaviour> scripts)
         {
             var lines = new List<string>();
             foreach (var key in Input.KeysThisFrame.ToList())
             {
                 if (key == KeyCode.Tab) pendingTab = true;
+                foreach (var b in scripts) Pass(b, new Event { type = EventType.Layout }, null);
                 // One event for all scripts: one that uses it takes it from the others.
                 var e = new Event { type = EventType.KeyDown, keyCode = key, character = KeyChar(key) };
                 foreach (var b in scripts) Pass(b, e, null);
             }
+            foreach (var b in scripts) Pass(b, new Event { type = EventType.Layout }, null);
             foreach (var b in scripts) Pass(b, new Event { type = EventType.Repaint, mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) }, lines);
             pendingTab = false;
             foreach (var writer in Host.ScreenWriters.ToList()) writer(lines);
@@ -160,7 +162,9 @@ namespace UnityEngine
             for (int i = 0; i < Input.Text.Count; i++)
             {
                 var t = Input.Text[i];
-                bool mine = t.Key == null ? focusedControl == name : string.Equals(t.Key, name, StringComparison.OrdinalIgnoreCase);
+                // A field is named by its label or any line of it.
+                bool mine = t.Key == null ? focusedControl == name : string.Equals(t.Key, name, StringComparison.OrdinalIgnoreCase)
+                    || name.Split('\n').Any(l => string.Equals(t.Key, l.Trim().TrimEnd(':').Trim(), StringComparison.OrdinalIgnoreCase));
                 if (!mine) continue;
                 Input.Text.RemoveAt(i);
                 focusedControl = name;

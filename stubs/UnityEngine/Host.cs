@@ -152,6 +152,9 @@ namespace UnityEngine
 
         public static void MousePosition(Vector3 position) { Input.mousePosition = position; }
 
+        /// <summary>The scene's objects of this name, active or not.</summary>
+        public static IEnumerable<GameObject> FindAll(string name) { return PlayerLoop.SceneObjects().Where(g => g.name == name); }
+
         public static void Axis(string name, float value) { Input.SetAxis(name, value); }
 
         /// <summary>What the screen showed in the last frame, a line per control.</summary>

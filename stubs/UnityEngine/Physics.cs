@@ -95,7 +95,7 @@ namespace UnityEngine
                 .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
         }
 
-        /// <summary>Where a ray meets a box, from the slab test; false when it misses.</summary>
+        /// <summary>Where a ray meets a box from outside, from the slab test; false when it misses or starts inside.</summary>
         internal static bool RayBox(Vector3 origin, Vector3 dir, Bounds b, out float distance, out Vector3 normal)
         {
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
@@ -117,9 +117,10 @@ namespace UnityEngine
                 tmax = Mathf.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }
-            if (tmax < 0) return false;
-            distance = Mathf.Max(tmin, 0f);
-            normal = tmin < 0 ? -dir.normalized : n;
+            // As in the engine, a ray that starts inside a collider doesn't hit it.
+            if (tmin < 0) return false;
+            distance = tmin;
+            normal = n;
             return true;
         }
 

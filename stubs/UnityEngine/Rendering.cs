@@ -32,6 +32,8 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        /// <summary>The renderer that made this copy for itself (Renderer.material), if one did.</summary>
+        internal Renderer owner;
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; name = source.name; properties = new Dictionary<string, object>(source.properties); }
@@ -59,7 +61,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] shared = { new Material((Shader)null) };
-        bool ownMaterials;
 
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
@@ -74,18 +75,19 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; ownMaterials = false; } }
-        public Material[] sharedMaterials { get { return shared.ToArray(); } set { shared = value.ToArray(); ownMaterials = false; } }
+        public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; } }
+        public Material[] sharedMaterials { get { return shared.ToArray(); } set { shared = value.ToArray(); } }
 
-        /// <summary>The renderer's own copies of its materials, made at first use, as the engine does.</summary>
+        /// <summary>The renderer's own copies of its materials, each made at first use of a material that isn't yet
+        /// its own (a shared one, one set on it, or one its original made before it was instantiated), as the engine does.</summary>
         public Material[] materials
         {
             get
             {
-                if (!ownMaterials) { shared = shared.Select(m => m == null ? null : new Material(m)).ToArray(); ownMaterials = true; }
+                shared = shared.Select(m => m == null || m.owner == this ? m : new Material(m) { owner = this }).ToArray();
                 return shared.ToArray();
             }
-            set { shared = value.ToArray(); ownMaterials = true; }
+            set { shared = value.ToArray(); }
         }
 
         public Material material
