@@ -329,6 +329,10 @@ public class TwilightSparkle
 
     public static void RemoveOldWebAuth()
     {
+        // With no web login (single-player) there is no session to remove.
+        if (lastLoginData == null)
+            return;
+
         MonoBehaviours.StartCoroutine( new BehaviourCoroutine(RemoveOldAuth), new object[] { });
     }
 
