@@ -11,8 +11,8 @@ public static class Prefabs
         Host.RegisterPrefab("GUI/HotbarTile", HotbarTile);
         Host.RegisterPrefab("GUI/Inventory/DfInventorySlot", InventorySlot);
         Host.RegisterPrefab("Cinema Camera", CinemaCamera);
-        foreach (var sky in new[] { "Sprites/Moon", "Sprites/star cloud" })
-            Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
+        Host.RegisterPrefab("Sprites/Moon", () => { var orb = new GameObject("Moon"); Mesh<MeshRenderer>(orb, 1); return orb; });
+        Host.RegisterPrefab("Sprites/star cloud", StarCloud);
         Host.RegisterPrefab("Skills/heal", () => new GameObject("Heal").AddComponent<PerformSkillAtTarget>().gameObject);
         Host.RegisterPrefab("Skills/spark", () => new GameObject("Spark").AddComponent<AnimateToSkillTarget>().Set("_curve", AnimationCurve.Linear(0, 0, 1, 1)).gameObject);
         Host.RegisterPrefab("Apparel/Scarf", () => new GameObject("Scarf"));
@@ -43,6 +43,17 @@ public static class Prefabs
         minimap.Compass = container.Child("Compass").transform;
         minimap.TimeCircle = container.Child("Time Circle").transform;
         return container;
+    }
+
+    /// <summary>The star cloud: its tint material fades in with the night.</summary>
+    static GameObject StarCloud()
+    {
+        var cloud = new GameObject("star cloud");
+        var tint = new Material(Shader.Find("Particles/Additive")) { name = "star cloud" };
+        tint.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.5f));
+        cloud.AddComponent<MeshRenderer>().sharedMaterial = tint;
+        cloud.AddComponent<StarCloudDayNight>().Set("_visibility", new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.25f, 0), new Keyframe(0.75f, 0), new Keyframe(1, 1)));
+        return cloud;
     }
 
     static GameObject CinemaCamera()
