@@ -20,6 +20,15 @@ public class WayInTests : World
     }
 
     [Fact]
+    public void TheServerListShowsOnlyAfterALogin()
+    {
+        Host.RunFrames(2);
+        Assert.DoesNotContain("df button: [Local stand-in]", Host.Screen);
+        LogIn("demo");
+        Wait(() => Shows("df button: [Local stand-in]"));
+    }
+
+    [Fact]
     public void ChoosingAServerDownloadsItsDataAndConnects()
     {
         EnterServer();
