@@ -41,19 +41,20 @@ public abstract class World : Scene, IDisposable
         Host.Start();
     }
 
-    protected static void LogIn(string password)
+    protected static void LogIn(string password, string user = "demo")
     {
         Host.Click("Login");
         Host.RunFrames(2);
-        Host.Type("demo", "Username");
+        Host.Type(user, "Username");
         Host.Type(password, "Password");
         Host.RunFrames(2);
         Host.Click("Log in");
     }
 
-    protected static void EnterServer()
+    /// <summary>Logs in to an account of the stand-in (each one's password is its name) and chooses its server.</summary>
+    protected static void EnterServer(string user = "demo")
     {
-        LogIn("demo");
+        LogIn(user, user);
         Wait(() => Shows("button: [Local stand-in]"));
         Host.Click("Local stand-in");
         Wait(() => Application.loadedLevelName == "Characters" && Shows("button: [New Pony]"));
