@@ -10,8 +10,6 @@ public class ChatCommandsTests : World
         SinglePlayer();
     }
 
-    static bool ChatShows(string text) { return Host.Screen.Any(l => l.StartsWith("df label: [") && l.EndsWith("]" + text)); }
-
     [Fact]
     public void ATypedLineShowsInTheChatWindow()
     {

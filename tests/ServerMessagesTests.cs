@@ -23,12 +23,14 @@ public class ServerMessagesTests : World
     bool ServerLogged(string text) { lock (serverLog) return serverLog.Any(l => l.Contains(text)); }
 
     [Fact]
-    public void AnnouncementAndRenameShowInChat()
+    public void AnnouncementRenameAndPartyNoteShowInTheChatWindow()
     {
         Rpc("3 s:\"Restart soon\" f:30");
         Rpc("4 s:Old s:New");
-        Wait(() => Chatted("[Rename]: Old to New"));
-        Assert.True(Chatted("[Announcement]: Restart soon"));
+        Rpc("20 b:30 i:7 o:true");
+        Wait(() => ChatShows("Join Party: 7 - Owner: True"));
+        Assert.True(ChatShows("[Announcement]: Restart soon"), Host.ScreenText);
+        Assert.True(ChatShows("[Rename]: Old to New"), Host.ScreenText);
         Assert.Equal("Restart soon", NotificationQueue.Last.Message);
     }
 

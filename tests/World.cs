@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +12,9 @@ public abstract class World : Scene, IDisposable
     protected Server.StandIn server;
 
     protected static bool Shows(string line) { return Host.Screen.Contains(line); }
+
+    /// <summary>The chat window shows a line ending in text after its time.</summary>
+    protected static bool ChatShows(string text) { return Host.Screen.Any(l => l.StartsWith("df label: [") && l.EndsWith("]" + text)); }
 
     protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 1500), string.Join("\n", Host.Screen)); }
 
