@@ -342,12 +342,23 @@ namespace Server
         void Chat(Client c, NetIncomingMessage message)
         {
             ChatType type = (ChatType)message.ReadByte();
-            string receiver = type == ChatType.Whisper ? message.ReadString() : null;
+            string text = message.ReadString(), receiver = null;
+            if (type == ChatType.Whisper)
+            {
+                // The whisper tab sends the text alone; /whisper sends the receiver before it.
+                if (message.RemainingBits == 0)
+                {
+                    SendChat(c, ChatType.System, string.Empty, "Whisper to whom? Syntax: /whisper PlayerName Message");
+                    return;
+                }
+                receiver = text;
+                text = message.ReadString();
+            }
             ChatMessage chat = new ChatMessage
             {
                 chatType = type,
                 name = c.Character != null ? c.Character.Pony.name : c.UserName,
-                text = message.ReadString(),
+                text = text,
                 CharacterId = c.Character != null ? c.Character.Id : -1,
                 accessLevel = c.Account.Access,
             };
