@@ -137,7 +137,7 @@ public class ChatBox
 
     /// <summary>
     /// #b and #i toggle bold and italics, #c followed by six hex digits starts a colour and #c
-    /// alone closes it; any tags still open are closed at the end.
+    /// alone closes it; any other '#' is kept; any tags still open are closed at the end.
     /// </summary>
     private string ApplyHtmlShortcuts(string message)
     {
@@ -231,6 +231,8 @@ public class ChatBox
                         italics = false;
                     }
                 }
+                else
+                    htmlMessage += c;
             }
             else
                 htmlMessage += c;

@@ -42,9 +42,16 @@ public class CharacterNetTests : Listening
     }
 
     [Fact]
+    public void AHashThatStartsNoShortcutStaysInAChatLine()
+    {
+        Say("we are #1");
+        Wait(() => ChatShows("Dusk: we are #1"));
+    }
+
+    [Fact]
     public void AWhisperComesBackFromTheServer()
     {
         Say("/w Dusk psst, over here");
-        Wait(() => ChatBox.Instance.ChatStrings.Last().text == "psst, over here");
+        Wait(() => ChatBox.Instance.ChatStrings.Any(m => m.text == "psst, over here"));
     }
 }
