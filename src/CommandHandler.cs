@@ -443,10 +443,10 @@ public class CommandHandler : MonoBehaviour
 			// Drops stale entries from Player.ByName before listing.
 			CleanByName();
 
-			// Players below access level 3 get the room list built locally. Staff ask the server
-			// instead, and the answer comes back asynchronously, so the command itself returns
-			// nothing.
-			if(TwilightSparkle.logdata.gameAccess.Value < 3)
+			// Single-player and players below access level 3 get the room list built locally. Staff
+			// ask the server instead, and the answer comes back asynchronously, so the command
+			// itself returns nothing.
+			if(TwilightSparkle.IsSinglePlayer || TwilightSparkle.logdata.gameAccess.Value < 3)
 			{
 				var stringNames = Array.ConvertAll(Player.Players.ToArray(), delegate(Player player) { return player.name;} );
 				return "Players in room: " + String.Join(", ", stringNames);
