@@ -128,7 +128,7 @@ public static class Prefabs
         pony.AddComponent<InventoryBehaviour>();
         pony.AddComponent<SkillBehaviour>();
         var animation = pony.AddComponent<Animation>();
-        foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit" })
+        foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit", "frankie_sit2_stand", "frankie_layStand" })
             animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Loop }, clip);
         pony.AddComponent<AlignmentTracker>();
         pony.AddComponent<LegAnimator>();

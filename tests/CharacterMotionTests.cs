@@ -23,6 +23,23 @@ public class CharacterMotionTests : World
     }
 
     [Fact]
+    public void StandEndsASitAndThePonyWalks()
+    {
+        SinglePlayer();
+        Say("/sit");
+        Assert.True(Player.local.movement.stunned);
+        Say("/stand");
+        // A Return on the empty input leaves it for the game's keys.
+        Host.Key(KeyCode.Return);
+        Frames(1.5f);
+        var at = Player.local.trans.position;
+        Host.KeyDown(KeyCode.W);
+        Frames(0.5f);
+        Host.KeyUp(KeyCode.W);
+        Assert.NotEqual(at, Player.local.trans.position);
+    }
+
+    [Fact]
     public void AJiggleBoneSagsAndStretchesOnlyNearTheCamera()
     {
         JiggleBone near = null, far = null;
