@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The fruit belt, the checkers piece and the sliding tiles, each in a scene of its own parts.</summary>
+/// <summary>The minigames: the fruit belt, checkers, the maze and the sliding tiles.</summary>
 public class MinigameTests : Scene
 {
     static GameObject Ball(string name, Vector3 at)
@@ -15,33 +15,40 @@ public class MinigameTests : Scene
         return ball;
     }
 
-    [Fact]
-    public void TheArrowKeyKnocksTheSelectedFruitAndADropEndsTheCombo()
+    /// <summary>Starts in the minigame's scene, as its --level line does.</summary>
+    static void Play(string level)
     {
-        GUIController belt = null;
-        fruitMove fruit = null;
-        Load(() =>
-        {
-            var controller = new GameObject("Belt");
-            controller.AddComponent<MeshFilter>();
-            controller.AddComponent<AnimateBelt>();
-            controller.AddComponent<ApplyBeltForce>();
-            controller.AddComponent<spawnFruit>().timerMax = 1000;
-            belt = controller.AddComponent<GUIController>();
-            belt.defaultMaterial = belt.selectedMaterial = new Material(Shader.Find("Diffuse"));
-            fruit = Ball("Apple", new Vector3(-0.45f, 0.8f, 0.5f)).AddComponent<fruitMove>();
-            // The drop area of the first bucket: whatever lands there ends the combo.
-            var floor = new GameObject("Drop").AddComponent<BoxCollider>();
-            floor.isTrigger = true;
-            floor.transform.position = new Vector3(-1.8f, 0.8f, -0.9f);
-            floor.gameObject.AddComponent<dropFruit>().GUICon = controller.transform;
-        });
+        Scenes.Register();
+        Host.Start(level);
+        Host.RunFrames(1);
+    }
+
+    static void ClickAt(Vector3 point)
+    {
+        Host.MousePosition(Camera.main.WorldToScreenPoint(point));
+        Host.Key(KeyCode.Mouse0);
         Host.RunFrames(2);
-        Assert.Same(fruit.transform, belt.selected);
-        belt.combo = 3;
+    }
+
+    [Fact]
+    public void AFruitKnockedIntoItsBucketScoresAndIntoAnotherEndsTheCombo()
+    {
+        Play("FruitBelt");
+        var belt = Object.FindObjectOfType<GUIController>();
+        Assert.True(Host.RunUntil(() => belt.selected, 600));
+        var fruit = belt.selected;
+        // The red fruit into the red bucket on the left.
         Host.Key(KeyCode.LeftArrow);
-        Host.RunFrames(20);
-        Assert.True(Vector3.Distance(new Vector3(-1.8f, 0.8f, -0.9f), fruit.transform.position) < 0.01f);
+        Frames(0.5f);
+        Assert.False(fruit);
+        Assert.Equal(1, belt.score);
+        Assert.Equal(1, belt.combo);
+        Assert.True(Host.RunUntil(() => belt.selected, 100));
+        fruit = belt.selected;
+        Host.Key(KeyCode.RightArrow);
+        Frames(0.5f);
+        Assert.False(fruit);
+        Assert.Equal(1, belt.score);
         Assert.Equal(0, belt.combo);
         Host.Key(KeyCode.Escape);
         Host.RunFrames(2);
@@ -78,30 +85,46 @@ public class MinigameTests : Scene
     [Fact]
     public void AClickedTileSlidesIntoTheGap()
     {
-        Transform tile = null;
-        Load(() =>
-        {
-            var cam = new GameObject("Main Camera").AddComponent<Camera>();
-            cam.tag = "MainCamera";
-            cam.transform.position = new Vector3(0, 10, 0);
-            cam.transform.rotation = Quaternion.Euler(90, 0, 0);
-            var controller = cam.gameObject.AddComponent<Controller>();
-            controller.cubePlanes = new Transform[9];
-            // Two tiles side by side; the cell in front of the first (+z) is the gap.
-            foreach (var at in new[] { new Vector3(0, 0.6f, 0), new Vector3(2.1f, 0.6f, 0) })
-            {
-                var parent = new GameObject("Tile");
-                parent.AddComponent<BoxCollider>().size = new Vector3(2, 1, 2);
-                parent.AddComponent<Rigidbody>().isKinematic = true;
-                parent.transform.position = at;
-                if (tile == null) tile = parent.transform;
-            }
-        });
-        Host.RunFrames(1);
-        Host.MousePosition(Camera.main.WorldToScreenPoint(tile.position));
-        Host.Key(KeyCode.Mouse0);
+        Play("SlidingPuzzle");
+        var tile = GameObject.Find("Tile 1").transform;
+        ClickAt(tile.position);
         Frames(0.5f);
-        Assert.Equal(new Vector3(0, 0.6f, 2.1f), tile.position);
+        Assert.Equal(new Vector3(-2.1f, 0.6f, 2.1f), tile.position);
+    }
+
+    static Vector3 Square(int column, int row) { return new Vector3(column * 1.25f - 4.375f, 0, row * 1.25f - 4.375f); }
+
+    [Fact]
+    public void RedJumpsABlackPiece()
+    {
+        Play("Checkers");
+        Assert.Contains("label: Red's Turn", Host.Screen);
+        ClickAt(Square(2, 2));
+        ClickAt(Square(3, 3));
+        Frames(0.5f);
+        Assert.Contains("label: Black's Turn", Host.Screen);
+        ClickAt(Square(5, 5));
+        ClickAt(Square(4, 4));
+        Frames(0.5f);
+        ClickAt(Square(3, 3));
+        ClickAt(Square(5, 5));
+        Frames(0.5f);
+        Assert.Equal(11, GameObject.FindGameObjectsWithTag("black").Length);
+        Assert.Contains("label: Black's Turn", Host.Screen);
+    }
+
+    [Fact]
+    public void TheMuncherScoresTenForADotAndAHundredForThePowerDot()
+    {
+        Play("PonyMuncher");
+        Frames(0.2f);
+        Assert.Equal(0, PM_GameControl.points);
+        Host.KeyDown(KeyCode.RightArrow);
+        Assert.True(Host.RunUntil(() => PM_GameControl.points > 0, 50));
+        Assert.Equal(10, PM_GameControl.points);
+        Assert.True(Host.RunUntil(() => PM_GameControl.points > 10, 50));
+        Assert.Equal(110, PM_GameControl.points);
+        Assert.Contains("label: Score: 110", Host.Screen);
     }
 
     [Fact]
