@@ -15,7 +15,11 @@ public static class Prefabs
             Host.RegisterPrefab(sky, () => { var orb = new GameObject(sky.Substring(8)); Mesh<MeshRenderer>(orb, 1); return orb; });
         Host.RegisterPrefab("Skills/heal", () => new GameObject("Heal").AddComponent<PerformSkillAtTarget>().gameObject);
         Host.RegisterPrefab("Skills/spark", () => new GameObject("Spark").AddComponent<AnimateToSkillTarget>().Set("_curve", AnimationCurve.Linear(0, 0, 1, 1)).gameObject);
-        Host.RegisterPrefab("Apparel/Scarf", () => new GameObject("Scarf"));
+        foreach (var worn in new[] { "Apparel/Scarf", "Apparel/Sunglasses", "Hats/TopHat" })
+            Host.RegisterPrefab(worn, () => new GameObject());
+        Host.RegisterPrefab("NPCs/Shopkeeper", () => { var npc = Spawned("Shopkeeper", false); npc.AddComponent<ShopBehaviour>().NetView = npc.GetComponent<PNetU.NetworkView>(); return npc; });
+        Host.RegisterPrefab("Items/Apple", () => Spawned("Apple", true).AddComponent<PickupableItem>().gameObject);
+        Host.RegisterPrefab("Drops/Bag", () => Spawned("Bag", false).AddComponent("ItemDrop").gameObject);
         foreach (var mane in CharacterPropertiesLookupTables.Manes)
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
@@ -43,6 +47,16 @@ public static class Prefabs
         minimap.Compass = container.Child("Compass").transform;
         minimap.TimeCircle = container.Child("Time Circle").transform;
         return container;
+    }
+
+    /// <summary>An object the server makes in the world: its view, a collider (a trigger to touch) and its right-click menu.</summary>
+    static GameObject Spawned(string name, bool trigger)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<PNetU.NetworkView>();
+        go.AddComponent<BoxCollider>().isTrigger = trigger;
+        go.AddComponent<RightInteractBehaviour>();
+        return go;
     }
 
     static GameObject CinemaCamera()

@@ -1,5 +1,5 @@
 // Part of the server stand-in: the console's lines, which send any static or view RPC with typed
-// arguments to players, so that server-driven jobs can be run by hand.
+// arguments to players or make server objects for them, so that server-driven jobs can be run by hand.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,6 +16,7 @@ namespace Server
             "rpc <player> <rpc id> [args]               send a static RPC\n" +
             "view <player> <view id> <rpc id> [args]    send an RPC of a network view\n" +
             "remove <player> <view id> <reason>         remove a network view (reason 1: death)\n" +
+            "spawn <player> <prefab> <view id> <x,y,z>  instantiate a prefab as a network view of the server\n" +
             "  <player>: player id, user or character name, or * for all\n" +
             "  args: b:byte u:uint16 h:int16 i:int32 f:float d:double o:bool s:string v:x,y,z (Vector3);\n" +
             "        quote a string with spaces: s:\"hello there\"\n" +
@@ -53,6 +54,15 @@ namespace Server
                     List<Client> gone = Players(words[1]);
                     foreach (Client c in gone) c.Connection.Send(Protocol.RemoveView(ushort.Parse(words[2]), byte.Parse(words[3])));
                     server.Log("sent to " + gone.Count + " player(s)");
+                    break;
+                case "spawn":
+                    if (words.Count < 5) throw new FormatException("too few words; see help");
+                    List<Client> near = Players(words[1]);
+                    string[] at = words[4].Split(',');
+                    Protocol.InstantiateHeader header = new Protocol.InstantiateHeader { PrefabPath = words[2], ViewId = ushort.Parse(words[3]) };
+                    for (int i = 0; i < 3; i++) header.Position[i] = float.Parse(at[i], CultureInfo.InvariantCulture);
+                    foreach (Client c in near) c.Connection.Send(Protocol.Instantiate(header));
+                    server.Log("sent to " + near.Count + " player(s)");
                     break;
                 default:
                     server.Log("unknown command '" + words[0] + "'; see help");
