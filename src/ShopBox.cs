@@ -325,7 +325,7 @@ public class ShopBox : HUDWindow
                     Rect itemRect = new Rect(itemLeft, top, ShopGfx.pxItmWidth, ShopGfx.pxItmHeight);
                     GUI.DrawTextureWithTexCoords(itemRect, InventoryBehaviour.ItemAtlas, item.GetTexCoords(InventoryBehaviour.ItemAtlas));
 
-                    if (GUI.Button(itemRect, "", GUIStyle.none))
+                    if (GUI.Button(itemRect, new GUIContent("", item.Name), GUIStyle.none))
                     {
                         OnItemClick(UnityEngine.Event.current.button, itemIndex, TransactionMode.Buy);
                     }
@@ -389,11 +389,11 @@ public class ShopBox : HUDWindow
                 float avatarOffset = ShopGfx.pxDialogFgPieceW -10;
                 float avatarYOffset = 30; 
                 UnityEngine.Texture2D _bg;
-                // A 2D portrait turns off the avatar camera. Otherwise, the camera renders the 3D
-                // avatar into a screen rectangle.
+                // A 2D portrait turns off the avatar camera, if one was made. Otherwise, the camera
+                // renders the 3D avatar into a screen rectangle.
                 if (DialogBox.Use2DAvatar(_shopBehaviour.actor.name, out _bg))
                 {
-                    actor.Camera.enabled = false;
+                    if (actor.Camera) actor.Camera.enabled = false;
                     GUI.DrawTexture(new Rect(ShopGfx.AbsDialogRect.xMin, ShopGfx.AbsDialogRect.yMin - _bg.height, _bg.width, _bg.height), _bg);
                 }
                 else

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -32,5 +33,24 @@ public class WorldItemsTests : Listening
         Choose("Drops/Bag", 101, "Take Apple", "view Applejack 101 1 i:2 o:true i:2 i:1 o:true i:1 i:3");
         Wait(() => Heard("view RPC 2 of view 101 from Applejack"));
         Assert.Null(Object.FindObjectOfType<ItemDrop>().Items[1]);
+    }
+
+    [Fact]
+    public void TheShopkeepersShopBuysAndSells()
+    {
+        Join("Applejack");
+        server.Command("view Applejack " + MyView + " 5 i:30 i:10 i:1 o:true i:2 i:1 i:32" + string.Concat(Enumerable.Repeat(" o:false", 32)));
+        Choose("NPCs/Shopkeeper", 102, "Shop");
+        Wait(() => Heard("view RPC 22 of view 102"));
+        server.Command("view Applejack 102 22 s:\"Sweet Apple Acres\" i:1 i:1 i:10");
+        Wait(() => Shows("button: [Apple]"));
+        Host.Click("Apple");
+        Wait(() => Shows("button: [Buy]"));
+        Host.Click("Buy");
+        Wait(() => Heard("view RPC 24 of view 102"));
+        Host.Click("Fresh from the field.");
+        Wait(() => Shows("button: [Sell]"));
+        Host.Click("Sell");
+        Wait(() => Heard("view RPC 25 of view 102"));
     }
 }
