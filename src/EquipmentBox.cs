@@ -80,7 +80,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[8] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(camLeft-64, camTop, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[8], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[8].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(8);
 				}
@@ -89,7 +89,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[10] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 2, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[10], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 2, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 2, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[10].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(10);
 				}
@@ -98,7 +98,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[7] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 3, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[7], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 3, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 3, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[7].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(7);
 				}
@@ -109,7 +109,7 @@ public class EquipmentBox : HUDWindow
 				// This icon is placed from camBottom, but its button uses padding.top * 4, so the
 				// two rectangles match only when camBottom - 64 equals that offset.
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.left, camBottom - 64, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[4], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 4, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.left, eqIconStyle.margin.top + eqIconStyle.padding.top * 4, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[4].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(4);
 				}
@@ -118,7 +118,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[12] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[12], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[12].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(12);
 				}
@@ -127,7 +127,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[31] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 2, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[31], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 2, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 2, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[31].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(31);
 				}
@@ -136,7 +136,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[30] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 3, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[30], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 3, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 3, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[30].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(30);
 				}
@@ -145,7 +145,7 @@ public class EquipmentBox : HUDWindow
 			if (InventoryBehaviour.myInventory.WornItems[5] != null)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 4, 64, 64), InventoryBehaviour.ItemAtlas, InventoryExtensions.GetTexCoords((ItemEquipment)InventoryBehaviour.myInventory.WornItems[5], InventoryBehaviour.ItemAtlas));
-				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 4, 64, 64), string.Empty))
+				if (GUI.Button(new Rect(eqIconStyle.margin.right, eqIconStyle.margin.top + eqIconStyle.padding.top * 4, 64, 64), new GUIContent(string.Empty, InventoryBehaviour.myInventory.WornItems[5].Name)))
 				{
 					InventoryBehaviour.myInventoryBehaviour.UnwearItem(5);
 				}

@@ -53,4 +53,18 @@ public class WorldItemsTests : Listening
         Host.Click("Sell");
         Wait(() => Heard("view RPC 25 of view 102"));
     }
+
+    [Fact]
+    public void AWornScarfShowsInTheEquipmentWindow()
+    {
+        Join("Applejack");
+        int slot = LoE.Data.Item.ConvertWearablePositionToSlot(LoE.Data.StaticData.Items[10].WearableSlots);
+        var worn = Enumerable.Range(1, 32).Select(s => s == slot ? " o:true i:10" : " o:false");
+        server.Command("view Applejack " + MyView + " 5 i:30 i:10 i:0 i:32" + string.Concat(worn));
+        Host.RunFrames(10);
+        Host.Click("Bag");
+        Wait(() => Shows("button: [Scarf]"));
+        Host.Click("Scarf");
+        Wait(() => Heard("view RPC 9 of view " + MyView));
+    }
 }

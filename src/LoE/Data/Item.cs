@@ -4,17 +4,18 @@ namespace LoE.Data
 {
 	/// <summary>
 	/// Where an item can be worn, one bit per worn slot: the slot number is the bit's index + 1, and
-	/// slots 31 and up stack as hats.
+	/// slots 31 and up stack as hats. A worn item sits at WornItems[bit], which the equipment window
+	/// draws for bits 8, 10, 7, 4 down its left column and 12, 31, 30, 5 down its right.
 	/// </summary>
 	[Flags]
 	public enum WearablePosition : uint
 	{
 		None = 0,
-		Body = 1u << 0,
-		Neck = 1u << 3,
+		Body = 1u << 8,
+		Neck = 1u << 5,
 		Eyes = 1u << 4,
 		Back = 1u << 7,
-		Tail = 1u << 9,
+		Tail = 1u << 10,
 		Head = 1u << 30,
 	}
 
