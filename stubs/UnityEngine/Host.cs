@@ -49,6 +49,9 @@ namespace UnityEngine
 
         public static void RegisterPrefab(string path, Func<GameObject> build) { prefabs[path] = build; }
 
+        /// <summary>Names the project's layers from layer 8 on, as its tag manager does; a name that isn't among them gets the next free layer when asked for.</summary>
+        public static void NameLayers(params string[] names) { Physics.namedLayers.Clear(); Physics.namedLayers.AddRange(names); }
+
         internal static Func<GameObject> PrefabBuilder(string path)
         {
             Func<GameObject> b;
