@@ -35,7 +35,7 @@ public class DfMenuTests : Scene
     {
         Load(() => new GameObject("btnQuit", typeof(dfButton), typeof(DemoQuitOnClick)));
         Host.Click("btnQuit");
-        Host.RunFrames(1);
+        Host.RunFrames(2);
         Assert.True(Host.QuitRequested);
     }
 }

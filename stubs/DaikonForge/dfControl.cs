@@ -2,15 +2,22 @@
 // src: a component with visibility, enabled state, bounds, opacity, tooltip, focus, child controls and the
 // events that src subscribes. Clicks from the host raise Click on the control and then on its parents
 // until a handler uses the event, and send OnClick(control, args) to the scripts on each one's object.
+// Each object's control keeps its box collider over its screen rectangle in front of the UI camera while
+// it is shown, so that rays from that camera find it, as df-GUI's controls do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
+[RequireComponent(typeof(BoxCollider))]
 public class dfControl : MonoBehaviour
 {
     static dfControl focused;
+    static Camera uiCamera;
+    /// <summary>Controls the host pressed: each one's click comes in the next frame, after the scripts' Update saw the
+    /// press, as df-GUI's comes on the button's release.</summary>
+    internal static readonly List<dfControl> Pressed = new List<dfControl>();
     int focusFrame;
 
     [SerializeField] protected bool isVisible = true;
@@ -27,7 +34,30 @@ public class dfControl : MonoBehaviour
     public event PropertyChangedEventHandler<Vector2> PositionChanged;
     public event PropertyChangedEventHandler<Vector2> SizeChanged;
 
-    protected virtual void Awake() { dfInputManager.Hook(); }
+    protected virtual void Awake() { dfInputManager.Hook(); Place(); }
+
+    protected virtual void LateUpdate()
+    {
+        if (Pressed.Remove(this)) OnHostClick();
+        Place();
+    }
+
+    void OnDisable() { Place(); }
+
+    /// <summary>The object's box over the screen rectangle, ten units in front of the UI camera; off while not shown.</summary>
+    void Place()
+    {
+        var box = GetComponent<BoxCollider>();
+        if (box == null || GetComponent<dfControl>() != this) return;
+        var cam = GetCamera();
+        var r = ScreenRect;
+        box.enabled = cam != null && isActiveAndEnabled && IsVisible && r.width > 0 && r.height > 0;
+        if (!box.enabled) return;
+        Vector3 a = transform.InverseTransformPoint(cam.ViewportToWorldPoint(cam.ScreenToViewportPoint(new Vector3(r.xMin, Screen.height - r.yMin, 10f))));
+        Vector3 b = transform.InverseTransformPoint(cam.ViewportToWorldPoint(cam.ScreenToViewportPoint(new Vector3(r.xMax, Screen.height - r.yMax, 10f))));
+        box.center = (a + b) / 2;
+        box.size = new Vector3(Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y), 0.01f);
+    }
 
     /// <summary>Shown: its own flag and that of every parent control.</summary>
     public bool IsVisible
@@ -130,8 +160,12 @@ public class dfControl : MonoBehaviour
         return go.GetComponent<dfControl>();
     }
 
-    /// <summary>The camera that draws the UI: one on a parent, else the main camera.</summary>
-    public Camera GetCamera() { return GetComponentInParent<Camera>() ?? Camera.main; }
+    /// <summary>The camera that draws the UI: one on a parent, else the scene's camera on the UI layer (none: null).</summary>
+    public Camera GetCamera()
+    {
+        if (!uiCamera) uiCamera = FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.layer == LayerMask.NameToLayer("UI"));
+        return GetComponentInParent<Camera>() ?? (uiCamera ? uiCamera : null);
+    }
 
     public bool HasFocus { get { return focused == this; } }
 

@@ -105,6 +105,7 @@ public class dfScrollbar : dfControl
     public float Value { get { return value; } set { this.value = Mathf.Clamp(value, 0f, Mathf.Max(0f, maxValue - scrollSize)); } }
 }
 
+/// <summary>With AutoLayout it places its child controls in a row, with WrapLayout in rows as wide as itself.</summary>
 public class dfScrollPanel : dfControl
 {
     [SerializeField] protected Vector2 scrollPosition;
@@ -124,6 +125,20 @@ public class dfScrollPanel : dfControl
             scrollPosition = value;
             if (ScrollPositionChanged != null) ScrollPositionChanged(this, value);
         }
+    }
+
+    protected override void LateUpdate()
+    {
+        float x = 0, y = 0, row = 0;
+        if (AutoLayout)
+            foreach (var c in Controls)
+            {
+                if (WrapLayout && x > 0 && x + c.Size.x > Width) { x = 0; y += row; row = 0; }
+                c.RelativePosition = new Vector3(x, y);
+                x += c.Size.x;
+                row = Mathf.Max(row, c.Size.y);
+            }
+        base.LateUpdate();
     }
 }
 

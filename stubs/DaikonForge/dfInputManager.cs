@@ -1,6 +1,7 @@
 // Replacement of the df* UI library's input manager (DaikonForge, see README): the control under the mouse,
 // and the library's part in the host (UnityEngine.Host): clicks on controls by object name, button text or
-// link text, typing into textboxes by name (or the focused one), and the visible controls' text on the screen.
+// link text (a control's click puts the mouse on it and presses the left button there), typing into
+// textboxes by name (or the focused one), and the visible controls' text on the screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +47,11 @@ public static class dfInputManager
             var rich = c as dfRichTextLabel;
             if (rich != null && rich.ClickLink(caption)) return true;
             if (c.name != caption && (button == null || button.Text != caption)) continue;
-            c.OnHostClick();
+            // The player's mouse goes to the control's centre and presses the left button there.
+            var r = c.ScreenRect;
+            Host.MousePosition(new Vector3(r.center.x, Screen.height - r.center.y));
+            Host.Key(KeyCode.Mouse0);
+            dfControl.Pressed.Add(c);
             return true;
         }
         return false;
