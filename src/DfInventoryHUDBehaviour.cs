@@ -66,6 +66,7 @@ public class DfInventoryHUDBehaviour : MonoBehaviour
                         {
                             righti.AddMenuOption(new InteractActionReturn()
                             {
+                                Title = "Wear",
                                 OnClick = () =>
                                 {
                                     // The slot comes from the behaviour captured for this item, as
