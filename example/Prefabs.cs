@@ -77,7 +77,7 @@ public static class Prefabs
     static GameObject InventorySlot()
     {
         var slot = new GameObject("Inventory Slot");
-        slot.AddComponent<dfPanel>();
+        slot.AddComponent<dfPanel>().Size = new Vector2(40, 40);
         slot.AddComponent<RightInteractBehaviour>().Set("Left", true).Set("Right", false);
         slot.AddComponent<RightInteractBehaviour>();
         slot.Child("FgSprite").AddComponent<dfSprite>();

@@ -21,4 +21,20 @@ public class InventoryTests : Listening
         Host.RunFrames(2);
         Assert.DoesNotContain("label: 30 bits", Host.Screen);
     }
+
+    [Fact]
+    public void TheDfInventoryHudsRightClickMenuWearsTheItem()
+    {
+        Join("Rarity");
+        server.Command("view Rarity " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Host.Click("Inventory");
+        Wait(() => Shows("df label: 3"));
+        // The first slot, the scarf: the mouse goes there, then the right button.
+        Host.Click("Inventory Slot(Clone)");
+        Host.RunFrames(3);
+        Host.Key(KeyCode.Mouse1);
+        Wait(() => Shows("button: [Wear]"));
+        Host.Click("Wear");
+        Wait(() => Heard("view RPC 8 of view " + MyView));
+    }
 }

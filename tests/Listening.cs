@@ -16,5 +16,11 @@ public abstract class Listening : World
         lock (heard) return heard.Exists(line => line.Contains(text));
     }
 
+    /// <summary>How many lines of the server's log hold all these texts.</summary>
+    protected int Times(params string[] texts)
+    {
+        lock (heard) return heard.FindAll(line => System.Array.TrueForAll(texts, line.Contains)).Count;
+    }
+
     protected ushort MyView { get { return Player.local.ncc.netview.viewID.guid; } }
 }

@@ -14,10 +14,14 @@ public class TradingTests : Listening
 
     string Request { get { return "u:9 u:" + Net.PlayerId + " s:Rainbow s:Pinkie"; } }
 
+    /// <summary>My inventory from the server (the trade window lists it): 30 bits, a scarf, three apples.</summary>
+    void Bag() { server.Command("view Pinkie " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0"); }
+
     [Fact]
     public void AnAcceptedRequestOpensATradeThatLocksInputUntilItEnds()
     {
         Join("Pinkie");
+        Bag();
         Trade("1", Request);
         Wait(() => Shows("button: [Accept]"));
         Host.Click("Accept");
@@ -29,6 +33,8 @@ public class TradingTests : Listening
         Host.KeyDown(KeyCode.W);
         Host.RunFrames(2);
         Assert.False(CInput.Held("forward"));
+        Host.Click("Cancel");
+        Wait(() => Times("static RPC 40 from", "(8 bits") == 1);
 
         Trade("4", "");
         Wait(() => !TradingController.Trading);
@@ -37,19 +43,34 @@ public class TradingTests : Listening
         Assert.True(CInput.Held("forward"));
     }
 
+    /// <summary>The trade's state from the server: readiness (mine second), final readiness, finished, my offered items.</summary>
+    void State(string ready, string final, string finished, string mine)
+    {
+        Trade("3", "u:9 u:" + Net.PlayerId + " " + ready + " " + final + " " + finished + " i:0 " + mine);
+    }
+
     [Fact]
-    public void TheTradeWindowListsMyItemsToOfferAndCancels()
+    public void AUserTradesByClickingTheWindowsSlotsAndBoxes()
     {
         Join("Pinkie");
-        server.Command("view Pinkie " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
-        Trade("3", "u:9 u:" + Net.PlayerId + " o:false o:false o:false o:false o:false i:0 i:0");
+        Bag();
+        State("o:false o:false", "o:false o:false", "o:false", "i:0");
         var window = GameObject.Find("Trade Window").GetComponent<dfPanel>();
-        Wait(() => window.IsVisible);
-        var apple = Object.FindObjectsOfType<InventorySlotButtonBehaviour>().Single(s => s.InvItem != null && s.InvItem.Item.Name == "Apple");
-        Assert.Equal("Offer", apple.LeftInteract.GetMenuOptions()[0].Title);
-        Host.Click("Cancel");
-        Wait(() => Heard("static RPC 40 from Pinkie"));
-        Trade("4", "");
+        Wait(() => window.IsVisible && Shows("df label: 3"));
+        // My inventory's first slot, the scarf, and its menu's Offer.
+        Host.Click("Inventory Slot(Clone)");
+        Wait(() => Shows("button: [Offer]"));
+        Host.Click("Offer");
+        Wait(() => Times("static RPC 40 from", "(72 bits") == 1);
+        State("o:false o:false", "o:false o:false", "o:false", "i:1 i:10 i:1");
+        Wait(() => GameObject.Find("mine items").transform.childCount == 1);
+        Host.Click("Ready");
+        Wait(() => Times("static RPC 40 from", "(8 bits") == 1);
+        State("o:true o:true", "o:false o:false", "o:false", "i:1 i:10 i:1");
+        Wait(() => Shows("df checkbox: [x] Ready") && Shows("df checkbox: [ ] Final Ready"));
+        Host.Click("Final Ready");
+        Wait(() => Times("static RPC 40 from", "(8 bits") == 2);
+        State("o:true o:true", "o:true o:true", "o:true", "i:1 i:10 i:1");
         Wait(() => !window.IsVisible);
     }
 
