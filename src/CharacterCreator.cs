@@ -774,9 +774,9 @@ public partial class CharacterCreator : MonoBehaviour
     /// </summary>
     string GeneratePonycode(string text)
     {
-        // Sized for the fixed fields plus 6 bits per name character. For example, a 10-character
-        // name gives 247 + 60 = 307 bits.
-        bits = new BitArray(characterName.Length * 6 + dataLength);
+        // Sized for the fixed fields plus 6 bits per name character, rounded up to whole bytes. For
+        // example, a 10-character name gives 247 + 60 = 307 bits, so 312. The padding bits stay set.
+        bits = new BitArray((characterName.Length * 6 + dataLength + 7) / 8 * 8, true);
         index = 0;
 
         PonyData pony = new PonyData()
@@ -829,8 +829,7 @@ public partial class CharacterCreator : MonoBehaviour
             AddBits(ConvertChar(c), 6);
         }
 
-        // The bit count is rarely a multiple of 8, so it is rounded up to whole bytes. For
-        // example, 307 bits become 39 bytes, and the last byte is zero-padded.
+        // The bit count is a multiple of 8. For example, 312 bits become 39 bytes.
         byte[] output = new byte[(int)Math.Ceiling((bits.Length / 8f))];
 
         bits.CopyTo(output, 0);
@@ -881,15 +880,16 @@ public partial class CharacterCreator : MonoBehaviour
 
             StringBuilder sb = new StringBuilder();
             {
-                // Every remaining group of 6 bits is read as a name character. A trailing
-                // remainder shorter than 6 bits, which comes from the byte padding, is ignored.
+                // Every remaining group of 6 bits is read as a name character. The byte padding
+                // is set bits: a remainder shorter than 6 bits is ignored, and 6 or 7 of them read
+                // as a trailing space, which is trimmed.
                 for (int i = index; i <= bits.Length - 6; i += 6)
                 {
                     sb.Append(ConvertChar((char)GetBits(6), false));
                 }
 
             }
-            characterName = sb.ToString();
+            characterName = sb.ToString().TrimEnd();
 
             pony.name = characterName;
 

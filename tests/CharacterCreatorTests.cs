@@ -39,8 +39,9 @@ public class CharacterCreatorTests : World
     [Fact]
     public void AnExportedPonyCodeImportsBack()
     {
-        Host.Type("Star", "Name");
-        Host.Type("Dust", "field1");
+        // "Sky Sun": 7 letters, so the code's last byte has 7 bits of padding.
+        Host.Type("Sky", "Name");
+        Host.Type("Sun", "field1");
         Host.RunFrames(2);
         Host.Click("Export");
         Host.RunFrames(2);
@@ -48,7 +49,7 @@ public class CharacterCreatorTests : World
         Host.Click("Ok");
         Host.Click("Name");
         Host.RunFrames(2);
-        Assert.NotEqual("Star", Field("Name"));
+        Assert.NotEqual("Sky", Field("Name"));
 
         Host.Click("Import");
         Host.RunFrames(2);
@@ -56,8 +57,8 @@ public class CharacterCreatorTests : World
         Host.RunFrames(1);
         Host.Click("Ok");
         Host.RunFrames(2);
-        Assert.Equal("Star", Field("Name"));
-        Assert.Equal("Dust", Field("field1"));
+        Assert.Equal("Sky", Field("Name"));
+        Assert.Equal("Sun", Field("field1"));
     }
 
     [Fact]
