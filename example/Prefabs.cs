@@ -111,6 +111,16 @@ public static class Prefabs
         return hair;
     }
 
+    /// <summary>An appendage whose AppendageResizer scales its own transform by the pony's horn and wing size.</summary>
+    static GameObject Resized(GameObject appendage)
+    {
+        var type = typeof(AppendageResizer).GetNestedType("Appendage", System.Reflection.BindingFlags.NonPublic);
+        var own = System.Array.CreateInstance(type, 1);
+        own.SetValue(System.Activator.CreateInstance(type).Set("_transform", appendage.transform), 0);
+        appendage.AddComponent<AppendageResizer>().Set("_appendages", own);
+        return appendage;
+    }
+
     static GameObject Model(string name)
     {
         var model = new GameObject(name);
@@ -118,8 +128,8 @@ public static class Prefabs
         model.AddComponent<CharacterAppendageSpawner>()
             .Set("maneMount", model.Child("MOUNT_HEAD").transform)
             .Set("tailMount", model.Child("MOUNT_TAIL").transform)
-            .Set("_hornPrefab", Hair("Horn"))
-            .Set("_wingsPrefab", Hair("Wings"));
+            .Set("_hornPrefab", Resized(Hair("Horn")))
+            .Set("_wingsPrefab", Resized(Hair("Wings")));
         model.AddComponent<BodyColorer>().Set("hairRenderer", body);
         model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body);
         return model;
