@@ -236,7 +236,7 @@ public class CharacterAppendageSpawner : MonoBehaviour
         {
             if(_hornPrefab != null)
             {
-                if(PonyData.race == LoE.Shared.CharacterType.Alicorn)
+                if(PonyData.race == LoE.Shared.CharacterType.Unicorn || PonyData.race == LoE.Shared.CharacterType.Alicorn)
                 {
                     Horn = Object.Instantiate(_hornPrefab, maneMount.position, maneMount.rotation) as GameObject;
                     Horn.transform.parent = maneMount;

@@ -37,6 +37,17 @@ public class CharacterCreatorTests : World
     }
 
     [Fact]
+    public void PickingUnicornGivesThePreviewAHornOfItsSize()
+    {
+        Host.Click("unicornIcon");
+        Wait(() => PreviewHas("Horn"));
+        // The sliders: body size, then horn/wing size.
+        float size = float.Parse(Host.Screen.Where(l => l.StartsWith("slider: ")).ElementAt(1).Substring(8), System.Globalization.CultureInfo.InvariantCulture);
+        var horn = Object.FindObjectsOfType<Transform>().First(t => t.name == "Horn(Clone)");
+        Assert.Equal(size, horn.localScale.x, 0.006f);
+    }
+
+    [Fact]
     public void AnExportedPonyCodeImportsBack()
     {
         // "Sky Sun": 7 letters, so the code's last byte has 7 bits of padding.
