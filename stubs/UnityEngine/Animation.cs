@@ -49,7 +49,7 @@ namespace UnityEngine
             get
             {
                 AnimationState s;
-                return States.TryGetValue(name, out s) ? s : null;
+                return name != null && States.TryGetValue(name, out s) ? s : null;
             }
         }
 

@@ -126,6 +126,8 @@ namespace UnityEngine
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
             var caption = Caption(content);
+            // A button without a caption goes by its style's name.
+            if (caption.Length == 0 && style != null) caption = style.name;
             Record("button", "[" + caption + "]");
             bool clicked = Clicked(caption);
             if (clicked) changed = true;
