@@ -37,6 +37,7 @@ public static class Prefabs
         var minimap = container.AddComponent<MinimapCamera>();
         minimap.skin = new GUISkin { name = "minimap", customStyles = new[] { new GUIStyle { name = "plusbutton" }, new GUIStyle { name = "minusbutton" } } };
         minimap.MinimapTexture = container.Child("Map").transform;
+        minimap.MaskObject = container.Child("Mask").transform;
         Mesh<MeshRenderer>(minimap.MinimapTexture.gameObject, 1);
         minimap.Set("minimapBack", Mesh<MeshRenderer>(container.Child("Back"), 1));
         minimap.PlayerMarker = container.Child("Player Marker").transform;
@@ -131,7 +132,7 @@ public static class Prefabs
             .Set("_hornPrefab", Resized(Hair("Horn")))
             .Set("_wingsPrefab", Resized(Hair("Wings")));
         model.AddComponent<BodyColorer>().Set("hairRenderer", body);
-        model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body);
+        model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body).Set("materialIndex", 3);
         return model;
     }
 
@@ -151,6 +152,8 @@ public static class Prefabs
         var animation = pony.AddComponent<Animation>();
         foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit" })
             animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Loop }, clip);
+        foreach (var clip in new[] { "frankie_sit2_stand", "frankie_layStand", "frankie_facehoof", "ground pound" })
+            animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Once }, clip);
         pony.AddComponent<AlignmentTracker>();
         pony.AddComponent<LegAnimator>();
         var locomotion = pony.AddComponent<LocomotionAnimationBehaviour>();
