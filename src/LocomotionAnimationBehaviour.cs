@@ -111,9 +111,11 @@ public class LocomotionAnimationBehaviour : AnimationBehaviour
         switch (cAnimation)
         {
             case CharacterAnimation.walking:
+            case CharacterAnimation.Idle:
                 SwitchLocomotionAnimations("locomotion", checkGrounding: true, useIK: true);
                 break;
             case CharacterAnimation.flying:
+            case CharacterAnimation.Flap:
                 SwitchLocomotionAnimations("flyingLocomotion", checkGrounding: false, useIK: false);
                 break;
             case CharacterAnimation.swimming:
