@@ -54,6 +54,7 @@ public class NetworkCharacterController : MonoBehaviour
 		if (model == null)
 			return;
 		ModelObject = (GameObject)Instantiate(model);
+		ModelObject.transform.localScale = Vector3.one * ponyData.BodySize;
 		ModelObject.transform.SetParent(transform, false);
 	}
 
