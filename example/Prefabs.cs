@@ -20,6 +20,7 @@ public static class Prefabs
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
             Host.RegisterPrefab("Tails/" + tail, () => Hair(tail));
+        Host.RegisterPrefab("Hats/TopHat", () => new GameObject("TopHat"));
         foreach (var model in new[] { "Mare", "Stallion", "Moose" })
         {
             Host.RegisterPrefab(model, () => Model(model));

@@ -454,7 +454,7 @@ public class CharacterAppendageSpawner : MonoBehaviour
         }
 
         // Surviving hats are reattached to the previous surviving hat, so the stack closes the gap
-        // left by a removed hat.
+        // left by a removed hat; a new bottom hat goes on the mane mount (or the pony), as the first does.
         Hat prevHat = null;
         foreach (var hat in hats)
         {
@@ -466,6 +466,8 @@ public class CharacterAppendageSpawner : MonoBehaviour
                 {
                     if (prevHat != null)
                         hat.ChangeRootHat(prevHat);
+                    else if (hat != hats[0])
+                        hat.RootObject.transform.parent = maneMount ? maneMount : transform;
 
                     prevHat = hat;
                 }

@@ -31,4 +31,19 @@ public class PonyLookTests : World
         server.Command(view + "9 b:4");
         Wait(() => !Has("Scarf(Clone)"));
     }
+
+    [Fact]
+    public void TakingOffTheBottomHatKeepsTheOneAbove()
+    {
+        Online("Dusk");
+        string view = "view Dusk " + Player.local.ncc.netview.viewID.guid + " ";
+        // Slots from 31 up stack hats: the scarf, then the top hat on it.
+        server.Command(view + "8 i:10 b:31");
+        server.Command(view + "8 i:20 b:32");
+        Wait(() => Has("TopHat(Clone)"));
+        server.Command(view + "9 b:30");
+        Wait(() => !Has("Scarf(Clone)"));
+        Frames(0.5f);
+        Assert.True(Has("TopHat(Clone)"));
+    }
 }
