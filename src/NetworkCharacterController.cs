@@ -63,6 +63,10 @@ public class NetworkCharacterController : MonoBehaviour
 	void FinishedCreating()
 	{
 		player = new Player(gameObject);
+		// Only our own pegasus flies on our input, and only our camera shows and takes world clicks.
+		GetComponent<PegasusFlying>().enabled = netview.IsMine && ponyData.race == CharacterType.Pegasus;
+		var mainCamera = GetComponent<MainCamera>();
+		mainCamera.enabled = mainCamera.PonyCamera.enabled = netview.IsMine;
 		if (netview.IsMine)
 		{
 			Player.local = player;

@@ -50,16 +50,7 @@ public class CharacterMotionTests : World
     [Fact]
     public void APegasusTakesOffWithJumpAndLandsOnTheGround()
     {
-        StartOnline();
-        EnterServer();
-        Host.Click("New Pony");
-        Host.RunFrames(3);
-        Host.Click("pegasusIcon");
-        Host.RunFrames(2);
-        Host.Type("Cloud Chaser", "Name");
-        Host.RunFrames(2);
-        Host.Click("Play");
-        Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
+        Online("Cloud Chaser", "pegasus");
         Host.RunFrames(5);
         Host.KeyDown(KeyCode.Space);
         Frames(0.2f);
@@ -75,5 +66,34 @@ public class CharacterMotionTests : World
         Wait(() => Player.local.flightMode == FlightMode.Grounded);
         Host.KeyUp(KeyCode.C);
         Assert.True(Player.local.trans.position.y < 0.5f);
+    }
+
+    /// <summary>A second player, straight on the server stand-in's socket, who makes a pony of this race and enters the world.</summary>
+    void SecondPlayer(string name, LoE.Shared.CharacterType race)
+    {
+        var other = new PNet.FrameConnection(new System.Net.Sockets.TcpClient("localhost", server.GamePort));
+        other.Start();
+        other.Send(PNet.Protocol.Hail(new LoE.Shared.PlayerConnectionData { UserName = name }.OnSerialize));
+        other.Send(PNet.Protocol.FinishedRoomChange("Characters"));
+        other.Send(PNet.Protocol.StaticRpc(1, new PNet.IntSerializer(-1), new LoE.Shared.PonyData { name = name, race = race }));
+        other.Send(PNet.Protocol.FinishedRoomChange(Scenes.Level));
+    }
+
+    [Fact]
+    public void AnEarthPonyJumpsWithoutFlyingAndAnotherPlayersPegasusStaysOnTheGround()
+    {
+        Online("Dusk", "earth");
+        SecondPlayer("Rival", LoE.Shared.CharacterType.Pegasus);
+        Wait(() => Player.ByName.ContainsKey("Rival"));
+        var rival = Player.ByName["Rival"];
+        var at = rival.trans.position;
+        Host.Key(KeyCode.Space);
+        Frames(0.2f);
+        Host.KeyDown(KeyCode.Space);
+        Frames(1);
+        Host.KeyUp(KeyCode.Space);
+        Wait(() => Player.local.trans.position.y < 0.01f);
+        Assert.Equal(at, rival.trans.position);
+        Assert.False(rival.cam.enabled || rival.cam.PonyCamera.enabled);
     }
 }

@@ -60,10 +60,12 @@ public abstract class World : Scene, IDisposable
         Wait(() => Application.loadedLevelName == "Characters" && Shows("button: [New Pony]"));
     }
 
-    protected static void Play(string name)
+    /// <summary>A new pony of this name (and race: earth, unicorn or pegasus; else a random one) enters the world.</summary>
+    protected static void Play(string name, string race = null)
     {
         Host.Click("New Pony");
         Host.RunFrames(2);
+        if (race != null) Host.Click(race + "Icon");
         Host.Type(name, "Name");
         Host.RunFrames(2);
         Host.Click("Play");
@@ -71,11 +73,11 @@ public abstract class World : Scene, IDisposable
     }
 
     /// <summary>Online and in the world as a new character of the demo account.</summary>
-    protected void Online(string name)
+    protected void Online(string name, string race = null)
     {
         StartOnline();
         EnterServer();
-        Play(name);
+        Play(name, race);
     }
 
     public new void Dispose()
