@@ -42,8 +42,12 @@ public class Movement : MonoBehaviour
 	{
 		if (ncc == null || ncc.netview == null || !ncc.netview.IsMine || ncc.locked)
 			return;
-		if (flying != null && flying.enabled && flying.flightMode != FlightMode.Grounded)
+		// Only Flying is flight; a Liftoff still jumps and falls. Flight ends with no vertical speed.
+		if (flying != null && flying.enabled && flying.flightMode == FlightMode.Flying)
+		{
+			verticalSpeed = 0;
 			return;
+		}
 
 		bool canMove = !stunned && !animationLock;
 		float bodySize = ncc.ponyData != null ? ncc.ponyData.BodySize : 1;

@@ -68,6 +68,29 @@ public class CharacterMotionTests : World
         Assert.True(Player.local.trans.position.y < 0.5f);
     }
 
+    [Fact]
+    public void SpaceMakesAJumpThatLandsAndFlightEndsWithoutABob()
+    {
+        Online("Cloud Chaser", "pegasus");
+        var pony = Player.local.trans;
+        Host.RunFrames(5);
+        Host.Key(KeyCode.Space);
+        Wait(() => pony.position.y > 1);
+        Wait(() => pony.position.y < 0.01f);
+        Host.Key(KeyCode.Space);
+        Frames(0.2f);
+        Host.Key(KeyCode.Space);
+        Wait(() => Player.local.flightMode == FlightMode.Flying);
+        // A double tap of descend lands in mid-air: the pony falls from there.
+        Host.Key(KeyCode.C);
+        Host.RunFrames(2);
+        Host.Key(KeyCode.C);
+        Wait(() => Player.local.flightMode == FlightMode.Grounded);
+        float landed = pony.position.y;
+        Host.RunFrames(3);
+        Assert.True(pony.position.y < landed, landed + " to " + pony.position.y);
+    }
+
     /// <summary>A second player, straight on the server stand-in's socket, who makes a pony of this race and enters the world.</summary>
     void SecondPlayer(string name, LoE.Shared.CharacterType race)
     {
