@@ -21,6 +21,7 @@ public static class Prefabs
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
             Host.RegisterPrefab("Tails/" + tail, () => Hair(tail));
         Host.RegisterPrefab("Hats/TopHat", () => new GameObject("TopHat"));
+        Host.RegisterPrefab("Effects/Splash", () => new GameObject("Splash", typeof(ParticleSystem)));
         foreach (var model in new[] { "Mare", "Stallion", "Moose" })
         {
             Host.RegisterPrefab(model, () => Model(model));
