@@ -24,6 +24,8 @@ public static class Prefabs
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
             Host.RegisterPrefab("Tails/" + tail, () => Hair(tail));
+        Host.RegisterPrefab("Hats/TopHat", () => new GameObject("TopHat"));
+        Host.RegisterPrefab("Effects/Splash", () => new GameObject("Splash", typeof(ParticleSystem)));
         foreach (var model in new[] { "Mare", "Stallion", "Moose" })
         {
             Host.RegisterPrefab(model, () => Model(model));
@@ -41,6 +43,7 @@ public static class Prefabs
         var minimap = container.AddComponent<MinimapCamera>();
         minimap.skin = new GUISkin { name = "minimap", customStyles = new[] { new GUIStyle { name = "plusbutton" }, new GUIStyle { name = "minusbutton" } } };
         minimap.MinimapTexture = container.Child("Map").transform;
+        minimap.MaskObject = container.Child("Mask").transform;
         Mesh<MeshRenderer>(minimap.MinimapTexture.gameObject, 1);
         minimap.Set("minimapBack", Mesh<MeshRenderer>(container.Child("Back"), 1));
         minimap.PlayerMarker = container.Child("Player Marker").transform;
@@ -125,6 +128,16 @@ public static class Prefabs
         return hair;
     }
 
+    /// <summary>An appendage whose AppendageResizer scales its own transform by the pony's horn and wing size.</summary>
+    static GameObject Resized(GameObject appendage)
+    {
+        var type = typeof(AppendageResizer).GetNestedType("Appendage", System.Reflection.BindingFlags.NonPublic);
+        var own = System.Array.CreateInstance(type, 1);
+        own.SetValue(System.Activator.CreateInstance(type).Set("_transform", appendage.transform), 0);
+        appendage.AddComponent<AppendageResizer>().Set("_appendages", own);
+        return appendage;
+    }
+
     static GameObject Model(string name)
     {
         var model = new GameObject(name);
@@ -132,10 +145,10 @@ public static class Prefabs
         model.AddComponent<CharacterAppendageSpawner>()
             .Set("maneMount", model.Child("MOUNT_HEAD").transform)
             .Set("tailMount", model.Child("MOUNT_TAIL").transform)
-            .Set("_hornPrefab", Hair("Horn"))
-            .Set("_wingsPrefab", Hair("Wings"));
+            .Set("_hornPrefab", Resized(Hair("Horn")))
+            .Set("_wingsPrefab", Resized(Hair("Wings")));
         model.AddComponent<BodyColorer>().Set("hairRenderer", body);
-        model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body);
+        model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body).Set("materialIndex", 3);
         return model;
     }
 
@@ -155,6 +168,8 @@ public static class Prefabs
         var animation = pony.AddComponent<Animation>();
         foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit", "frankie_sit2_stand", "frankie_layStand" })
             animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Loop }, clip);
+        foreach (var clip in new[] { "frankie_sit2_stand", "frankie_layStand", "frankie_facehoof", "ground pound" })
+            animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Once }, clip);
         pony.AddComponent<AlignmentTracker>();
         pony.AddComponent<LegAnimator>();
         var locomotion = pony.AddComponent<LocomotionAnimationBehaviour>();

@@ -67,16 +67,7 @@ public class CharacterMotionTests : World
     [Fact]
     public void APegasusTakesOffWithJumpAndLandsOnTheGround()
     {
-        StartOnline();
-        EnterServer();
-        Host.Click("New Pony");
-        Host.RunFrames(3);
-        Host.Click("pegasusIcon");
-        Host.RunFrames(2);
-        Host.Type("Cloud Chaser", "Name");
-        Host.RunFrames(2);
-        Host.Click("Play");
-        Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
+        Online("Cloud Chaser", "pegasus");
         Host.RunFrames(5);
         Host.KeyDown(KeyCode.Space);
         Frames(0.2f);
@@ -92,5 +83,57 @@ public class CharacterMotionTests : World
         Wait(() => Player.local.flightMode == FlightMode.Grounded);
         Host.KeyUp(KeyCode.C);
         Assert.True(Player.local.trans.position.y < 0.5f);
+    }
+
+    [Fact]
+    public void SpaceMakesAJumpThatLandsAndFlightEndsWithoutABob()
+    {
+        Online("Cloud Chaser", "pegasus");
+        var pony = Player.local.trans;
+        Host.RunFrames(5);
+        Host.Key(KeyCode.Space);
+        Wait(() => pony.position.y > 1);
+        Wait(() => pony.position.y < 0.01f);
+        Host.Key(KeyCode.Space);
+        Frames(0.2f);
+        Host.Key(KeyCode.Space);
+        Wait(() => Player.local.flightMode == FlightMode.Flying);
+        // A double tap of descend lands in mid-air: the pony falls from there.
+        Host.Key(KeyCode.C);
+        Host.RunFrames(2);
+        Host.Key(KeyCode.C);
+        Wait(() => Player.local.flightMode == FlightMode.Grounded);
+        float landed = pony.position.y;
+        Host.RunFrames(3);
+        Assert.True(pony.position.y < landed, landed + " to " + pony.position.y);
+    }
+
+    /// <summary>A second player, straight on the server stand-in's socket, who makes a pony of this race and enters the world.</summary>
+    void SecondPlayer(string name, LoE.Shared.CharacterType race)
+    {
+        var other = new PNet.FrameConnection(new System.Net.Sockets.TcpClient("localhost", server.GamePort));
+        other.Start();
+        other.Send(PNet.Protocol.Hail(new LoE.Shared.PlayerConnectionData { UserName = name }.OnSerialize));
+        other.Send(PNet.Protocol.FinishedRoomChange("Characters"));
+        other.Send(PNet.Protocol.StaticRpc(1, new PNet.IntSerializer(-1), new LoE.Shared.PonyData { name = name, race = race }));
+        other.Send(PNet.Protocol.FinishedRoomChange(Scenes.Level));
+    }
+
+    [Fact]
+    public void AnEarthPonyJumpsWithoutFlyingAndAnotherPlayersPegasusStaysOnTheGround()
+    {
+        Online("Dusk", "earth");
+        SecondPlayer("Rival", LoE.Shared.CharacterType.Pegasus);
+        Wait(() => Player.ByName.ContainsKey("Rival"));
+        var rival = Player.ByName["Rival"];
+        var at = rival.trans.position;
+        Host.Key(KeyCode.Space);
+        Frames(0.2f);
+        Host.KeyDown(KeyCode.Space);
+        Frames(1);
+        Host.KeyUp(KeyCode.Space);
+        Wait(() => Player.local.trans.position.y < 0.01f);
+        Assert.Equal(at, rival.trans.position);
+        Assert.False(rival.cam.enabled || rival.cam.PonyCamera.enabled);
     }
 }
