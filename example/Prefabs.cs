@@ -24,7 +24,6 @@ public static class Prefabs
             Host.RegisterPrefab("Manes/" + mane, () => Hair(mane));
         foreach (var tail in CharacterPropertiesLookupTables.Tails)
             Host.RegisterPrefab("Tails/" + tail, () => Hair(tail));
-        Host.RegisterPrefab("Hats/TopHat", () => new GameObject("TopHat"));
         Host.RegisterPrefab("Effects/Splash", () => new GameObject("Splash", typeof(ParticleSystem)));
         foreach (var model in new[] { "Mare", "Stallion", "Moose" })
         {
@@ -166,7 +165,7 @@ public static class Prefabs
         pony.AddComponent<InventoryBehaviour>();
         pony.AddComponent<SkillBehaviour>();
         var animation = pony.AddComponent<Animation>();
-        foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit", "frankie_sit2_stand", "frankie_layStand" })
+        foreach (var clip in new[] { "locomotion", "flyingLocomotion", "swimLocomotion", "frankie_CuteDance", "frankie_lay", "frankie_sit2_sit" })
             animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Loop }, clip);
         foreach (var clip in new[] { "frankie_sit2_stand", "frankie_layStand", "frankie_facehoof", "ground pound" })
             animation.AddClip(new AnimationClip { name = clip, wrapMode = WrapMode.Once }, clip);
