@@ -147,6 +147,7 @@ public static class Prefabs
         locomotion.ani = animation;
         pony.AddComponent<AnimationSynchronizer>().AnimationBehaviour = locomotion;
         pony.AddComponent<PositionRotationSynchronization>();
+        pony.AddComponent<Targetable>();
         var cameraTarget = pony.Child("CameraTarget");
         cameraTarget.transform.localPosition = new Vector3(0, 1.5f, 0);
         var camera = pony.Child("PonyCamera");

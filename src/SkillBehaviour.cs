@@ -35,6 +35,8 @@ public class SkillBehaviour : MonoBehaviour
 	#endregion Properties
 
 	private readonly PNetU.Vector3Serializer _vecSerializer = new PNetU.Vector3Serializer( Vector3.zero );
+	// PInt.Instance is one shared instance, so the level, a second int of the same message, has its own.
+	private readonly PInt _levelSerializer = new PInt();
 
 	void Awake()
 	{
@@ -55,10 +57,7 @@ public class SkillBehaviour : MonoBehaviour
 
 	internal void Perform( int skillID, Vector3 target )
 	{
-		this._vecSerializer.vector3 = target;
-		// Sends only the skill id, the send time and the target position; the payload's order must
-		// match what RpcPerformMagic reads.
-		_netView.RPC( PRpc.PerformMagic, PNetU.RPCMode.Others, PInt.Instance.Update( skillID ), PTime.Instance.Update( Net.Time ), _vecSerializer );
+		this.Send( skillID, target, null );
 	}
     
     public void Perform(int skillID, PNetU.NetworkView target)
@@ -66,9 +65,18 @@ public class SkillBehaviour : MonoBehaviour
 		if ( target == null )
 			return;
 
-		// Sends a view id instead of a position; a receiver tells the two apart by the 16 bits
+		// The target's position, then its view id; a receiver finds the view id in the 16 bits
 		// left after the fixed fields.
-		_netView.RPC( PRpc.PerformMagic, PNetU.RPCMode.Others, PInt.Instance.Update( skillID ), PTime.Instance.Update( Net.Time ), target.viewID );
+		this.Send( skillID, target.transform.position, target.viewID );
+	}
+
+	/// <summary>The payload's order must match what RpcPerformMagic reads: skill id, position, skill
+	/// level, send time, then the target's view id if there is one.</summary>
+	void Send( int skillID, Vector3 position, PNetU.NetworkViewId targetView )
+	{
+		this._vecSerializer.vector3 = position;
+		_netView.RPC( PRpc.PerformMagic, PNetU.RPCMode.Others, PInt.Instance.Update( skillID ), _vecSerializer,
+			_levelSerializer.Update( GetSkillLevel( skillID ).Level ), PTime.Instance.Update( Net.Time ), targetView );
 	}
 
     void PerformSkill( int spell, int upgrade, GameObject target )

@@ -38,12 +38,14 @@ public class SkillTests : Listening
     }
 
     [Fact]
-    public void AnotherCastPlaysItsEffectAtTheTarget()
+    public void ASecondPlayerSeesACastAndCastsItBack()
     {
         Join("Twilight");
-        server.Command("view Twilight " + MyView + " 61 i:1 v:3,0,4 i:1 f:0");
+        Meet("Moon Dancer");
+        GetHeal();
+        Host.Key(KeyCode.Alpha1);
         Wait(() => GameObject.Find("Heal(Clone)") != null);
-        Assert.Equal(new Vector3(3, 0, 4), GameObject.Find("Heal(Clone)").transform.position);
+        Assert.Equal(Player.local.trans.position, GameObject.Find("Heal(Clone)").transform.position);
     }
 
     [Fact]
@@ -58,17 +60,24 @@ public class SkillTests : Listening
     }
 
     [Fact]
-    public void ClickingATargetableMakesItTheTarget()
+    public void ClickingAnotherPonyTargetsItForASpark()
     {
-        SinglePlayer();
-        var box = new GameObject("Dummy").AddComponent<BoxCollider>();
-        box.gameObject.AddComponent<Targetable>();
-        box.transform.position = Player.local.trans.position + Player.local.trans.forward * 4 + Vector3.up;
-        Host.RunFrames(2);
-        Host.MousePosition(Camera.main.WorldToScreenPoint(box.transform.position));
+        Join("Twilight");
+        server.Command("view Twilight " + Meet("Moon Dancer").View + " 201 v:4,0,3");
+        var pony = GameObject.Find("Moon Dancer");
+        Wait(() => pony.transform.position == new Vector3(4, 0, 3));
+        server.Command("view Twilight " + MyView + " 195 b:0 i:1 i:2 i:1");
+        Wait(() => Tiles().Any());
+        Host.MousePosition(Camera.main.WorldToScreenPoint(pony.transform.position + Vector3.up));
         Host.Key(KeyCode.Mouse0);
         Host.RunFrames(3);
-        Assert.Same(box.gameObject, Targeting.Instance.Target);
+        Assert.Same(pony, Targeting.Instance.Target);
         Assert.True(GameObject.Find("Reticle").GetComponent<dfPanel>().IsVisible);
+        Host.Key(KeyCode.Alpha1);
+        // The other player casts it back at this pony.
+        Wait(() => GameObject.Find("Spark(Clone)") != null);
+        var spark = GameObject.Find("Spark(Clone)").transform;
+        Assert.True(Vector3.Distance(spark.position, pony.transform.position) < 1f);
+        Wait(() => spark.position == Player.local.trans.position);
     }
 }
