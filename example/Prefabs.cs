@@ -122,6 +122,7 @@ public static class Prefabs
             .Set("_wingsPrefab", Hair("Wings"));
         model.AddComponent<BodyColorer>().Set("hairRenderer", body);
         model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body);
+        model.AddComponent<LegAnimator>();
         return model;
     }
 
@@ -148,6 +149,10 @@ public static class Prefabs
         pony.AddComponent<AnimationSynchronizer>().AnimationBehaviour = locomotion;
         pony.AddComponent<PositionRotationSynchronization>();
         pony.AddComponent<Targetable>();
+        pony.AddComponent<SoundSurfacePlayer>().Set("emitter", pony.AddComponent<AudioSource>()).Set("defaultSounds", new[] { new AudioClip { name = "hoofstep" } })
+            .Set("surfaceInteractions", new SoundSurfacePlayer.SurfaceType[0]).Set("physicsMaterialMap", new SoundSurfacePlayer.PhysicsMaterialType[0]);
+        pony.AddComponent<StepParticle>().Set("_defaultParticles", new GameObject("Dust", typeof(ParticleSystem), typeof(destroyParticleSystem)))
+            .Set("_surfaceInteractions", new StepParticle.SurfaceType[0]).Set("physicsMaterialMap", new SoundSurfacePlayer.PhysicsMaterialType[0]);
         var cameraTarget = pony.Child("CameraTarget");
         cameraTarget.transform.localPosition = new Vector3(0, 1.5f, 0);
         var camera = pony.Child("PonyCamera");

@@ -55,6 +55,8 @@ public class NetworkCharacterController : MonoBehaviour
 			return;
 		ModelObject = (GameObject)Instantiate(model);
 		ModelObject.transform.SetParent(transform, false);
+		// The footstep sounds and dust join the model's feet.
+		SendMessage("FinishedCreatingModel", ModelObject, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>The character is ready: it becomes a Player, the local one when its view is ours, and then
@@ -69,6 +71,8 @@ public class NetworkCharacterController : MonoBehaviour
 				MinimapCamera.Instance.SetCameraTarget(gameObject);
 			if (GameManager.instance != null)
 				GameManager.instance.OnSpawning();
+			if (DfHotBar.Instance != null)
+				DfHotBar.Instance.SetName(ponyData.name);
 		}
 		Player.ByName[ponyData.name] = player;
 

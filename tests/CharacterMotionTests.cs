@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +38,18 @@ public class CharacterMotionTests : World
         Frames(0.5f);
         Host.KeyUp(KeyCode.W);
         Assert.NotEqual(at, Player.local.trans.position);
+    }
+
+    [Fact]
+    public void HoofstepsSoundWhileThePonyWalks()
+    {
+        SinglePlayer();
+        Frames(0.5f);
+        Assert.DoesNotContain("sound: hoofstep (LOCAL)", Host.Log);
+        Host.KeyDown(KeyCode.W);
+        Frames(0.5f);
+        Host.KeyUp(KeyCode.W);
+        Assert.True(Host.Log.Count(l => l == "sound: hoofstep (LOCAL)") > 1);
     }
 
     [Fact]
