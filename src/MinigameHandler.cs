@@ -3,18 +3,18 @@ using PNetU;
 using UnityEngine;
 
 /// <summary>
-/// Leaving a minigame: its scores start over, and the player goes back to the room the server has
-/// them in (loaded as a room change is), or to the main menu when not connected.
+/// Leaving a minigame: its scores start over, and the player goes back to the room that its door
+/// stands in (loaded as a room change is, which tells the server), or to the main menu when not connected.
 /// </summary>
 [StartupHook("TrackRoom")]
 public static class MinigameHandler
 {
-	/// <summary>The level of the server's last room change; a minigame is loaded over it locally.</summary>
+	/// <summary>The level that the server's last room change left: the room of the minigame's door.</summary>
 	static string room;
 
 	static void TrackRoom()
 	{
-		Net.OnRoomChange += level => room = level;
+		Net.OnRoomChange += level => room = Application.loadedLevelName;
 	}
 
 	public static void ExitMinigame()

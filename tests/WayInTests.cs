@@ -45,4 +45,19 @@ public class WayInTests : World
         Assert.Equal("Dusk", Player.local.name);
         Assert.True(Player.local.ncc.netview.IsMine);
     }
+
+    [Fact]
+    public void TheMazeDoorLeadsIntoTheMinigameAndItsExitBack()
+    {
+        EnterServer();
+        Play("Dusk");
+        Host.KeyDown(KeyCode.S);
+        Wait(() => Application.loadedLevelName == "PonyMuncher");
+        Host.KeyUp(KeyCode.S);
+        Host.Key(KeyCode.Escape);
+        Wait(() => Shows("button: [No]"));
+        Host.Click("No");
+        Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
+        Assert.True(Player.local.ncc.netview.IsMine);
+    }
 }

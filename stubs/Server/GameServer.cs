@@ -1,7 +1,7 @@
 // Part of the server stand-in: the game server. One thread accepts connections, handles every client's
 // frames (PNet.Protocol over PNet.FrameConnection) and runs the console's lines, so its state needs no
 // locks. What it does is only what the client's code expects to be told: the character list, saving a
-// character and entering the world, chat and view RPC relay; everything else is logged.
+// character and entering the world, a door's room change, chat and view RPC relay; everything else is logged.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -46,6 +46,8 @@ namespace Server
             public Character Character;
             /// <summary>The player's network view, 0 while not in the world.</summary>
             public ushort ViewId;
+            /// <summary>In a room that a door led to other than the game level (a minigame), where it has no pony.</summary>
+            public bool InMinigame;
 
             public string Who { get { return Character != null ? Character.Pony.name + " (" + UserName + ", player " + Id + ")" : UserName + " (player " + Id + ")"; } }
         }
@@ -127,8 +129,20 @@ namespace Server
                         server.Log(c.Who + " finished loading " + room + ", but is in " + c.Room);
                     else if (room == CharacterRoom)
                         SendCharacters(c);
-                    else
+                    else if (room == server.Level)
                         EnterWorld(c);
+                    else if (!c.InMinigame)
+                    {
+                        c.InMinigame = true;
+                        server.Log(c.Who + " plays " + room);
+                    }
+                    else
+                    {
+                        // Loaded again: the client left the minigame for the game level (MinigameHandler.ExitMinigame).
+                        c.InMinigame = false;
+                        c.Room = server.Level;
+                        EnterWorld(c);
+                    }
                     break;
                 case Protocol.Kind.StaticRpc:
                     StaticRpc(c, Protocol.ReadStaticRpc(message), message);
@@ -138,7 +152,13 @@ namespace Server
                     break;
                 case Protocol.Kind.SceneObjectRpc:
                     Protocol.SceneObjectHeader so = Protocol.ReadSceneObjectRpc(message);
-                    server.Log("scene object RPC " + so.RpcId + " of " + so.TypeName + " " + so.ObjectData + " from " + c.Who + ": not handled");
+                    if (so.RpcId == 1 && so.TypeName == "SceneSwitchTrigger")
+                    {
+                        server.Log(c.Who + " takes the door to " + so.ObjectData);
+                        ChangeRoom(c, so.ObjectData);
+                    }
+                    else
+                        server.Log("scene object RPC " + so.RpcId + " of " + so.TypeName + " " + so.ObjectData + " from " + c.Who + ": not handled");
                     break;
                 case Protocol.Kind.Stream:
                     ushort streamView = Protocol.ReadStream(message);
