@@ -69,7 +69,8 @@ public class CameraTests : World
     public void ALeftClickOnNothingClickableDropsTheTarget()
     {
         Targeting.Instance.Target = GameObject.Find("Shop");
-        ClickAt(Player.local.trans.position + Player.local.trans.forward * 5, KeyCode.Mouse0);
+        // Beside the pony: it is Targetable too.
+        ClickAt(Player.local.trans.position + Player.local.trans.forward * 5 + Player.local.trans.right * 4, KeyCode.Mouse0);
         Assert.Null(Targeting.Instance.Target);
     }
 }
