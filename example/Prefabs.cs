@@ -148,6 +148,7 @@ public static class Prefabs
             .Set("_wingsPrefab", Resized(Hair("Wings")));
         model.AddComponent<BodyColorer>().Set("hairRenderer", body);
         model.AddComponent<CutieMarkLoader>().Set("cutieMarkRenderer", body).Set("materialIndex", 3);
+        model.AddComponent<LegAnimator>();
         return model;
     }
 
@@ -175,6 +176,11 @@ public static class Prefabs
         locomotion.ani = animation;
         pony.AddComponent<AnimationSynchronizer>().AnimationBehaviour = locomotion;
         pony.AddComponent<PositionRotationSynchronization>();
+        pony.AddComponent<Targetable>();
+        pony.AddComponent<SoundSurfacePlayer>().Set("emitter", pony.AddComponent<AudioSource>()).Set("defaultSounds", new[] { new AudioClip { name = "hoofstep" } })
+            .Set("surfaceInteractions", new SoundSurfacePlayer.SurfaceType[0]).Set("physicsMaterialMap", new SoundSurfacePlayer.PhysicsMaterialType[0]);
+        pony.AddComponent<StepParticle>().Set("_defaultParticles", new GameObject("Dust", typeof(ParticleSystem), typeof(destroyParticleSystem)))
+            .Set("_surfaceInteractions", new StepParticle.SurfaceType[0]).Set("physicsMaterialMap", new SoundSurfacePlayer.PhysicsMaterialType[0]);
         var cameraTarget = pony.Child("CameraTarget");
         cameraTarget.transform.localPosition = new Vector3(0, 1.5f, 0);
         var camera = pony.Child("PonyCamera");
