@@ -121,23 +121,11 @@ public class CharacterMotionTests : World
         Assert.True(pony.position.y < landed, landed + " to " + pony.position.y);
     }
 
-    /// <summary>A second player, straight on the server stand-in's socket, who makes a pony of this race and enters the world.</summary>
-    void SecondPlayer(string name, LoE.Shared.CharacterType race)
-    {
-        var other = new PNet.FrameConnection(new System.Net.Sockets.TcpClient("localhost", server.GamePort));
-        other.Start();
-        other.Send(PNet.Protocol.Hail(new LoE.Shared.PlayerConnectionData { UserName = name }.OnSerialize));
-        other.Send(PNet.Protocol.FinishedRoomChange("Characters"));
-        other.Send(PNet.Protocol.StaticRpc(1, new PNet.IntSerializer(-1), new LoE.Shared.PonyData { name = name, race = race }));
-        other.Send(PNet.Protocol.FinishedRoomChange(Scenes.Level));
-    }
-
     [Fact]
     public void AnEarthPonyJumpsWithoutFlyingAndAnotherPlayersPegasusStaysOnTheGround()
     {
         Online("Dusk", "earth");
-        SecondPlayer("Rival", LoE.Shared.CharacterType.Pegasus);
-        Wait(() => Player.ByName.ContainsKey("Rival"));
+        Meet("Rival", LoE.Shared.CharacterType.Pegasus);
         var rival = Player.ByName["Rival"];
         var at = rival.trans.position;
         Host.Key(KeyCode.Space);

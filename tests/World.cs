@@ -1,5 +1,10 @@
 using System;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using Lidgren.Network;
+using LoE.Shared;
+using PNet;
 using UnityEngine;
 using Xunit;
 
@@ -98,5 +103,69 @@ public abstract class World : Scene, IDisposable
         // Nor an inventory from the server.
         InventoryBehaviour.myInventory = null;
         base.Dispose();
+    }
+
+    /// <summary>A second player enters the world on the stand-in; its pony shows in this game.</summary>
+    protected OtherPlayer Meet(string name, CharacterType race = CharacterType.Unknown)
+    {
+        var other = new OtherPlayer(server.GamePort, name, race);
+        Wait(() => GameObject.Find(name) != null && other.View != 0);
+        return other;
+    }
+
+    /// <summary>
+    /// Another game on the stand-in, as its protocol sees it: it joins as a guest, makes a character and enters
+    /// the world, and casts back every cast that reaches it, with the same message from its own pony (a cast at
+    /// its pony comes back at the caster).
+    /// </summary>
+    protected sealed class OtherPlayer
+    {
+        readonly FrameConnection connection;
+        public volatile ushort View;
+
+        public OtherPlayer(int port, string name, CharacterType race)
+        {
+            connection = new FrameConnection(new TcpClient("localhost", port));
+            connection.Start();
+            connection.Send(Protocol.Hail(new PlayerConnectionData { UserName = name }.OnSerialize));
+            connection.Send(Protocol.FinishedRoomChange("Characters"));
+            connection.Send(Protocol.StaticRpc(1, new IntSerializer(-1), new PonyData { name = name, race = race }));
+            connection.Send(Protocol.FinishedRoomChange(Scenes.Level));
+            new Thread(Play) { IsBackground = true }.Start();
+        }
+
+        void Play()
+        {
+            ushort me = 0, caster;
+            double time;
+            byte rpc;
+            Protocol.Mode mode;
+            while (!connection.IsFinished)
+            {
+                NetIncomingMessage m;
+                if (!connection.TryReceive(out m)) { Thread.Sleep(5); continue; }
+                var kind = Protocol.ReadKind(m);
+                if (kind == Protocol.Kind.Welcome) Protocol.ReadWelcome(m, out me, out time);
+                else if (kind == Protocol.Kind.Instantiate && Protocol.ReadInstantiate(m).OwnerId == me) View = Protocol.ReadInstantiate(m).ViewId;
+                else if (kind == Protocol.Kind.ViewRpc)
+                {
+                    Protocol.ReadViewRpc(m, out caster, out rpc, out mode);
+                    if (rpc != 61 || m.RemainingBits < 24 * 8) continue;
+                    // Skill id, position, level and time: 24 bytes, then a target's view id.
+                    var cast = new NetOutgoingMessage();
+                    cast.Write(m.ReadBytes(24));
+                    if (m.RemainingBits == 16) cast.Write(caster);
+                    connection.Send(Protocol.ViewRpc(View, rpc, mode, new Bits(cast)));
+                }
+            }
+        }
+
+        sealed class Bits : INetSerializable
+        {
+            readonly NetOutgoingMessage bits;
+            public Bits(NetOutgoingMessage bits) { this.bits = bits; }
+            public void OnSerialize(NetOutgoingMessage message) { message.Write(bits); }
+            public void OnDeserialize(NetIncomingMessage message) { }
+        }
     }
 }
