@@ -15,6 +15,7 @@ using Xunit;
 public abstract class World : Scene, IDisposable
 {
     protected Server.StandIn server;
+    static Server.StandIn running;
 
     protected static bool Shows(string line) { return Host.Screen.Contains(line); }
 
@@ -43,7 +44,9 @@ public abstract class World : Scene, IDisposable
     /// <summary>Starts the server stand-in (its web side on the port the client downloads from) and the game's main menu.</summary>
     protected void StartOnline()
     {
-        server = new Server.StandIn { Log = line => { } };
+        // A test whose constructor failed was never disposed: its server goes now, so that the port is free.
+        if (running != null) running.Stop();
+        server = running = new Server.StandIn { Log = line => { } };
         server.Start(1031, 0);
         Host.RealTime = true;
         Scenes.Register();
@@ -97,6 +100,7 @@ public abstract class World : Scene, IDisposable
         {
             PNetU.Net.Disconnect();
             server.Stop();
+            running = null;
         }
         // A fresh process has no login status, which single-player needs (a log-out sets one).
         TwilightSparkle.Status = null;

@@ -8,7 +8,8 @@ namespace HTTP
 {
     public class Request
     {
-        static readonly HttpClient client = new HttpClient();
+        // Each request on a connection of its own, as WWW's.
+        static readonly HttpClient client = new HttpClient { DefaultRequestHeaders = { ConnectionClose = true } };
 
         readonly HttpRequestMessage message;
         volatile bool done;

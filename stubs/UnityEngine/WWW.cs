@@ -18,7 +18,8 @@ namespace UnityEngine
 
     public class WWW : IDisposable
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        // Each request on a connection of its own: a connection kept from an earlier request fails a POST when its server has restarted.
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30), DefaultRequestHeaders = { ConnectionClose = true } };
         readonly Task task;
         byte[] result = new byte[0];
         string failure;
