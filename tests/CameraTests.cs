@@ -8,13 +8,6 @@ public class CameraTests : World
 
     static float Distance { get { return Vector3.Distance(Player.local.cam.camTrans.position, Player.local.cam.target.position); } }
 
-    static void ClickAt(Vector3 world, KeyCode button)
-    {
-        Host.MousePosition(Camera.main.WorldToScreenPoint(world));
-        Host.Key(button);
-        Host.RunFrames(3);
-    }
-
     [Fact]
     public void ScrollZoomsInAndArrowKeysOrbit()
     {

@@ -21,6 +21,17 @@ public class CharacterCreatorTests : World
         return line.Substring(("field: " + name + " = ").Length);
     }
 
+    /// <summary>Pastes a PonyCode into the Import box and confirms it.</summary>
+    static void Import(string code)
+    {
+        Host.Click("Import");
+        Host.RunFrames(2);
+        Host.Type(code, PasteBox);
+        Host.RunFrames(1);
+        Host.Click("Ok");
+        Host.RunFrames(2);
+    }
+
     static bool PreviewHas(string part)
     {
         return Object.FindObjectsOfType<CharacterAppendageSpawner>().Any(s => s.GetComponentsInChildren<Transform>().Any(t => t.name.StartsWith(part)));
@@ -62,12 +73,7 @@ public class CharacterCreatorTests : World
         Host.RunFrames(2);
         Assert.NotEqual("Sky", Field("Name"));
 
-        Host.Click("Import");
-        Host.RunFrames(2);
-        Host.Type(code, PasteBox);
-        Host.RunFrames(1);
-        Host.Click("Ok");
-        Host.RunFrames(2);
+        Import(code);
         Assert.Equal("Sky", Field("Name"));
         Assert.Equal("Sun", Field("field1"));
     }
@@ -75,12 +81,7 @@ public class CharacterCreatorTests : World
     [Fact]
     public void ABrokenPonyCodeIsRefused()
     {
-        Host.Click("Import");
-        Host.RunFrames(2);
-        Host.Type("not a code!", PasteBox);
-        Host.RunFrames(1);
-        Host.Click("Ok");
-        Host.RunFrames(2);
+        Import("not a code!");
         // The creator puts an empty box over the error, which the player closes first.
         Host.Click("OK");
         Wait(() => Host.Screen.Any(l => l.Contains("Invalid PonyCode!")));

@@ -23,13 +23,6 @@ public class MinigameTests : Scene
         Host.RunFrames(1);
     }
 
-    static void ClickAt(Vector3 point)
-    {
-        Host.MousePosition(Camera.main.WorldToScreenPoint(point));
-        Host.Key(KeyCode.Mouse0);
-        Host.RunFrames(2);
-    }
-
     [Fact]
     public void AFruitKnockedIntoItsBucketScoresAndIntoAnotherEndsTheCombo()
     {

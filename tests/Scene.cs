@@ -28,6 +28,14 @@ public abstract class Scene : IDisposable
         target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 
+    /// <summary>Puts the mouse on this world point as the main camera sees it and presses the button there.</summary>
+    protected static void ClickAt(Vector3 world, KeyCode button = KeyCode.Mouse0)
+    {
+        Host.MousePosition(Camera.main.WorldToScreenPoint(world));
+        Host.Key(button);
+        Host.RunFrames(3);
+    }
+
     protected static void Frames(float seconds) { Host.RunFrames(Mathf.CeilToInt(seconds / Time.FrameTime)); }
 
     public void Dispose()

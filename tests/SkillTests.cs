@@ -68,9 +68,7 @@ public class SkillTests : Listening
         Wait(() => pony.transform.position == new Vector3(4, 0, 3));
         server.Command("view Twilight " + MyView + " 195 b:0 i:1 i:2 i:1");
         Wait(() => Tiles().Any());
-        Host.MousePosition(Camera.main.WorldToScreenPoint(pony.transform.position + Vector3.up));
-        Host.Key(KeyCode.Mouse0);
-        Host.RunFrames(3);
+        ClickAt(pony.transform.position + Vector3.up);
         Assert.Same(pony, Targeting.Instance.Target);
         Assert.True(GameObject.Find("Reticle").GetComponent<dfPanel>().IsVisible);
         Host.Key(KeyCode.Alpha1);

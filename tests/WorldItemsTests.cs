@@ -12,8 +12,7 @@ public class WorldItemsTests : Listening
         foreach (var line in lines) server.Command(line);
         GameObject made = null;
         Wait(() => (made = GameObject.Find(prefab.Substring(prefab.IndexOf('/') + 1) + "(Clone)")) != null);
-        Host.MousePosition(Camera.main.WorldToScreenPoint(made.transform.position));
-        Host.Key(KeyCode.Mouse1);
+        ClickAt(made.transform.position, KeyCode.Mouse1);
         Wait(() => Shows("button: [" + option + "]"));
         Host.Click(option);
     }
