@@ -36,7 +36,7 @@ static class Program
             {
                 case "click": Host.Click(rest); break;
                 case "type":
-                    // The part before the first "=" names a field only where the screen shows one of that name.
+                    // The part before the first "=" names a field (or slider) only where the screen shows one of that name.
                     int eq = rest.IndexOf('=');
                     if (eq > 0 && ShowsField(rest.Substring(0, eq).Trim())) Host.Type(rest.Substring(eq + 1), rest.Substring(0, eq).Trim());
                     else Host.Type(rest);
@@ -70,13 +70,13 @@ static class Program
         return 0;
     }
 
-    /// <summary>Whether the last screen shows a text field of this name: an IMGUI field by any line of its label, or a df textbox.</summary>
+    /// <summary>Whether the last screen shows a text field or slider of this name: an IMGUI one by any line of its label, or a df textbox.</summary>
     static bool ShowsField(string name)
     {
         foreach (var l in Host.Screen)
         {
             if (l.StartsWith("df textbox " + name + ":", StringComparison.OrdinalIgnoreCase)) return true;
-            if (!l.StartsWith("field: ") && !l.StartsWith("password: ")) continue;
+            if (!l.StartsWith("field: ") && !l.StartsWith("password: ") && !l.StartsWith("slider: ")) continue;
             var label = l.Substring(l.IndexOf(' ') + 1);
             label = label.Substring(0, Math.Max(0, label.IndexOf(" = ")));
             if (label.Split('\n').Any(p => string.Equals(p.Trim().TrimEnd(':').Trim(), name, StringComparison.OrdinalIgnoreCase))) return true;

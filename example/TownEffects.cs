@@ -42,7 +42,7 @@ public static partial class Scenes
         sparkle.AddComponent("FadeOut").Set("FadeRenderer", glow).Set("renderers", new Renderer[0]).Set("startColor", Color.clear)
             .Set("endColor", Color.clear).Set("fadeInTime", 2f).Set("fadeOutTime", 2f).Set("autoDestroy", true);
         var bells = Placed("Town Bells", 0, 30);
-        bells.AddComponent<AudioSource>().clip = new AudioClip { name = "bells" };
+        bells.AddComponent<AudioSource>().clip = new AudioClip { name = "bells", length = 5 };
         bells.AddComponent<DelayAudioPlay>().Set("_delayTime", 2f);
         var smoke = Placed("Chimney Smoke", 10, 20);
         smoke.AddComponent<ParticleEmitter>().emit = false;

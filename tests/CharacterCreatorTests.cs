@@ -48,14 +48,18 @@ public class CharacterCreatorTests : World
     }
 
     [Fact]
-    public void PickingUnicornGivesThePreviewAHornOfItsSize()
+    public void TypedSizesScaleThePreviewAndItsHorn()
     {
         Host.Click("unicornIcon");
         Wait(() => PreviewHas("Horn"));
-        // The sliders: body size, then horn/wing size.
-        float size = float.Parse(Host.Screen.Where(l => l.StartsWith("slider: ")).ElementAt(1).Substring(8), System.Globalization.CultureInfo.InvariantCulture);
+        Host.Type("1.1", "Size");
+        Host.Type("1.2", "Horn/Wing size");
+        Host.RunFrames(3);
+        Assert.Contains("slider: Size = 1.1", Host.Screen);
+        var preview = Object.FindObjectsOfType<CharacterAppendageSpawner>().Single();
+        Assert.Equal(1.1f, preview.transform.localScale.x, 0.001f);
         var horn = Object.FindObjectsOfType<Transform>().First(t => t.name == "Horn(Clone)");
-        Assert.Equal(size, horn.localScale.x, 0.006f);
+        Assert.Equal(1.2f, horn.localScale.x, 0.006f);
     }
 
     [Fact]

@@ -51,6 +51,10 @@ public class WayInTests : World
     {
         EnterServer();
         Play("Dusk");
+        // The door is behind the spawn, to the left: a turn of about 45 degrees, then backwards.
+        Host.KeyDown(KeyCode.D);
+        Host.RunFrames(12);
+        Host.KeyUp(KeyCode.D);
         Host.KeyDown(KeyCode.S);
         Wait(() => Application.loadedLevelName == "PonyMuncher");
         Host.KeyUp(KeyCode.S);

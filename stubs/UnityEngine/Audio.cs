@@ -23,8 +23,10 @@ namespace UnityEngine
         {
             get
             {
-                if (playStart < 0 || clip == null) return false;
-                return loop || Time.time - playStart < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
+                // A delayed play starts when its delay is over.
+                float played = Time.time - playStart;
+                if (playStart < 0 || clip == null || played < 0) return false;
+                return loop || played < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
             }
         }
 

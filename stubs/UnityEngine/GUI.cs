@@ -1,6 +1,6 @@
 // Stand-in of UnityEngine's immediate-mode GUI (engine stand-in, see README): nothing is drawn; each
 // OnGUI pass records what it shows, a line per control, into the frame's screen text, and buttons,
-// toggles and text fields answer the clicks and typing that the host queued for the frame.
+// toggles, text fields and sliders answer the clicks and typing that the host queued for the frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,7 @@ namespace UnityEngine
         static string nextControlName;
         static string lastLabel;
         internal static string focusedControl;
-        static int fieldIndex;
+        static int fieldIndex, sliderIndex;
         static bool pendingTab;
 
         public static GUISkin skin { get { return skinValue ?? (skinValue = GUISkin.Default); } set { skinValue = value; } }
@@ -69,7 +69,7 @@ namespace UnityEngine
             matrix = Matrix4x4.identity;
             color = backgroundColor = contentColor = Color.white;
             enabled = true;
-            fieldIndex = 0;
+            fieldIndex = sliderIndex = 0;
             PlayerLoop.Call(b, "OnGUI");
             recording = null;
             Event.current = null;
@@ -153,10 +153,7 @@ namespace UnityEngine
         /// <summary>A text field: typing queued for its name, its label, or the focused field replaces its text.</summary>
         internal static string Field(string text, bool password)
         {
-            string name = nextControlName ?? (lastLabel != null ? lastLabel.Trim().TrimEnd(':').Trim() : null) ?? ("field" + fieldIndex);
-            nextControlName = null;
-            lastLabel = null;
-            fieldIndex++;
+            string name = ControlName("field" + fieldIndex++);
             if (recording == null) return text;
             if (pendingTab && focusedControl == "\u0001next") { focusedControl = name; pendingTab = false; }
             else if (pendingTab && focusedControl == name) focusedControl = "\u0001next";
@@ -165,8 +162,7 @@ namespace UnityEngine
             {
                 var t = Input.Text[i];
                 // A field is named by its label or any line of it.
-                bool mine = t.Key == null ? focusedControl == name : string.Equals(t.Key, name, StringComparison.OrdinalIgnoreCase)
-                    || name.Split('\n').Any(l => string.Equals(t.Key, l.Trim().TrimEnd(':').Trim(), StringComparison.OrdinalIgnoreCase));
+                bool mine = t.Key == null ? focusedControl == name : Names(name, t.Key);
                 if (!mine) continue;
                 Input.Text.RemoveAt(i);
                 focusedControl = name;
@@ -186,9 +182,38 @@ namespace UnityEngine
         public static string TextArea(Rect position, string text) { return Field(text, false); }
         public static string TextArea(Rect position, string text, GUIStyle style) { return Field(text, false); }
 
+        /// <summary>The control's name: the one set for it, else the label drawn before it, else the fallback.</summary>
+        static string ControlName(string fallback)
+        {
+            string name = nextControlName ?? (lastLabel != null ? lastLabel.Trim().TrimEnd(':').Trim() : null) ?? fallback;
+            nextControlName = null;
+            lastLabel = null;
+            return name;
+        }
+
+        /// <summary>Whether typing for this name is meant for the control: its name, or any line of it.</summary>
+        static bool Names(string name, string typedFor)
+        {
+            return string.Equals(typedFor, name, StringComparison.OrdinalIgnoreCase)
+                || name.Split('\n').Any(l => string.Equals(typedFor, l.Trim().TrimEnd(':').Trim(), StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>A slider, named as a field is: a number typed for its name moves it, kept between its two ends, as a drag does.</summary>
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {
-            Record("slider", value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+            string name = ControlName("slider" + sliderIndex++);
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            for (int i = 0; recording != null && i < Input.Text.Count; i++)
+            {
+                float typed;
+                var t = Input.Text[i];
+                if (t.Key == null || !Names(name, t.Key) || !float.TryParse(t.Value, System.Globalization.NumberStyles.Float, culture, out typed)) continue;
+                Input.Text.RemoveAt(i);
+                value = Mathf.Clamp(typed, Mathf.Min(leftValue, rightValue), Mathf.Max(leftValue, rightValue));
+                changed = true;
+                break;
+            }
+            Record("slider", name + " = " + value.ToString("0.##", culture));
             return value;
         }
 
