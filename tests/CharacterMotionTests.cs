@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>How a pony moves and looks: emotes that hold it still, jiggling bones, a pegasus's flight.</summary>
+/// <summary>How a pony moves and looks: emotes that hold it still, jiggling bones, a pegasus's flight, swimming.</summary>
 public class CharacterMotionTests : World
 {
     [Fact]
@@ -136,5 +136,21 @@ public class CharacterMotionTests : World
         Wait(() => Player.local.trans.position.y < 0.01f);
         Assert.Equal(at, rival.trans.position);
         Assert.False(rival.cam.enabled || rival.cam.PonyCamera.enabled);
+    }
+
+    [Fact]
+    public void APonySwimsAcrossThePondWithoutGravityAndWalksOut()
+    {
+        SinglePlayer();
+        var swim = Player.local.gameObject.GetComponent<SwimBehavior>();
+        var pony = Player.local.trans;
+        // The pond lies behind the spawn; the pony backs into it and across.
+        Host.KeyDown(KeyCode.S);
+        Wait(() => swim.swimming);
+        // Swimming ends a moment after the last touch of the water, which holds the pony up until then.
+        Wait(() => !swim.swimming);
+        Assert.True(pony.position.z < -13.5f && pony.position.y > 0.05f, pony.position.ToString());
+        Host.KeyUp(KeyCode.S);
+        Wait(() => pony.position.y < 0.01f && pony.GetComponent<CharacterController>().isGrounded);
     }
 }

@@ -5,9 +5,9 @@ public abstract class Listening : World
 {
     readonly List<string> heard = new List<string>();
 
-    protected void Join(string name)
+    protected void Join(string name, string user = "demo")
     {
-        Online(name);
+        Online(name, null, user);
         server.Log = line => { lock (heard) heard.Add(line); };
     }
 

@@ -84,11 +84,11 @@ public abstract class World : Scene, IDisposable
         Wait(() => Application.loadedLevelName == Scenes.Level && Player.local.gameObject != null);
     }
 
-    /// <summary>Online and in the world as a new character of the demo account.</summary>
-    protected void Online(string name, string race = null)
+    /// <summary>Online and in the world as a new character of the account (the demo account by default).</summary>
+    protected void Online(string name, string race = null, string user = "demo")
     {
         StartOnline();
-        EnterServer();
+        EnterServer(user);
         Play(name, race);
     }
 

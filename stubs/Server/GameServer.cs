@@ -249,7 +249,15 @@ namespace Server
             else if (id == PacketType.ChatMessage)
                 Chat(c, message);
             else
-                server.Log("static RPC " + id + " from " + c.Who + " (" + message.RemainingBits + " bits of arguments): not handled");
+                server.Log("static RPC " + id + " from " + c.Who + " (" + Arguments(message) + "): not handled");
+        }
+
+        /// <summary>What an RPC's arguments hold, for the log: their size, and their whole bytes in hex.</summary>
+        static string Arguments(NetIncomingMessage message)
+        {
+            string size = message.RemainingBits + " bits of arguments";
+            if (message.RemainingBits < 8) return size;
+            return size + ": " + BitConverter.ToString(message.ReadBytes(message.RemainingBits / 8)).Replace('-', ' ');
         }
 
         bool NameTaken(string name, Character except)
