@@ -8,7 +8,7 @@ public class InventoryTests : Listening
     public void TheBagShowsTheItemsAndWearsTheClickedOne()
     {
         Join("Rarity");
-        server.Command("view Rarity " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Bag();
         Host.RunFrames(10);
         Host.Click("Bag");
         Wait(() => Shows("label: 3\nApple"));
@@ -26,7 +26,7 @@ public class InventoryTests : Listening
     public void TheDfInventoryHudsRightClickMenuWearsTheItem()
     {
         Join("Rarity");
-        server.Command("view Rarity " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Bag();
         Host.Click("Inventory");
         Wait(() => Shows("df label: 3"));
         // The first slot, the scarf: the mouse goes there, then the right button.

@@ -66,7 +66,7 @@ public class ServerDrivenHudTests : World, System.IDisposable
     [Fact]
     public void InventoryFromTheServerIsListedAndWornOnRequest()
     {
-        server.Command(View + "5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0");
+        Bag();
         Host.RunFrames(10);
         Say("/inventory");
         Assert.Equal("Inventory:\nApple (3)\nScarf (1)", LastChat);

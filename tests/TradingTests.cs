@@ -14,9 +14,6 @@ public class TradingTests : Listening
 
     string Request { get { return "u:9 u:" + Net.PlayerId + " s:Rainbow s:Pinkie"; } }
 
-    /// <summary>My inventory from the server (the trade window lists it): 30 bits, a scarf, three apples.</summary>
-    void Bag() { server.Command("view Pinkie " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0"); }
-
     [Fact]
     public void AnAcceptedRequestOpensATradeThatLocksInputUntilItEnds()
     {

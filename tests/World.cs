@@ -22,6 +22,9 @@ public abstract class World : Scene, IDisposable
     /// <summary>The chat window shows a line ending in text after its time.</summary>
     protected static bool ChatShows(string text) { return Host.Screen.Any(l => l.StartsWith("df label: [") && l.EndsWith("]" + text)); }
 
+    /// <summary>My inventory from the server: 30 bits, a scarf, three apples.</summary>
+    protected void Bag() { server.Command("view " + Player.local.name + " " + Player.local.ncc.netview.viewID.guid + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0"); }
+
     protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 1500), string.Join("\n", Host.Screen)); }
 
     /// <summary>Types a line into the chat window and sends it with Return.</summary>
@@ -150,7 +153,11 @@ public abstract class World : Scene, IDisposable
                 if (!connection.TryReceive(out m)) { Thread.Sleep(5); continue; }
                 var kind = Protocol.ReadKind(m);
                 if (kind == Protocol.Kind.Welcome) Protocol.ReadWelcome(m, out me, out time);
-                else if (kind == Protocol.Kind.Instantiate && Protocol.ReadInstantiate(m).OwnerId == me) View = Protocol.ReadInstantiate(m).ViewId;
+                else if (kind == Protocol.Kind.Instantiate)
+                {
+                    var made = Protocol.ReadInstantiate(m);
+                    if (made.OwnerId == me) View = made.ViewId;
+                }
                 else if (kind == Protocol.Kind.ViewRpc)
                 {
                     Protocol.ReadViewRpc(m, out caster, out rpc, out mode);
