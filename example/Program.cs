@@ -73,15 +73,7 @@ static class Program
     /// <summary>Whether the last screen shows a text field or slider of this name: an IMGUI one by any line of its label, or a df textbox.</summary>
     static bool ShowsField(string name)
     {
-        foreach (var l in Host.Screen)
-        {
-            if (l.StartsWith("df textbox " + name + ":", StringComparison.OrdinalIgnoreCase)) return true;
-            if (!l.StartsWith("field: ") && !l.StartsWith("password: ") && !l.StartsWith("slider: ")) continue;
-            var label = l.Substring(l.IndexOf(' ') + 1);
-            label = label.Substring(0, Math.Max(0, label.IndexOf(" = ")));
-            if (label.Split('\n').Any(p => string.Equals(p.Trim().TrimEnd(':').Trim(), name, StringComparison.OrdinalIgnoreCase))) return true;
-        }
-        return false;
+        return Host.ShowsControl(name) || Host.Screen.Any(l => l.StartsWith("df textbox " + name + ":", StringComparison.OrdinalIgnoreCase));
     }
 
     /// <summary>Prints what the objects of this name show in the world.</summary>

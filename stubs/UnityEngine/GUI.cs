@@ -192,7 +192,7 @@ namespace UnityEngine
         }
 
         /// <summary>Whether typing for this name is meant for the control: its name, or any line of it.</summary>
-        static bool Names(string name, string typedFor)
+        internal static bool Names(string name, string typedFor)
         {
             return string.Equals(typedFor, name, StringComparison.OrdinalIgnoreCase)
                 || name.Split('\n').Any(l => string.Equals(typedFor, l.Trim().TrimEnd(':').Trim(), StringComparison.OrdinalIgnoreCase));

@@ -165,6 +165,18 @@ namespace UnityEngine
 
         public static IList<string> Screen { get { return screen.AsReadOnly(); } }
 
+        /// <summary>Whether the last screen shows an IMGUI text field or slider that typing for this name reaches.</summary>
+        public static bool ShowsControl(string name)
+        {
+            foreach (var l in screen)
+            {
+                if (!l.StartsWith("field: ") && !l.StartsWith("password: ") && !l.StartsWith("slider: ")) continue;
+                var label = l.Substring(l.IndexOf(' ') + 1);
+                if (GUI.Names(label.Substring(0, Math.Max(0, label.IndexOf(" = "))), name)) return true;
+            }
+            return false;
+        }
+
         /// <summary>What the game logged since start (Debug.Log, warnings, errors).</summary>
         public static IList<string> Log { get { return log.AsReadOnly(); } }
 
