@@ -21,6 +21,4 @@ public abstract class Listening : World
     {
         lock (heard) return heard.FindAll(line => System.Array.TrueForAll(texts, line.Contains)).Count;
     }
-
-    protected ushort MyView { get { return Player.local.ncc.netview.viewID.guid; } }
 }

@@ -7,9 +7,7 @@ public class PbtEditorTests : World
     [Fact]
     public void AnAdminAddsATaskToATree()
     {
-        StartOnline();
-        EnterServer("admin");
-        Play("Spike");
+        Online("Spike", null, "admin");
         Say("/editpbt");
         server.Command("rpc Spike 210 b:61 s:npc s:\"<TaskTypes><Category Name='LeafTasks'><TaskType Name='Wait'>"
             + "<Parameter Name='Mode'><Value>Walk</Value><Value>Run</Value></Parameter></TaskType></Category></TaskTypes>\"");

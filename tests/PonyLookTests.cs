@@ -25,7 +25,7 @@ public class PonyLookTests : World
     public void AnItemTheServerPutsOnShowsUntilTakenOff()
     {
         Online("Dusk");
-        string view = "view Dusk " + Player.local.ncc.netview.viewID.guid + " ";
+        string view = "view Dusk " + MyView + " ";
         server.Command(view + "8 i:10 b:5");
         Wait(() => Has("Scarf(Clone)"));
         server.Command(view + "9 b:4");
@@ -36,7 +36,7 @@ public class PonyLookTests : World
     public void TakingOffTheBottomHatKeepsTheOneAbove()
     {
         Online("Dusk");
-        string view = "view Dusk " + Player.local.ncc.netview.viewID.guid + " ";
+        string view = "view Dusk " + MyView + " ";
         // Slots from 31 up stack hats: the scarf, then the top hat on it.
         server.Command(view + "8 i:10 b:31");
         server.Command(view + "8 i:20 b:32");

@@ -25,7 +25,7 @@ public class ServerDrivenHudTests : World, System.IDisposable
 
     static string LastChat { get { return ChatBox.Instance.ChatStrings.Last().text; } }
 
-    string View { get { return "view Dusk " + Player.local.ncc.netview.viewID.guid + " "; } }
+    string View { get { return "view Dusk " + MyView + " "; } }
 
     [Fact]
     public void AnnouncementShowsUntilItsTimeRunsOut()

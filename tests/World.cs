@@ -23,7 +23,9 @@ public abstract class World : Scene, IDisposable
     protected static bool ChatShows(string text) { return Host.Screen.Any(l => l.StartsWith("df label: [") && l.EndsWith("]" + text)); }
 
     /// <summary>My inventory from the server: 30 bits, a scarf, three apples.</summary>
-    protected void Bag() { server.Command("view " + Player.local.name + " " + Player.local.ncc.netview.viewID.guid + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0"); }
+    protected void Bag() { server.Command("view " + Player.local.name + " " + MyView + " 5 i:30 i:256 i:2 o:true i:10 i:1 o:true i:1 i:3 i:0"); }
+
+    protected static ushort MyView { get { return Player.local.ncc.netview.viewID.guid; } }
 
     protected static void Wait(Func<bool> condition) { Assert.True(Host.RunUntil(condition, 1500), string.Join("\n", Host.Screen)); }
 
