@@ -36,10 +36,12 @@ public class ColorChooser {
     }
 
     /// <summary>
-    /// Changes the colour without raising colorChanged and without refreshing the text fields.
+    /// Changes the colour without raising colorChanged; the next OnGUI rewrites the text fields
+    /// from it.
     /// </summary>
     public void SetColorNoCall(Color newColor) {
-        _color = newColor;
+        circleChanged = true;
+        _color = _prevColor = newColor;
     }
 
     public void OnGUI() {

@@ -215,9 +215,9 @@ public class DialogBox : HUDWindow
         if(!Use2DAvatar(actor.Name, out actor.Texture))
         {
             actor.CameraTarget = actor.Transform;
-            // actor.Transform is null here when no network view or named NPC was found, and
-            // GetComponent would then fail.
-            EyeSolver eyeSolver = actor.Transform.GetComponent<EyeSolver>();
+            // actor.Transform is null here when no network view or named NPC was found; the camera
+            // is then built without a target.
+            EyeSolver eyeSolver = actor.Transform != null ? actor.Transform.GetComponent<EyeSolver>() : null;
             if (eyeSolver)
             {
                 actor.CameraTarget = eyeSolver.EyeLookBone;
@@ -258,6 +258,7 @@ public class DialogBox : HUDWindow
     public void SetDialogOptions(string[] options)
     {
         dialogOptions = options;
+        choiceIndex = 0;
         GUIContent cache = new GUIContent();
         choiceTabContents = new GUIContent[dialogOptions.Length];
         for (int i = 0; i < choiceTabContents.Length; i++)
@@ -506,8 +507,8 @@ public class DialogBox : HUDWindow
                     choiceWhackRect = new Rect(backgroundRect.x + choiceBackground.padding.left, backgroundRect.y + choiceBackground.padding.top, backgroundRect.width - choiceBackground.padding.horizontal, backgroundRect.height - choiceBackground.padding.vertical);
                 // The fitting search leaves the skin's button font size changed, so the old size
                 // is restored after drawing.
-                int size = FindFittingFontSize(choiceWhackRect, skin.button, dialogOptions[choiceIndex], 20, 1);
                 int startSize = skin.button.fontSize;
+                int size = FindFittingFontSize(choiceWhackRect, skin.button, dialogOptions[choiceIndex], 20, 1);
                 skin.button.fontSize = size;
                 if (GUI.Button(choiceWhackRect, dialogOptions[choiceIndex]))
                 {
@@ -540,8 +541,8 @@ public class DialogBox : HUDWindow
                     sraa.width - choiceBackground.margin.horizontal - choiceOverlayStyle.padding.horizontal,
                     sraa.height - choiceBackground.margin.vertical - choiceOverlayStyle.padding.vertical);
                 GUI.DrawTexture(choiceWhackRect, choiceBackground.normal.background);
-                int size = FindFittingFontSize(choiceWhackRect, skin.button, dialogOptions[choiceIndex], 20, 1);
                 int startSize = skin.button.fontSize;
+                int size = FindFittingFontSize(choiceWhackRect, skin.button, dialogOptions[choiceIndex], 20, 1);
                 skin.button.fontSize = size;
                 if (GUI.Button(choiceWhackRect, dialogOptions[choiceIndex]))
                 {

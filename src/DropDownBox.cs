@@ -33,7 +33,7 @@ public class DropDownBox<T>
     {
         this.list = list;
         contents = (from i in list select new GUIContent(i.ToString())).ToArray<GUIContent>();
-        Selected = list[selected];
+        Selected = list.Length > 0 ? list[selected] : null;
         prevSelected = selected;
     }
 
@@ -41,7 +41,7 @@ public class DropDownBox<T>
     {
         this.list = list;
         contents = (from i in list select new GUIContent(stringSelector(i))).ToArray<GUIContent>();
-        Selected = list[selected];
+        Selected = list.Length > 0 ? list[selected] : null;
         prevSelected = selected;
     }
 

@@ -88,11 +88,13 @@ public static class EGUI
     public static void GUILayoutDrawOutline(string text, Color outlineColor, Color insideColor, params GUILayoutOption[] guiLayoutOptions)
     {
         GUIContent content = new GUIContent(text);
-        // Uses the shared skin label style, so the colour change in the two-colour overload
-        // persists on every later skin label.
+        // Uses the shared skin label style, so its text colour is put back after the two-colour
+        // draw leaves it set to insideColor.
         GUIStyle style1 = GUI.skin.label;
+        Color color = style1.normal.textColor;
         Rect position = GUILayoutUtility.GetRect(content, style1, guiLayoutOptions);
         DrawOutline(position, text, style1, outlineColor, insideColor);
+        style1.normal.textColor = color;
     }
 
     public static void GUILayoutDrawOutline(string text, Color outlineColor, params GUILayoutOption[] guiLayoutOptions)

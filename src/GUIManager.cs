@@ -136,7 +136,7 @@ public class GUIManager : MonoBehaviour
         {
             GUIManager.announcements[i].time -= Time.deltaTime;
             if (GUIManager.announcements[i].time <= 0)
-                GUIManager.announcements.RemoveAt(i);
+                GUIManager.announcements.RemoveAt(i--);
         }
 
     }

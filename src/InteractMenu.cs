@@ -66,6 +66,8 @@ public class InteractMenu : HUDWindow
 
 	void DrawInteractWindow(int id)
 	{
+		// The window function runs after OnDraw, which may have closed the menu in this event.
+		if (actions == null) return;
 
 		GUILayout.Label(title);
 		foreach (var action in actions)

@@ -261,7 +261,7 @@ public partial class Menu : MonoBehaviour
 
     void ErrorMessage()
     {
-        GUILayout.BeginScrollView(errorPos);
+        errorPos = GUILayout.BeginScrollView(errorPos);
         GUILayout.Label(TwilightSparkle.Status);
         if (GUILayout.Button("Close"))
             currentMenu = RootMenu;

@@ -91,14 +91,15 @@ public class MessageBox : MonoBehaviour {
 			GUILayout.BeginHorizontal();
 			// Returning false makes OnGUI remove this box after the callback has run. OnGUI
 			// removes it by reference, so any box the callback opens stays open on top.
+			bool open = true;
 			if (GUILayout.Button(buttonText)) {
 				onButtonPress();
-				return false;
+				open = false;
 			}
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
 			GUI.DrawTexture(new Rect((Screen.width - (749)) / 2, ((Screen.height - 600) / 2) + 525, 749, 134), instance.scrollBottom, ScaleMode.ScaleAndCrop);
-			return true;
+			return open;
 		};
 		messageBoxes.Add(drawFunc);
 		return delegate() {
@@ -123,18 +124,19 @@ public class MessageBox : MonoBehaviour {
 			GUILayout.Label(message);
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
+			bool open = true;
 			if (GUILayout.Button(buttonTextOne)) {
 				onButtonOne();
-				return false;
+				open = false;
 			}
 			if (GUILayout.Button(buttonTextTwo)) {
 				onButtonTwo();
-				return false;
+				open = false;
 			}
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
 			GUI.DrawTexture(new Rect((Screen.width - (749)) / 2, ((Screen.height - 600) / 2) + 525, 749, 134), instance.scrollBottom, ScaleMode.ScaleAndCrop);
-			return true;
+			return open;
 		};
 		messageBoxes.Add(drawFunc);
 		return delegate() {
@@ -161,19 +163,19 @@ public class MessageBox : MonoBehaviour {
 			GUILayout.Space(15);
 			GUILayout.BeginHorizontal();
 			// The height is the larger of the text's measured height and textBoxHeight. The
-			// default of 0 sizes the box to its text. The text is measured at (Screen.width - 300)
-			// / 2 wide, which is 362 at 1024 wide.
-			GUILayout.TextArea(textToCopy, GUILayout.Height(Math.Max(instance.messageBoxSkin.textArea.CalcHeight(new GUIContent(textToCopy), (Screen.width - 300) / 2), textBoxHeight)));
+			// default of 0 sizes the box to its text. The text is measured at the area's 300 width.
+			GUILayout.TextArea(textToCopy, GUILayout.Height(Math.Max(instance.messageBoxSkin.textArea.CalcHeight(new GUIContent(textToCopy), 300), textBoxHeight)));
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
+			bool open = true;
 			if (GUILayout.Button("Ok")) {
 				onButtonPress();
-				return false;
+				open = false;
 			}
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
 			GUI.DrawTexture(new Rect((Screen.width - (749)) / 2, ((Screen.height - 600) / 2) + 525, 749, 134), instance.scrollBottom, ScaleMode.ScaleAndCrop);
-			return true;
+			return open;
 		};
 		messageBoxes.Add(drawFunc);
 		return delegate() {
@@ -208,15 +210,16 @@ public class MessageBox : MonoBehaviour {
 			textInput = GUILayout.TextArea(textInput, GUILayout.Height(textBoxHeight));
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
+			bool open = true;
 			if (GUILayout.Button(buttonText)) {
 				onButtonPress(textInput);
 				textInput = String.Empty;
-				return false;
+				open = false;
 			}
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
 			GUI.DrawTexture(new Rect((Screen.width - (749)) / 2, ((Screen.height - 600) / 2) + 525, 749, 134), instance.scrollBottom, ScaleMode.ScaleAndCrop);
-			return true;
+			return open;
 		};
 		messageBoxes.Add(drawFunc);
 		return delegate() {
@@ -245,20 +248,21 @@ public class MessageBox : MonoBehaviour {
 			textInput = GUILayout.TextArea(textInput, GUILayout.Height(textBoxHeight));
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
+			bool open = true;
 			if (GUILayout.Button(buttonTextOne)) {
 				onButtonPressOne(textInput);
 				textInput = String.Empty;
-				return false;
+				open = false;
 			}
 			if (GUILayout.Button(buttonTextTwo)) {
 				onButtonPressTwo(textInput);
 				textInput = String.Empty;
-				return false;
+				open = false;
 			}
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
 			GUI.DrawTexture(new Rect((Screen.width - (749)) / 2, ((Screen.height - 600) / 2) + 525, 749, 134), instance.scrollBottom, ScaleMode.ScaleAndCrop);
-			return true;
+			return open;
 		};
 		messageBoxes.Add(drawFunc);
 		return delegate() {
@@ -353,14 +357,15 @@ public class MessageBox : MonoBehaviour {
 			GUILayout.EndHorizontal();
 			GUILayout.BeginHorizontal();
 			GUILayout.FlexibleSpace();
+			bool open = true;
 			if (GUILayout.Button("OK")) {
-				return false;
+				open = false;
 			}
 			GUILayout.FlexibleSpace();
 			GUILayout.EndHorizontal();
 			GUILayout.EndArea();
 			
-			return true;
+			return open;
 		};
 		
 		infoBoxes.Add(drawFunc);

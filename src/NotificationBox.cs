@@ -155,12 +155,13 @@ public class NotificationBox : HUDWindow
         }
 
         GUI.BeginGroup(NotifGfx.WindowRect);
-        // The count is cached and kept in step by hand whenever a dismissal removes an entry.
+        // The count is cached and kept in step by hand whenever a view or a dismissal removes an
+        // entry.
         var n = NotificationQueue.Queue.Length;
         GUI.DrawTexture(NotifGfx.WindowSizeRect, NotifGfx.Bg);
 
         GUI.BeginGroup(NotifGfx.InnerRectRelative);
-        ScrollPos = GUI.BeginScrollView(NotifGfx.InnerSizeRect, ScrollPos, new Rect(0f, 0f, NotifGfx.InnerRectRelative.width, NotifGfx.NotificationRect.height * n));
+        ScrollPos = GUI.BeginScrollView(NotifGfx.InnerSizeRect, ScrollPos, new Rect(0f, 0f, NotifGfx.InnerRectRelative.width, (NotifGfx.NotificationRect.height + 10f) * n));
 
         var sy = 0f;
         for (var i = 0; i < n; i++)
@@ -178,6 +179,8 @@ public class NotificationBox : HUDWindow
 
                     notif.OnView();
                     NotificationQueue.Remove(notif);
+                    n--;
+                    i--;
                     break;
                 // Removal shifts later entries down one index. Stepping i and n back draws the
                 // entry that moved into this slot. For example, dismissing index 1 of 3 leaves n =

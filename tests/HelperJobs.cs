@@ -138,5 +138,26 @@ public class HelperJobs : Scene
         Assert.Equal("Plum", picker.box.Selected);
         Assert.Equal(1, picker.changes);
         Assert.DoesNotContain("Pear", Host.ScreenText);
+        Assert.Null(new DropDownBox<string>(new string[0], 0).Selected);
+    }
+
+    class Chooser : MonoBehaviour
+    {
+        public ColorChooser chooser = new ColorChooser("Body Color", null);
+        void OnGUI() { chooser.OnGUI(); }
+    }
+
+    [Fact]
+    public void ColorChooserKeepsAColourSetWithoutACall()
+    {
+        Chooser form = null;
+        Load(() => form = new GameObject("Form").AddComponent<Chooser>());
+        Host.RunFrames(1);
+        int calls = 0;
+        form.chooser.colorChanged = () => calls++;
+        form.chooser.SetColorNoCall(Color.red);
+        Host.RunFrames(2);
+        Assert.Equal(Color.red, form.chooser.color);
+        Assert.Equal(0, calls);
     }
 }

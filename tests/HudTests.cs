@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,44 @@ public class HudTests : World
         Host.RunFrames(2);
         Assert.DoesNotContain("label: Journal Entries", Host.Screen);
         Assert.True(CInput.Held("forward"));
+    }
+
+    class Pages : InfoBook.BookSection
+    {
+        public readonly System.Collections.Generic.List<int> Drawn = new System.Collections.Generic.List<int>();
+        public override bool DrawPage(Rect pageArea, int pageNumber) { Drawn.Add(pageNumber); return true; }
+    }
+
+    [Fact]
+    public void BookPagesTurnOnlyWithTheNextButton()
+    {
+        var pages = new Pages();
+        Set(InfoBook.Book.Instance, "_bookSections", new InfoBook.BookSection[] { pages });
+        Set(InfoBook.Book.Instance, "_currentSection", pages);
+        Host.Click("Book");
+        Host.RunFrames(3);
+        Assert.Equal(new[] { 0, 1 }, pages.Drawn.Distinct());
+        Host.Click("Next");
+        Host.RunFrames(2);
+        pages.Drawn.Clear();
+        Host.RunFrames(1);
+        Assert.Equal(new[] { 2, 3 }, pages.Drawn.Distinct());
+    }
+
+    class Notice : Notification { }
+
+    [Fact]
+    public void ViewingANoticeInTheOpenListKeepsTheOthers()
+    {
+        int viewed = 0;
+        NotificationQueue.Add(new Notice { OnView = () => viewed++ }, new Notice { OnView = () => viewed++ });
+        Host.Click("Notifications");
+        Host.RunFrames(2);
+        Host.Click("View");
+        Host.RunFrames(2);
+        Assert.Equal(1, viewed);
+        Assert.Single(NotificationQueue.Queue);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 }
 

@@ -52,6 +52,24 @@ public class ServerDrivenHudTests : World, System.IDisposable
     }
 
     [Fact]
+    public void OptionsBrowsedInAnEndedDialogLeaveTheNextDialogWhole()
+    {
+        int fontSize = DialogBox.Instance.skin.button.fontSize;
+        server.Command("rpc Dusk 10");
+        server.Command("rpc Dusk 11 s:Hi s:Mayor_npc_1 u:0");
+        server.Command("rpc Dusk 12 i:2 o:true s:Yes o:true s:No");
+        Wait(() => Shows("button: [Yes]"));
+        Host.Click("nextArrow on");
+        Wait(() => Shows("button: [No]"));
+        Assert.Equal(fontSize, DialogBox.Instance.skin.button.fontSize);
+        server.Command("rpc Dusk 13");
+        server.Command("rpc Dusk 10");
+        server.Command("rpc Dusk 11 s:Bye s:Mayor_npc_1 u:0");
+        server.Command("rpc Dusk 12 i:1 o:true s:Farewell");
+        Wait(() => Shows("button: [Farewell]"));
+    }
+
+    [Fact]
     public void AFriendGoingOfflineIsNotifiedAfterTheFirstList()
     {
         // As in a fresh process, no friend list has come yet.

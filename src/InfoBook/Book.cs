@@ -137,6 +137,7 @@ namespace InfoBook
                 if (section == _currentSection)
                 {
                     bool isLeft = true;
+                    int page = _currentPage;
 
                     // Pages are drawn alternately on the left and right halves; the loop stops
                     // once the right half is filled or the section reports no further page.
@@ -152,7 +153,7 @@ namespace InfoBook
 
                         // A section without its own skin falls back to the book's skin.
                         GUI.skin = (section.Skin == null ? _skin : section.Skin);
-                        bool next = section.DrawPage(rect, _currentPage);
+                        bool next = section.DrawPage(rect, page);
 
                         if (_currentPage > 1 && isLeft)
                             if (GUI.Button(new Rect(rect.x + _prevPage.margin.left, rect.yMax - _prevPage.margin.bottom - _prevPage.fixedHeight, _prevPage.fixedWidth, _prevPage.fixedHeight), "Previous", _prevPage))
@@ -162,14 +163,14 @@ namespace InfoBook
                         if (next && !isLeft)
                         {
                             if (GUI.Button(new Rect(rect.xMax - _nextPage.margin.right - _nextPage.fixedWidth, rect.yMax - _nextPage.margin.bottom - _nextPage.fixedHeight, _nextPage.fixedWidth, _nextPage.fixedHeight), "Next", _nextPage))
-                                _currentPage++;
+                                _currentPage = page + 1;
                             break;
                         }
                         else if (next)
                         {
                             // Advancing after a left page lets the right half draw the following
-                            // page within the same frame.
-                            _currentPage++;
+                            // page within the same frame; _currentPage stays on the left page.
+                            page++;
                             isLeft = !isLeft;
                         }
                         else
