@@ -22,6 +22,8 @@ public class AnimateToSkillTarget : MonoBehaviour
     void Awake()
     {
         _transform = transform;
+        // Until a skill is performed the object stays where it was spawned.
+        _startPos = _finalPos = _transform.position;
     }
 
     /// <summary>

@@ -70,9 +70,9 @@ public static class AudioSettings
             Debug.LogError("Malformed audio settings. Resetting. \"" + ex.Message + "\"");
             Settings.data.Sections.RemoveSection(AUDIO_SECTION);
             Settings.data.Sections.AddSection(AUDIO_SECTION);
-            // The returned setting then keeps the values parsed before the failure, and 1 for the
-            // rest.
+            // The current settings (the defaults at startup) are written back and returned.
             AddAudioKeys();
+            s = settings;
         }
 
         return s;

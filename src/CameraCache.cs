@@ -7,7 +7,7 @@ using UnityEngine;
 public class CameraCache
 {
     static Camera _main;
-    static int _thisFrame = 0;
+    static int _thisFrame = -1;
 
     public static Camera Main
     {

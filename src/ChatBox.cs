@@ -124,13 +124,15 @@ public class ChatBox
             ReplaceAllCaps("</color>", string.Empty).
             ReplaceAllCaps("</size>", string.Empty);
 
-        // Count is re-evaluated as tags are removed, so each pass strips the first remaining tag
-        // while the limit shrinks.
-        for (int i = 0; i < message.Count("<font"); i++)
+        // Each pass strips the first remaining tag, as many passes as there were tags.
+        for (int i = 0, n = message.Count("<font"); i < n; i++)
             message = message.ReplaceAllCaps("<font" + message.Between("<font", ">") + ">", string.Empty);
 
-        for (int i = 0; i < message.Count("<pre"); i++)
+        for (int i = 0, n = message.Count("<pre"); i < n; i++)
             message = message.ReplaceAllCaps("<pre" + message.Between("<pre", ">") + ">", string.Empty);
+
+        for (int i = 0, n = message.Count("<color"); i < n; i++)
+            message = message.ReplaceAllCaps("<color" + message.Between("<color", ">") + ">", string.Empty);
 
         return message;
     }

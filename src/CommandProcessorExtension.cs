@@ -23,8 +23,8 @@ public static class CommandProcessorExtension
     public static bool Process(this LoE.Shared.CommandProcessor cmd, out Player player, out string text)
     {
         player = null;
-        text = cmd.args[0];
-        if (cmd.Length == 0 || text == string.Empty)
+        text = cmd.Length == 0 ? string.Empty : cmd.args[0];
+        if (text == string.Empty)
         {
             return false;
         }

@@ -423,8 +423,8 @@ public class DfChatBox : MonoBehaviour
         else if (saveTimer < 0)
         {
             saveTimer = 0;
-            GuiSettings.settings.ChatBounds.x = panel.Position.x;
-            GuiSettings.settings.ChatBounds.y = panel.Position.y;
+            GuiSettings.settings.ChatBounds.x = panel.RelativePosition.x;
+            GuiSettings.settings.ChatBounds.y = panel.RelativePosition.y;
             GuiSettings.settings.ChatBounds.width = panel.Size.x;
             if (_minimizeButton.IsVisible)
             {

@@ -134,7 +134,7 @@ public class MainCamera : MonoBehaviour
 
 	void Update()
 	{
-		if (Player.local.cam.camTrans == null)
+		if (Player.local.cam.target == null)
 		{
 			Player.local.cam.target = Player.local.trans.FindChild("CameraTarget");
 			Player.local.cam.camTrans.parent = Player.local.trans;

@@ -258,7 +258,7 @@ public class TwilightSparkle
                 finishedAction(logdata);
                 yield break;
             }
-            else if (response.Length >= 5)
+            else if (response.Length >= 4)
             {
                 logdata.sessionkey = response[2];
                 logdata.message = "OK";
@@ -281,6 +281,11 @@ public class TwilightSparkle
                 FillLoginDataWithConfigServers();
 
                 finishedAction(logdata);
+                yield break;
+            }
+            else
+            {
+                finishedAction(new LoginData { message = "couldn't parse server response: " + www.text });
                 yield break;
             }
         }

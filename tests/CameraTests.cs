@@ -27,6 +27,14 @@ public class CameraTests : World
     }
 
     [Fact]
+    public void ALostCameraTargetFallsBackToThePonys()
+    {
+        Player.local.cam.target = null;
+        Host.RunFrames(2);
+        Assert.Equal(Player.local.trans.FindChild("CameraTarget"), Player.local.cam.target);
+    }
+
+    [Fact]
     public void AWallBehindThePonyPullsTheCameraIn()
     {
         Frames(1);

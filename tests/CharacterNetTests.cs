@@ -49,6 +49,17 @@ public class CharacterNetTests : Listening
     }
 
     [Fact]
+    public void AColouredLineShowsOverThePonyWithoutItsTags()
+    {
+        Host.Click("Local");
+        Host.Type("#cFF0000red", "Chat Input");
+        Host.Click("Send");
+        var bubble = Player.local.gameObject.GetComponentInChildren<TextMesh>();
+        Wait(() => bubble.text.Contains("red"));
+        Assert.DoesNotContain("<", bubble.text);
+    }
+
+    [Fact]
     public void AWhisperComesBackFromTheServer()
     {
         Say("/w Dusk psst, over here");

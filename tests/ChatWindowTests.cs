@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The chat window's settings, kept in the settings file from one run to the next.</summary>
+/// <summary>The chat window's settings and place, kept in the settings file from one run to the next.</summary>
 public class ChatWindowTests : World
 {
     [Fact]
@@ -21,6 +21,8 @@ public class ChatWindowTests : World
             var chat = GameObject.Find("Chat").GetComponent<dfPanel>();
             GuiSettings.settings.ChatOpacity = .5f;
             Assert.Equal(.5f, chat.Opacity);
+            chat.RelativePosition = new Vector3(30, 40);
+            Frames(1.5f);
             Host.Click("Minimize");
             Host.RunFrames(2);
 
@@ -30,6 +32,7 @@ public class ChatWindowTests : World
             SinglePlayer();
             chat = GameObject.Find("Chat").GetComponent<dfPanel>();
             Assert.Equal(.5f, chat.Opacity);
+            Assert.Equal(new Vector3(30, 40), chat.RelativePosition);
             Assert.True(GameObject.Find("Maximize").GetComponent<dfButton>().IsVisible);
             Assert.False(GameObject.Find("Minimize").GetComponent<dfButton>().IsVisible);
         }

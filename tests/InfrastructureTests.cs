@@ -28,14 +28,23 @@ public class InfrastructureTests : Scene
 
             Host.Reset();
             AudioSource music = null;
-            Load(() =>
+            Action build = () =>
             {
                 var go = new GameObject("Music");
                 music = go.AddComponent<AudioSource>();
                 go.AddComponent<MusicManager>();
-            });
+            };
+            Load(build);
             Assert.Equal(.5f, music.volume);
             Assert.Equal(.25f, AudioListener.volume);
+
+            // A malformed value resets the section: the music plays at the volume written back, not at full.
+            string ini = Path.Combine(Host.PersistentDataPath, "settings.ini");
+            File.WriteAllText(ini, File.ReadAllText(ini).Replace("music = 0.5", "music = loud"));
+            Host.Reset();
+            Load(build);
+            Assert.Equal(Settings.data[AudioSettings.AUDIO_SECTION]["music"], music.volume.ToString());
+            Assert.NotEqual(1f, music.volume);
         }
         finally
         {
@@ -97,22 +106,14 @@ public class InfrastructureTests : Scene
     [Fact]
     public void DataDownloadsCallBackOncePerFileAndKeepTheCachedCopy()
     {
-        int port = FreePort(), closedPort = FreePort(), requests = 0;
-        var server = new HttpListener();
-        server.Prefixes.Add("http://localhost:" + port + "/");
-        server.Start();
-        Task.Run(() =>
+        int port, closedPort = FreePort(), requests = 0;
+        var server = Serve(out port, (i, context) =>
         {
-            for (int i = 0; i < 2; i++)
-            {
-                var context = server.GetContext();
-                requests++;
-                if (context.Request.Headers["If-Modified-Since"] != null)
-                    context.Response.StatusCode = 304;
-                else
-                    context.Response.OutputStream.Write(new byte[] { 60, 105, 47, 62 }, 0, 4);
-                context.Response.Close();
-            }
+            requests++;
+            if (context.Request.Headers["If-Modified-Since"] != null)
+                context.Response.StatusCode = 304;
+            else
+                context.Response.OutputStream.Write(new byte[] { 60, 105, 47, 62 }, 0, 4);
         });
         try
         {
@@ -135,6 +136,60 @@ public class InfrastructureTests : Scene
         {
             server.Close();
         }
+    }
+
+    [Fact]
+    public void ALoginWithoutListedServersStillAnswers()
+    {
+        int port;
+        var server = Serve(out port, (i, context) =>
+        {
+            var reply = System.Text.Encoding.ASCII.GetBytes(i == 0 ? "authresponse:\ntrue\nkey\n1" : "authresponse:\ntrue");
+            context.Response.OutputStream.Write(reply, 0, reply.Length);
+        });
+        var address = typeof(TwilightSparkle).GetField("loginServerAddress", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+        object old = address.GetValue(null);
+        address.SetValue(null, "http://localhost:" + port + "/");
+        try
+        {
+            Load(() => { });
+            LoginData answer = null;
+            TwilightSparkle.WebLogin("demo", "x", data => answer = data);
+            Wait(() => answer != null);
+            Assert.True(answer.authenticated);
+            Assert.Equal("key", answer.sessionkey);
+
+            // Too short to hold the session: a failure, still answered.
+            answer = null;
+            TwilightSparkle.WebLogin("demo", "x", data => answer = data);
+            Wait(() => answer != null);
+            Assert.NotNull(answer);
+            Assert.False(answer.authenticated);
+        }
+        finally
+        {
+            address.SetValue(null, old);
+            server.Close();
+        }
+    }
+
+    /// <summary>A web server on a free port whose first two requests (0, 1) get this answer.</summary>
+    static HttpListener Serve(out int port, Action<int, HttpListenerContext> answer)
+    {
+        port = FreePort();
+        var server = new HttpListener();
+        server.Prefixes.Add("http://localhost:" + port + "/");
+        server.Start();
+        Task.Run(() =>
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                var context = server.GetContext();
+                answer(i, context);
+                context.Response.Close();
+            }
+        });
+        return server;
     }
 
     static int FreePort()

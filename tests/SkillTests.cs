@@ -49,6 +49,20 @@ public class SkillTests : Listening
     }
 
     [Fact]
+    public void ASparkStaysWhereItIsUntilASkillSendsIt()
+    {
+        Transform spark = null;
+        Load(() =>
+        {
+            spark = new GameObject("Spark").transform;
+            spark.position = new Vector3(1, 2, 3);
+            Set(spark.gameObject.AddComponent<AnimateToSkillTarget>(), "_curve", AnimationCurve.Linear(0, 0, 1, 1));
+        });
+        Host.RunFrames(3);
+        Assert.Equal(new Vector3(1, 2, 3), spark.position);
+    }
+
+    [Fact]
     public void ASparkFliesFromTheCasterToTheTarget()
     {
         Join("Twilight");
