@@ -236,9 +236,9 @@ public class EquipmentBox : HUDWindow
 		{
 			CInput.DisableAll();
 			Instance.Focus();
-			Instance.CreateEquipmentCamera();
-			if (Player.local != null)
+			if (Player.local != null && Player.local.trans != null)
 			{
+				Instance.CreateEquipmentCamera();
 				// Moves the player onto layer 17 so the preview camera's culling mask renders it.
 				Player.local.trans.ChangeLayersRecursively(17); //17 for gui layer
 			}
@@ -250,7 +250,7 @@ public class EquipmentBox : HUDWindow
 			CInput.QuickEnable();
 			// Destroy runs at the end of the frame; camera1 compares as null once it is gone.
 			UnityEngine.Object.Destroy(Instance.ncamGobj);
-			if (Player.local != null)
+			if (Player.local != null && Player.local.trans != null)
 			{
 				Player.local.trans.ChangeLayersRecursively(8); //Go back to correct layer
 			}

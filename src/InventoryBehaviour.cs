@@ -92,7 +92,7 @@ public class InventoryBehaviour : NetBehaviour
 			var currentInventory = myInventory;
 
 			// Items is a fixed-size array, so this length check does not count empty slots.
-			if (currentInventory.Items.Length == 0) return "The inventory is empty";
+			if (currentInventory == null || currentInventory.Items.Length == 0) return "The inventory is empty";
 
 
 			var nameAmount =
@@ -344,18 +344,17 @@ public class InventoryBehaviour : NetBehaviour
 	{
 		var currentInventory = myInventory;
 
-		if (currentInventory.Items.Length == 0) return "The inventory is empty";
+		if (currentInventory == null || currentInventory.Items.Length == 0) return "The inventory is empty";
 		if (cmd.Length < 2) return "syntax: /giveitem <0-slot> [amount] <Player Name>";
 
 		var amount = 1;
 		if (cmd.Length == 3)
 		{
-			// int.Parse and byte.Parse throw on non-numeric input instead of returning a usage
-			// message.
-			amount = int.Parse(cmd.args[1]);
+			if (!int.TryParse(cmd.args[1], out amount)) return cmd.args[1] + " is not a number.";
 		}
 
-		var itemslot = byte.Parse(cmd.args[0]);
+		byte itemslot;
+		if (!byte.TryParse(cmd.args[0], out itemslot)) return cmd.args[0] + " is not a number.";
 		// The player name is always the last argument, so it works with or without an amount.
 		var PlayerName = cmd.args[cmd.args.Length - 1];
 

@@ -202,11 +202,11 @@ public class InventoryBox : GWindow
 						ShopGfx.DrawSelector(isr);
 					}
 
-					if (item.Amount > 1) GUI.Label(new Rect(0, 0, 64, 64), item.Amount.ToString());
+					if (item.Amount > 1) GUI.Label(new Rect(isr.x, isr.y, 64, 64), item.Amount.ToString());
 
 					// The tooltip is captured and cleared per item so the hovered item's
 					// description survives to be shown after the loop.
-					if (GUI.tooltip != null)
+					if (!string.IsNullOrEmpty(GUI.tooltip))
 					{
 						tooltipR = new Rect(isr);
 						tooltipR.x += 10;

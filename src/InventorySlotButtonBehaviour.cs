@@ -111,7 +111,8 @@ public class InventorySlotButtonBehaviour : MonoBehaviour
         }
         else if (InvItem == null && lblAmount.Text != String.Empty)
         {
-            // A null item shows the label text Empty.
+            // A null item shows no icon and the label text Empty.
+            itmSprite.SpriteName = string.Empty;
             lblAmount.Text = "Empty";
         }
     }

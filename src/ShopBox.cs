@@ -425,7 +425,7 @@ public class ShopBox : HUDWindow
                     "Welcome to my shop!";
                     break;
                 }
-                catch (NullReferenceException)
+                catch (Exception e) when (e is NullReferenceException || e is IndexOutOfRangeException)
                 {
                     if (attempts > 1) {
                         throw new Exception("error");

@@ -29,11 +29,13 @@ public class TradeBox : MonoBehaviour
         // Throws if index is outside the inventory's Items.
         lastClickedItem = InventoryBehaviour.myInventory.Items[index];
         lastClickedArea = TradeClickedArea.MyInventory;
+        popup = lastClickedItem != null;
     }
 
     public void DrawPopup()
     {
-        // The popup is drawn every frame the window is open, whatever the popup flag says.
+        // The popup asks the amount of the clicked item until OK or Cancel.
+        if (!popup) return;
         GUI.BeginGroup(new Rect(100, 0, TradeGfx.RelPopupRect.width, TradeGfx.RelPopupRect.height));
 
         GUI.DrawTexture(TradeGfx.RelPopupRect, TradeGfx.Popup);
@@ -61,22 +63,21 @@ public class TradeBox : MonoBehaviour
             {
 
             }
-            // Throws if nothing has been clicked yet, since lastClickedItem is still null.
             var invItm = new InventoryItem() { Amount = amt, ItemID = lastClickedItem.ItemID };
-            if (lastClickedArea == TradeClickedArea.MyInventory)
+            if (lastClickedArea == TradeClickedArea.MyOffers)
             {
-                // Items from our own inventory are sent as negative amounts; the sign marks the
-                // direction of the offer.
+                // Items from our offers are sent as negative amounts, which take them back out
+                // of the offer, as TradingController.SendRemoveOffer does.
                 invItm.Amount *= -1;
             }
             TradingController.SendOffer(new TradingOffer(invItm));
             popup = false;
         }
+        GUI.EndGroup();
     }
 
-    void Update()
+    void OnGUI()
     {
-        // Unity GUI calls are only valid inside OnGUI, not Update.
         if (IsOpen)
         {
             GUI.BeginGroup(TradeGfx.AbsBoxRect);
@@ -95,9 +96,8 @@ public class TradeBox : MonoBehaviour
                 {
                     if (index >= TradingController.TheirItems.Count)
                     {
-                        // Adds one pixel so our items start just below their last row rather than
-                        // on it.
-                        ++ty;
+                        // Our items start on the next row.
+                        ty += (int)TradeGfx.pxItmHeight;
                         done = true;
                         break;
                     }
@@ -137,8 +137,7 @@ public class TradeBox : MonoBehaviour
 
                 if (!done)
                 {
-                    // Our rows move down only one pixel each, so a second row overlaps the first.
-                    ty++;
+                    ty += (int)TradeGfx.pxItmHeight;
                 }
             }
 
@@ -148,6 +147,7 @@ public class TradeBox : MonoBehaviour
             }
 
             DrawPopup();
+            GUI.EndGroup();
         }
     }
 }

@@ -72,6 +72,25 @@ public class TradingTests : Listening
     }
 
     [Fact]
+    public void TheTradeBoxAsksTheAmountOfTheClickedItemAndOffersIt()
+    {
+        Join("Pinkie");
+        Bag();
+        State("o:false o:false", "o:false o:false", "o:false", "i:0");
+        new GameObject("Trade Box").AddComponent<TradeBox>();
+        Wait(() => Shows("label: Theirs:") && InventoryBehaviour.myInventory != null);
+        Assert.DoesNotContain("label: Amount:", Host.Screen);
+        // The apples, two of them.
+        TradeBox.Instance.OnInvItemClick(0, 1);
+        Wait(() => Shows("label: Amount:"));
+        Host.Type("2", "Amount");
+        Host.Click("OK");
+        Wait(() => Heard("01 00 00 00 02 00 00 00"));
+        Host.RunFrames(2);
+        Assert.DoesNotContain("label: Amount:", Host.Screen);
+    }
+
+    [Fact]
     public void AFailureReplacesItsRequestNotice()
     {
         Join("Pinkie");

@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static string focusedControl;
         static int fieldIndex, sliderIndex;
         static bool pendingTab;
+        static string tooltipValue;
 
         public static GUISkin skin { get { return skinValue ?? (skinValue = GUISkin.Default); } set { skinValue = value; } }
         public static Color color { get; set; } = Color.white;
@@ -24,7 +25,8 @@ namespace UnityEngine
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
         public static int depth { get; set; }
-        public static string tooltip { get; set; } = string.Empty;
+        /// <summary>As in the engine, never null: no tooltip reads as empty.</summary>
+        public static string tooltip { get { return tooltipValue ?? string.Empty; } set { tooltipValue = value; } }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         /// <summary>One frame's OnGUI: a KeyDown pass per key pressed, then the recorded pass, each after a Layout pass as in the engine.</summary>
