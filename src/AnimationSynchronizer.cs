@@ -92,6 +92,7 @@ public class AnimationSynchronizer : MonoBehaviour
     /// </summary>
     internal void SendHeadAim()
     {
+        headSerializer.vector3 = HeadAim;
         netView.RPC(HeadLookRpcId, RPCMode.Others, headSerializer);
     }
 

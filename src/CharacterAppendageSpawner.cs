@@ -144,7 +144,7 @@ public class CharacterAppendageSpawner : MonoBehaviour
             {
                 ourTransform.position = previousTransform.position;
                 ourTransform.rotation = previousTransform.rotation;
-                ourTransform.localScale = ourTransform.localScale;
+                ourTransform.localScale = previousTransform.localScale;
 
                 bones = smr.bones;
                 foreach (var bone in bones)
@@ -381,6 +381,11 @@ public class CharacterAppendageSpawner : MonoBehaviour
             {
                 appy.RootObject.SendMessage("SetRenderState", state, SendMessageOptions.DontRequireReceiver);
             }
+        }
+        foreach (var hat in hats)
+        {
+            if (hat.RootObject != null)
+                hat.RootObject.SendMessage("SetRenderState", state, SendMessageOptions.DontRequireReceiver);
         }
 
 		var child = transform.FindChild("Blob Shadow Projector");

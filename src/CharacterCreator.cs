@@ -75,7 +75,7 @@ public partial class CharacterCreator : MonoBehaviour
             //Input will always be "Firstname Lastname"
             var splitName = value.Split(' ');
             firstName = splitName[0];
-            lastName = splitName.Length == 2 ? splitName[1] : string.Empty;
+            lastName = splitName.Length >= 2 ? splitName[1] : string.Empty;
         }
     }
 

@@ -115,6 +115,7 @@ public class CutieMarkManager : MonoBehaviour
                 {
                     yield return null;
                 }
+                SetCutieMark waiting;
                 // Only an "OK" response replaces the texture. Any other result keeps the disk copy
                 // and finishes the load.
                 if (r.response != null && r.response.message == "OK")
@@ -151,14 +152,18 @@ public class CutieMarkManager : MonoBehaviour
                     saveTexture.Apply(false, true);
                     cutieMarks[filename].cutieMark = saveTexture;
                     cutieMarks[filename].isLoaded = true;
-                    LoadCutieMarks[filename].Invoke(saveTexture);
+                    // A request served from the cache meanwhile has already invoked and removed
+                    // the callers, so only callers still waiting are invoked.
+                    if (LoadCutieMarks.TryGetValue(filename, out waiting))
+                        waiting.Invoke(saveTexture);
                     LoadCutieMarks.Remove(filename);
                     yield break;
                 }
                 else
                 {
                     cutieMarks[filename].isLoaded = true;
-                    LoadCutieMarks[filename].Invoke(saveTexture);
+                    if (LoadCutieMarks.TryGetValue(filename, out waiting))
+                        waiting.Invoke(saveTexture);
                     LoadCutieMarks.Remove(filename);
                     yield break;
                 }

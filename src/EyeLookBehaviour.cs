@@ -70,9 +70,7 @@ public class EyeLookBehaviour : MonoBehaviour
 					var heading = otherSolves.EyeLookBone.position - _eyeSolver.EyeLookBone.position;
 
 					// dot is how close we are in the facing direction
-					float dot = Vector3.Dot(_eyeSolver.EyeLookForward, heading);
-					// Heading is not normalised, so this compares a distance-scaled value; nearer
-					// players need more precise alignment to pass.
+					float dot = Vector3.Dot(_eyeSolver.EyeLookForward, heading.normalized);
 					if (dot < 1f - _randomCone)
                         continue;
 

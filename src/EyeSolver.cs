@@ -139,8 +139,8 @@ public class EyeSolver : MonoBehaviour
         Vector3 cLookTarget = Vector3.zero;
 
         // Solve the vectors from eyebone to target
-        Vector3 cLeft = EyeAnimatorLeft.position - EyeForwardBone.position;
-        Vector3 cRight = EyeAnimatorRight.position - EyeForwardBone.position;
+        Vector3 cLeft = EyeAnimatorLeft ? EyeAnimatorLeft.position - EyeForwardBone.position : Vector3.zero;
+        Vector3 cRight = EyeAnimatorRight ? EyeAnimatorRight.position - EyeForwardBone.position : Vector3.zero;
         if (LookAtTarget)
         {
             LookTarget = (LookAtTarget.position - EyeForwardBone.position);

@@ -145,17 +145,17 @@ public class LocomotionAnimationBehaviour : AnimationBehaviour
     
     public void PlayAnimation(string animationName, bool disableControl)
     {
-        // Asking for "locomotion" or "stand" ends the current emote; sit and lay first play their
-        // matching stand-up clip and return to locomotion when it ends.
+        // Asking for "locomotion" or "stand" ends the current emote; a sit or lay still playing
+        // first plays its matching stand-up clip and returns to locomotion when it ends.
         if (animationName == "locomotion" || animationName == "stand")
         {
-            if (lastArbAni == "frankie_sit2_sit")
+            if (isPlayingArbitraryAnimation && lastArbAni == "frankie_sit2_sit")
             {
                 ani.CrossFade("frankie_sit2_stand", 0.3f);
                 StartCoroutine(FinishArbitraryAnimation(ani["frankie_sit2_stand"].length, 0.2f));
 
             }
-            else if (lastArbAni == "frankie_lay")
+            else if (isPlayingArbitraryAnimation && lastArbAni == "frankie_lay")
             {
                 ani.CrossFade("frankie_layStand", 0.3f);
                 StartCoroutine(FinishArbitraryAnimation(ani["frankie_layStand"].length, 0.2f));
@@ -294,7 +294,7 @@ public class LocomotionAnimationBehaviour : AnimationBehaviour
                 grounded = false;
                 waiting = false;
             }
-            else if (!grounded && ccGrounded || didJustGroundDueToLowVelocity)
+            else if (!grounded && (ccGrounded || didJustGroundDueToLowVelocity))
             {
 
                 grounded = true;

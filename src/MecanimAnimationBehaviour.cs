@@ -107,6 +107,8 @@ public class MecanimAnimationBehaviour : AnimationBehaviour
                 // for the end of the frame.
                 yield return new WaitForEndOfFrame();
                 float nextLength = animator.GetNextAnimatorStateInfo(0).length;
+                // Once the fidget has begun, the parameter goes back to idle so it plays once.
+                animator.SetInteger(_cAnim, 0);
                 yield return new WaitForSeconds(nextLength);
             }
         }

@@ -17,7 +17,7 @@ public class OverHeadNameHandler : MonoBehaviour {
 
 
     public void SetColor(Color acolor) {
-        textBox.font.material.color = acolor;
+        textBox.color = acolor;
     }
 
     public void SetText(string atext) {

@@ -26,7 +26,7 @@ public class PegasusFlying : MonoBehaviour
     private NetworkCharacterController ncc;
     private Transform trans;
     public MecanimAnimationBehaviour mecanim;
-    private float lastPress;
+    private float lastPress, lastDescendPress;
     private float rollAngle = 0, rollAngle2 = 0, pitchAngle = 0;
 
     public bool correctingRotation = false;
@@ -196,10 +196,11 @@ public class PegasusFlying : MonoBehaviour
             // about one second.
             loopCurrentRot += Time.deltaTime * Mathf.PI;
             float mult = Mathf.Abs(Mathf.Sin(loopCurrentRot));
-            // 9.8696 is about π², so the per-frame pitch follows |sin| over the loop; the camera
-            // gets a matching counter-steer of 20 times that.
+            // 9.8696 is about π², so the per-frame pitch follows |sin| over the loop and sums to 2π
+            // radians, one turn about the body's own right axis; the camera gets a matching
+            // counter-steer of 20 times that.
             pitchSpeed = Time.deltaTime * -9.8696f * mult;
-            trans.Rotate(trans.right, pitchSpeed);
+            trans.Rotate(Vector3.right, pitchSpeed * Mathf.Rad2Deg);
             cc.Move(trans.forward * Time.deltaTime * 30 * ((mult) / 2 + 0.5f));
             if (loopCurrentRot < 0.8f * Mathf.PI && !afterLoop)
             {
@@ -411,12 +412,12 @@ public class PegasusFlying : MonoBehaviour
         {
             // A double tap of descend within 0.25 s lands in mid-air; correctingRotation is
             // cleared so the grounded branch levels the body instead.
-            if (Time.time - lastPress < 0.25f)
+            if (Time.time - lastDescendPress < 0.25f)
             {
                 this.DoLand();
                 this.correctingRotation = false;
             }
-            lastPress = Time.time;
+            lastDescendPress = Time.time;
         }
         if (CInput.Held("descend"))
         {

@@ -70,6 +70,9 @@ public class RigidbodyController : MonoBehaviour
             // the slope instead of bouncing off bumps.
             _body.AddForce(-_trans.up * _antiBumpFactor, ForceMode.VelocityChange );
         }
+        // The contacts of the coming physics step set the flags afresh.
+        _collFlags = CollisionFlags.None;
+        IsGrounded = false;
 
         // Sets the velocity directly to the requested one in a single step, so a Move call fully
         // sets the velocity, gravity included.
@@ -111,8 +114,8 @@ public class RigidbodyController : MonoBehaviour
 
     void OnCollisionStay( Collision collInfo )
     {
-        // Flags are OR-ed in and never cleared here, so once a bottom contact has been seen,
-        // IsGrounded stays true.
+        // Flags are OR-ed in over the step's contacts; FixedUpdate clears them before the next
+        // step, so IsGrounded holds only while a bottom contact lasts.
         IsGrounded = false;
 
         Vector3 coordA;

@@ -38,6 +38,70 @@ public class CharacterMotionTests : World
         Frames(0.5f);
         Host.KeyUp(KeyCode.W);
         Assert.NotEqual(at, Player.local.trans.position);
+        // Standing once more plays no second stand-up.
+        Say("/stand");
+        Assert.False(Player.local.gameObject.GetComponent<Animation>().IsPlaying("frankie_sit2_stand"));
+    }
+
+    [Fact]
+    public void AStillPonysFidgetPlaysOn()
+    {
+        SinglePlayer();
+        var animation = Player.local.gameObject.GetComponent<Animation>();
+        animation.AddClip(new AnimationClip { name = "fidget", length = 2 }, "fidget");
+        var locomotion = Player.local.gameObject.GetComponent<LocomotionAnimationBehaviour>();
+        locomotion.fallingAnimation = locomotion.waitingAnimation = animation["fidget"].clip;
+        Set(locomotion, "doJumping", true);
+        Set(locomotion, "doWaiting", true);
+        Wait(() => animation.IsPlaying("fidget"));
+        Host.RunFrames(5);
+        Assert.True(animation.IsPlaying("fidget"));
+    }
+
+    [Fact]
+    public void AMecanimFidgetReturnsToIdle()
+    {
+        Animator animator = null;
+        Load(() =>
+        {
+            var model = new GameObject("Model");
+            animator = model.AddComponent<Animator>();
+            var mecanim = model.AddComponent<MecanimAnimationBehaviour>();
+            Set(mecanim, "animator", animator);
+            Set(mecanim, "charAnimations", new string[0]);
+        });
+        // An idle loop lasts a second here, each with a one-in-five fidget.
+        Frames(40);
+        Assert.Equal(0, animator.GetInteger("CAnim"));
+    }
+
+    [Fact]
+    public void EyesWithoutTheirAnimatedTargetsKeepWorking()
+    {
+        Load(() =>
+        {
+            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            var head = new GameObject("Head");
+            var eyes = head.AddComponent<MeshRenderer>();
+            eyes.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")) };
+            var solver = head.AddComponent<EyeSolver>();
+            Set(solver, "_renderer", eyes);
+            Set(solver, "EyeForwardBone", head.transform);
+        });
+        Frames(0.1f);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void ARigidbodyControllerIsGroundedOnlyWhileItTouchesBelow()
+    {
+        RigidbodyController body = null;
+        Load(() => body = new GameObject("Body", typeof(CapsuleCollider), typeof(Rigidbody)).AddComponent<RigidbodyController>());
+        var feet = new ContactPoint { point = Vector3.down, thisCollider = body.GetComponent<Collider>() };
+        body.SendMessage("OnCollisionStay", new Collision { contacts = new[] { feet } });
+        Assert.True(body.IsGrounded);
+        Host.RunFrames(1);
+        Assert.False(body.IsGrounded);
     }
 
     [Fact]
@@ -111,6 +175,22 @@ public class CharacterMotionTests : World
         Frames(0.2f);
         Host.Key(KeyCode.Space);
         Wait(() => Player.local.flightMode == FlightMode.Flying);
+        // Forward, then descend, is no double tap.
+        Host.Key(KeyCode.W);
+        Host.RunFrames(2);
+        Host.Key(KeyCode.C);
+        Host.RunFrames(2);
+        Assert.Equal(FlightMode.Flying, Player.local.flightMode);
+        // A front flip turns about the pony's own right side: half way round it faces back, upside down.
+        Host.KeyDown(KeyCode.Space);
+        Frames(0.5f);
+        Host.KeyUp(KeyCode.Space);
+        pony.rotation = Quaternion.Euler(0, 90, 0);
+        Host.Key(KeyCode.R);
+        Frames(0.5f);
+        Assert.True(Vector3.Dot(Vector3.right, pony.forward) < -0.85f, pony.forward.ToString());
+        Assert.True(Vector3.Dot(Vector3.back, pony.right) > 0.98f, pony.right.ToString());
+        Frames(0.6f);
         // A double tap of descend lands in mid-air: the pony falls from there.
         Host.Key(KeyCode.C);
         Host.RunFrames(2);

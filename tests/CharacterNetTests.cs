@@ -21,6 +21,16 @@ public class CharacterNetTests : Listening
     }
 
     [Fact]
+    public void TheHeadAimReachesAnotherPlayer()
+    {
+        var rival = Meet("Rival");
+        var sync = Player.local.gameObject.GetComponent<AnimationSynchronizer>();
+        sync.HeadAim = new Vector3(1, 2, 3);
+        sync.SendHeadAim();
+        Wait(() => rival.Aim == sync.HeadAim);
+    }
+
+    [Fact]
     public void HealthFromTheServerFillsTheBarAndDeathRemovesThePonyAfterAWhile()
     {
         server.Command("view " + View + "51 b:0 f:200");

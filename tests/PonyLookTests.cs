@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +32,62 @@ public class PonyLookTests : World
         Wait(() => Has("Scarf(Clone)"));
         server.Command(view + "9 b:4");
         Wait(() => !Has("Scarf(Clone)"));
+    }
+
+    [Fact]
+    public void SwitchingRenderingOffHidesTheWornHats()
+    {
+        CharacterAppendageSpawner pony = null;
+        Load(() => pony = new GameObject("Pony").AddComponent<CharacterAppendageSpawner>());
+        Host.RegisterPrefab("Hats/Cap", () =>
+        {
+            var cap = new GameObject("Cap");
+            Set(cap.AddComponent<HairColorer>(), "hairRenderer", cap.AddComponent<MeshRenderer>());
+            return cap;
+        });
+        var hat = pony.AddHat("Hats/Cap", 1, 31);
+        pony.SendMessage("SetRenderState", false);
+        Assert.False(hat.GetComponent<MeshRenderer>().enabled);
+    }
+
+    [Fact]
+    public void NameTagsOfOneFontKeepTheirOwnColours()
+    {
+        var font = new Font { material = new Material(Shader.Find("Diffuse")) };
+        Load(() =>
+        {
+            foreach (var name in new[] { "A", "B" })
+            {
+                var text = new GameObject(name).AddComponent<TextMesh>();
+                text.font = font;
+                Set(text.gameObject.AddComponent<OverHeadNameHandler>(), "textBox", text);
+            }
+        });
+        GameObject.Find("A").GetComponent<OverHeadNameHandler>().SetColor(Color.red);
+        GameObject.Find("B").GetComponent<OverHeadNameHandler>().SetColor(Color.blue);
+        Assert.Equal(Color.red, GameObject.Find("A").GetComponent<TextMesh>().color);
+    }
+
+    [Fact]
+    public void AMarkAskedForWhileItsDiskCopyIsRevalidatedLoadsWithoutAnError()
+    {
+        CutieMarkLoader first = null, second = null;
+        Load(() =>
+        {
+            first = new GameObject("A").AddComponent<CutieMarkLoader>();
+            second = new GameObject("B").AddComponent<CutieMarkLoader>();
+        });
+        WebDataLoader.DRIVE_DATA_LOCATION = Host.PersistentDataPath;
+        Directory.CreateDirectory(Host.PersistentDataPath + CutieMarkManager.DRIVE_IMAGE_LOCATION);
+        File.WriteAllBytes(Host.PersistentDataPath + CutieMarkManager.DRIVE_IMAGE_LOCATION + "mark.png", new Texture2D(8, 8).EncodeToPNG());
+        // The revalidation asks a port where nothing listens.
+        CutieMarkManager.WEB_IMAGE_LOCATION = "http://localhost:1/";
+        first.LoadCutieMark("mark");
+        Host.RunFrames(2);
+        second.LoadCutieMark("mark");
+        Thread.Sleep(500);
+        Host.RunFrames(2);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

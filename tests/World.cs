@@ -131,6 +131,8 @@ public abstract class World : Scene, IDisposable
     {
         readonly FrameConnection connection;
         public volatile ushort View;
+        /// <summary>The last head aim (view RPC 203) that reached it.</summary>
+        public Vector3 Aim;
 
         public OtherPlayer(int port, string name, CharacterType race)
         {
@@ -163,6 +165,7 @@ public abstract class World : Scene, IDisposable
                 else if (kind == Protocol.Kind.ViewRpc)
                 {
                     Protocol.ReadViewRpc(m, out caster, out rpc, out mode);
+                    if (rpc == 203) Aim = PNetU.Vector3Serializer.Deserialize(m);
                     if (rpc != 61 || m.RemainingBits < 24 * 8) continue;
                     // Skill id, position, level and time: 24 bytes, then a target's view id.
                     var cast = new NetOutgoingMessage();
