@@ -61,11 +61,11 @@ public class CloudRingCon : MonoBehaviour {
 
 	public void Next(){
 
-		// The first ring starts the clock at 0.1 s. Update then adds real time, and each later
-		// ring takes one second off. For example, 3 s after ring 1 the clock is 3.1, and passing
-		// ring 2 drops it to 2.1.
-		if(count == 0) {timer = 0.1f;}
-		else {timer--;}
+		// The first ring starts the clock at 10 s. Update then takes real time off, and each later
+		// ring adds one second. For example, 3 s after ring 1 the clock is 7, and passing ring 2
+		// raises it to 8.
+		if(count == 0) {timer = 10f;}
+		else {timer++;}
 
 		count++;
 
@@ -80,11 +80,8 @@ public class CloudRingCon : MonoBehaviour {
 			rings[count].GetComponent<CloudRing>().SetColor(new Color(0.5f,0.0f,0.0f,0.5f));
 		}
 		else{
-			// Past the last ring count returns to 0, so Update neither advances the clock nor runs
-			// its cleanup.
-			count = 0;
-			timer--;
-
+			// Past the last ring the race is over: the clock stops and the rings and signs go.
+			endRace();
 		}
 
 
@@ -93,7 +90,7 @@ public class CloudRingCon : MonoBehaviour {
 
 	void Update(){
 		if(count > 0){
-			if(timer>0) {timer+=Time.deltaTime;}
+			if(timer>0) {timer-=Time.deltaTime;}
 			else{
 				// Same cleanup as endRace, run once the clock falls to zero or below.
 				count = 0;

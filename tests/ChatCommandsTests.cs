@@ -100,6 +100,23 @@ public class ChatCommandsTests : World
         Assert.Equal(1, CloudRingCon.count);
         Assert.True(rings[5].gameObject.activeSelf);
         Assert.Contains(Host.Screen, l => l.StartsWith("label: Time Left: "));
+        // The clock counts down between rings, and the last ring, however fast, ends the race.
+        float left = TimeLeft();
+        Frames(0.5f);
+        Assert.True(TimeLeft() < left, left + " " + TimeLeft());
+        for (int i = 1; i < rings.Length; i++)
+        {
+            Player.local.trans.position = rings[i].position;
+            Frames(0.1f);
+        }
+        Assert.DoesNotContain(Host.Screen, l => l.StartsWith("label: Time Left: "));
+        Assert.False(Host.FindAll("Race Sign").Single().activeSelf);
         Say("/race end");
+    }
+
+    static float TimeLeft()
+    {
+        var label = Host.Screen.First(l => l.StartsWith("label: Time Left: "));
+        return float.Parse(label.Substring(18).TrimEnd('s'), System.Globalization.CultureInfo.InvariantCulture);
     }
 }
