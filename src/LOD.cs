@@ -77,8 +77,8 @@ public class LOD : MonoBehaviour
             // Thresholds are squared in place, once, to match the squared distances. A minDistance
             // of 10 becomes 100.
             obj.minDistance *= obj.minDistance;
+            obj.SetRenderer();//Cache the lod object's renderer while the object is still active
             obj.SetRenderState(false);
-            obj.SetRenderer();//Cache the lod object's renderer
         }
         currentLod = lods.Last();
         currentLod.SetRenderState(true);

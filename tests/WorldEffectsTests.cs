@@ -29,9 +29,27 @@ public class WorldEffectsTests : Scene
         Assert.True(far.activeSelf);
     }
 
-    static LOD.LODObject Level(GameObject go, float distance)
+    [Fact]
+    public void LodWithoutSetActiveTogglesTheRenderersOnly()
     {
-        var level = new LOD.LODObject { minDistance = distance, SetGameObjectActive = true };
+        GameObject near = null, far = null;
+        Load(() =>
+        {
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var tree = new GameObject("Tree");
+            near = new GameObject("Near"); near.transform.parent = tree.transform; near.AddComponent<MeshRenderer>();
+            far = new GameObject("Far"); far.transform.parent = tree.transform; far.AddComponent<MeshRenderer>();
+            tree.AddComponent<LOD>().lods = new[] { Level(near, 10, false), Level(far, 50, false) };
+        });
+        Frames(6);
+        Assert.True(near.activeSelf && far.activeSelf);
+        Assert.True(near.renderer.enabled);
+        Assert.False(far.renderer.enabled);
+    }
+
+    static LOD.LODObject Level(GameObject go, float distance, bool setActive = true)
+    {
+        var level = new LOD.LODObject { minDistance = distance, SetGameObjectActive = setActive };
         Set(level, "lodObject", go);
         return level;
     }
