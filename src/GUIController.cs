@@ -93,12 +93,13 @@ public class GUIController : MonoBehaviour {
 			}
 		}
 		
-		// comboTimer only counts down here. comboShake grows by pi/2 per second and wraps past pi,
-		// so the texture swells and shrinks once every 2 s.
+		// comboTimer only counts down here, once a frame on its repaint. comboShake grows by pi/2
+		// per second and wraps past pi, so the texture swells and shrinks once every 2 s.
 		if(combo > 0 && comboTimer > 0) {
-			comboTimer -= Time.deltaTime;
-			
-			comboShake += Time.deltaTime*Mathf.PI/2;
+			if(Event.current.type == EventType.Repaint) {
+				comboTimer -= Time.deltaTime;
+				comboShake += Time.deltaTime*Mathf.PI/2;
+			}
 			
 			// Combos 1 to 6 use comboGUI[combo-1], and 7 or more reuse comboGUI[6], so the array
 			// needs at least seven textures.

@@ -36,6 +36,10 @@ public class MinigameTests : Scene
         Assert.False(fruit);
         Assert.Equal(1, belt.score);
         Assert.Equal(1, belt.combo);
+        // The combo's second runs out at the clock's pace, not once per GUI pass.
+        belt.comboTimer = 1;
+        Host.RunFrames(10);
+        Assert.InRange(belt.comboTimer, 0.79f, 0.81f);
         Assert.True(Host.RunUntil(() => belt.selected, 100));
         fruit = belt.selected;
         Host.Key(KeyCode.RightArrow);
