@@ -5,4 +5,6 @@ using UnityEngine;
 public class MyTreeInstance
 {
     public Vector3 position;
+    /// <summary>The tree's type: its prototype's index.</summary>
+    public int prototypeIndex;
 }

@@ -16,7 +16,7 @@ public class OrientToSurface : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, 1, _layerMask))
         {
-            _transform.rotation = Quaternion.FromToRotation(_transform.up, hit.normal);
+            _transform.rotation = Quaternion.FromToRotation(_transform.up, hit.normal) * _transform.rotation;
         }
     }
 }

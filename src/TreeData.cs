@@ -18,8 +18,9 @@ public class TData {
         for (int i = 0; i<treeInstances.Count; i++) {
             Vector3 treepos = treeInstances[i].position;
             float dist = (treepos - position).magnitude;
-            // Strict comparison: a tree exactly at the radius distance is kept.
-            if (dist<radius) {
+            // Strict comparison: a tree exactly at the radius distance is kept. Only trees of
+            // treeType go.
+            if (dist<radius && treeInstances[i].prototypeIndex == treeType) {
                 listinstallation.Add(treeInstances[i]);
             }
         }

@@ -160,6 +160,31 @@ public class WorldEffectsTests : Scene
         Assert.Equal(0, high.velocity.y);
     }
 
+    [Fact]
+    public void OrientToSurfaceKeepsTheObjectsYaw()
+    {
+        GameObject rock = null;
+        Load(() =>
+        {
+            new GameObject("Ground").AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+            rock = new GameObject("Rock");
+            rock.transform.position = new Vector3(0, 1, 0);
+            rock.transform.rotation = Quaternion.Euler(0, 90, 0);
+            Set(rock.AddComponent<OrientToSurface>(), "_layerMask", (LayerMask)1);
+        });
+        Assert.InRange(rock.transform.eulerAngles.y, 89.9f, 90.1f);
+    }
+
+    [Fact]
+    public void RemoveTreesTakesOnlyTheGivenType()
+    {
+        var data = new TData();
+        data.AddTree(new MyTreeInstance { prototypeIndex = 0 });
+        data.AddTree(new MyTreeInstance { prototypeIndex = 1 });
+        data.RemoveTrees(Vector3.zero, 1, 1);
+        Assert.Equal(0, data.treeInstances.Single().prototypeIndex);
+    }
+
     static Rigidbody Buoy(Vector3 at)
     {
         var go = new GameObject("Buoy");
