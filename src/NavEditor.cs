@@ -55,10 +55,11 @@ public class NavEditor
 			var vert = NavMeshScene.Instance.fSelectedVertex;
 			// Every editor action is RPC 210 with a leading byte choosing the operation; the
 			// server must read the same layout.
-			Net.RPC((byte)210
-				, new ByteSerializer((byte)52)
-				, new IntSerializer(vert.index)
-				, new Vector3Serializer(Player.local.trans.position));
+			if (vert != null)
+				Net.RPC((byte)210
+					, new ByteSerializer((byte)52)
+					, new IntSerializer(vert.index)
+					, new Vector3Serializer(Player.local.trans.position));
 		}
 		if (GUILayout.Button("link nodes"))
 		{

@@ -32,6 +32,10 @@ public class StaffToolsTests : Listening
         // Util 55, the mesh's length in bytes, then the mesh: three vertices and one node over them.
         server.Command("rpc Spike 210 b:55 i:60 i:3 f:3 f:0 f:4 f:5 f:0 f:4 f:4 f:0 f:6 i:1 i:7 i:0 i:1 i:2");
         Wait(() => NavMeshScene.Instance.nav != null);
+        // With no vertex picked the button sends nothing.
+        Host.Click("move vertex");
+        Host.RunFrames(2);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception: "));
         ClickAt(new Vector3(5, 0, 4));
         Host.Click("move vertex");
         // Operation 52, then vertex 1.
