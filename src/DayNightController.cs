@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using System;
+using System.Globalization;
 using System.Linq;
 
 using LoE.Shared;
@@ -434,9 +435,9 @@ public class DayNightController : MonoBehaviour {
                 string[] components = northVector.Value.Split(',');
                 if (components.Length == 2)
                 {
-                    Vector2 translation = new Vector2(float.Parse(components[0]), float.Parse(components[1]));
+                    Vector2 translation = new Vector2(float.Parse(components[0], CultureInfo.InvariantCulture), float.Parse(components[1], CultureInfo.InvariantCulture));
 
-                    m_orbs.Rotate(Vector3.up, Mathf.Atan2(translation.x, translation.y));
+                    m_orbs.Rotate(Vector3.up, Mathf.Atan2(translation.x, translation.y) * Mathf.Rad2Deg);
                     // Turns the sun and moon yaw so that north follows the map's direction vector.
                     // Atan2(x, y) measures the angle from +y, in degrees here.
                     m_v3SunEulerRot.y += Mathf.Atan2(translation.x, translation.y)  * Mathf.Rad2Deg;

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,32 @@ public class AmbientTests : World
         DayNightController.Instance.FreezeTime(true, 12);
         Host.RunFrames(2);
         Assert.Equal(0, stars.GetComponent<Renderer>().material.GetColor("_TintColor").a, 2);
+    }
+
+    [Fact]
+    public void TheMapsNorthTurnsTheOrbsAsFarAsTheSun()
+    {
+        // The map's info asset, SceneInfo/Test/Info, in a data folder of this test's own.
+        string data = Host.DataPath;
+        Host.DataPath = Path.Combine(Host.PersistentDataPath, "Assets");
+        var info = Path.Combine(Host.DataPath, "Resources", "SceneInfo", "Test");
+        Directory.CreateDirectory(info);
+        Directory.CreateDirectory(Path.Combine(Host.DataPath, "default", "cutiemarks"));
+        File.WriteAllText(Path.Combine(info, "Info.txt"), "north:1,0;");
+        Host.RegisterPrefab("Sprites/star cloud", () => new GameObject("Stars"));
+        try
+        {
+            Load(() =>
+            {
+                RenderSettings.skybox = new Material(Shader.Find("Skybox"));
+                new GameObject("Sunlight").AddComponent<Light>();
+            });
+            // As the game level's set-up does once its scene is there.
+            DayNightController.Instance.InitScene();
+            Host.RunFrames(1);
+            Assert.InRange(GameObject.Find("Orbs").transform.eulerAngles.y, 89.9f, 90.1f);
+        }
+        finally { Host.DataPath = data; }
     }
 
     [Fact]
