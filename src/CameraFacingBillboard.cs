@@ -21,11 +21,10 @@ public class CameraFacingBillboard : MonoBehaviour
             trans.LookAt(trans.position - (Camtrans.position - trans.position), Camtrans.up);
             return;
         }
-        // Both angles are taken before either rotation, so the second rotation uses the
-        // pre-rotation direction.
+        // The pitch is taken after the yaw is applied, so it is measured against the turned axes.
         float Yang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.up);
-        float Zang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.right);
         trans.Rotate(Vector3.up, Yang, Space.Self);
+        float Zang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.right);
         trans.Rotate(Vector3.right, Zang, Space.Self);
     }
 }

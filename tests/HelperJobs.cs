@@ -33,6 +33,10 @@ public class HelperJobs : Scene
         Assert.Equal(0f, upright.transform.forward.y, 3);
         Host.RunFrames(20);
         Assert.True(Vector3.Dot(facing.transform.forward, toCam(facing.transform)) > 0.99f);
+        // A camera that needs both a turn and a tilt is faced within one frame.
+        cam.position = new Vector3(-6f, -3f, 9f);
+        Host.RunFrames(1);
+        Assert.True(Vector3.Dot(facing.transform.forward, toCam(facing.transform)) > 0.999f);
     }
 
     [Fact]
