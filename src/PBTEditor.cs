@@ -225,7 +225,7 @@ public partial class PBTEditor
 
         if (GUILayout.Button(insertAbove))
         {
-            this.InsertTask(parent, index);
+            this.InsertTask(parent, index, task == clipboard);
         }
         if (task.Description == null && GUILayout.Button(this.insertDescription))
         {
@@ -503,6 +503,10 @@ public partial class PBTEditor
             {
                 parent.Subtasks[index] = task.Subtasks[0];
             }
+            else if (task == clipboard)
+            {
+                clipboard = task.Subtasks[0];
+            }
             else
             {
                 rootTask = task.Subtasks[0];
@@ -516,6 +520,10 @@ public partial class PBTEditor
         else if (parent != null)
         {
             parent.Subtasks.RemoveAt(index);
+        }
+        else if (task == clipboard)
+        {
+            clipboard = null;
         }
         else
         {
@@ -541,11 +549,11 @@ public partial class PBTEditor
         selection = true;
     }
 
-    private void InsertTask(Task parent, int index)
+    private void InsertTask(Task parent, int index, bool aboveClipboard)
     {
         // Insert mode wraps the existing task: the new task takes its slot and adopts the old task
         // as its first child. Leaf tasks are hidden from the selection list in this mode because
-        // they take no children.
+        // they take no children. The clipboard preview's top task is wrapped in the clipboard.
         insertion = true;
         onSelected = (task) =>
             {
@@ -554,6 +562,11 @@ public partial class PBTEditor
                     Task t = parent.Subtasks[index];
                     parent.Subtasks[index] = task;
                     parent.Subtasks[index].Subtasks.Add(t);
+                }
+                else if (aboveClipboard)
+                {
+                    if (clipboard != null) task.Subtasks.Add(clipboard);
+                    clipboard = task;
                 }
                 else
                 {
