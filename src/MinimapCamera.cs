@@ -183,7 +183,8 @@ public class MinimapCamera : MonoBehaviour
 		_confused = (bool)dict[MapData.Keys.Confused];
 		Debug.Log(_confused);
 		MINIMAP_TEXTURE_CAMERA_POSITON = (Vector3)dict[MapData.Keys.Position];
-		MinimapTexture.localScale = (Vector3)dict[MapData.Keys.Scale];
+		if (MinimapTexture != null)
+			MinimapTexture.localScale = (Vector3)dict[MapData.Keys.Scale];
 		northRotation = (float)dict[MapData.Keys.North];
 		// The colour is stored as Color32, so it must be unboxed as Color32 first; unboxing
 		// straight to Color would throw.
@@ -325,7 +326,7 @@ public class MinimapCamera : MonoBehaviour
 				this.PlayerMarker.localRotation = Quaternion.Euler(0f, 0f, 180f 
 					- RandomRotationMultiplyer
 					* SmoothRandom.Get(RandomRotationSpeed)
-					- this.cameraTarget.transform.localRotation.eulerAngles.y);
+					- this.cameraTarget.transform.localRotation.eulerAngles.y + northRotation);
 
 			else if (this.PlayerPointsNorth)
 				this.PlayerMarker.localRotation = Quaternion.Euler(0f, 0f, 180f - northRotation);

@@ -29,8 +29,8 @@ public class gamePieceLogic : MonoBehaviour {
 			transform.rotation = Quaternion.identity;
 			index = 0;
 			transform.position = then;
-			// Red is crowned on the z = 4.375 row and black on the z = -4.375 row.
-			if((then.z == 4.375 && transform.tag == "red") || (then.z == -4.375 && transform.tag == "black")){
+			// Red is crowned on the z = 4.375 row and black on the z = -4.375 row, once.
+			if(!king && ((then.z == 4.375 && transform.tag == "red") || (then.z == -4.375 && transform.tag == "black"))){
 				king = true;
 				Transform newCrown = Instantiate(crown) as Transform;
 				newCrown.position = transform.position;
