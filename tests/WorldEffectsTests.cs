@@ -29,9 +29,27 @@ public class WorldEffectsTests : Scene
         Assert.True(far.activeSelf);
     }
 
-    static LOD.LODObject Level(GameObject go, float distance)
+    [Fact]
+    public void LodWithoutSetActiveTogglesTheRenderersOnly()
     {
-        var level = new LOD.LODObject { minDistance = distance, SetGameObjectActive = true };
+        GameObject near = null, far = null;
+        Load(() =>
+        {
+            new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var tree = new GameObject("Tree");
+            near = new GameObject("Near"); near.transform.parent = tree.transform; near.AddComponent<MeshRenderer>();
+            far = new GameObject("Far"); far.transform.parent = tree.transform; far.AddComponent<MeshRenderer>();
+            tree.AddComponent<LOD>().lods = new[] { Level(near, 10, false), Level(far, 50, false) };
+        });
+        Frames(6);
+        Assert.True(near.activeSelf && far.activeSelf);
+        Assert.True(near.renderer.enabled);
+        Assert.False(far.renderer.enabled);
+    }
+
+    static LOD.LODObject Level(GameObject go, float distance, bool setActive = true)
+    {
+        var level = new LOD.LODObject { minDistance = distance, SetGameObjectActive = setActive };
         Set(level, "lodObject", go);
         return level;
     }
@@ -140,6 +158,31 @@ public class WorldEffectsTests : Scene
         Host.RunFrames(1);
         Assert.True(low.velocity.y > 0);
         Assert.Equal(0, high.velocity.y);
+    }
+
+    [Fact]
+    public void OrientToSurfaceKeepsTheObjectsYaw()
+    {
+        GameObject rock = null;
+        Load(() =>
+        {
+            new GameObject("Ground").AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+            rock = new GameObject("Rock");
+            rock.transform.position = new Vector3(0, 1, 0);
+            rock.transform.rotation = Quaternion.Euler(0, 90, 0);
+            Set(rock.AddComponent<OrientToSurface>(), "_layerMask", (LayerMask)1);
+        });
+        Assert.InRange(rock.transform.eulerAngles.y, 89.9f, 90.1f);
+    }
+
+    [Fact]
+    public void RemoveTreesTakesOnlyTheGivenType()
+    {
+        var data = new TData();
+        data.AddTree(new MyTreeInstance { prototypeIndex = 0 });
+        data.AddTree(new MyTreeInstance { prototypeIndex = 1 });
+        data.RemoveTrees(Vector3.zero, 1, 1);
+        Assert.Equal(0, data.treeInstances.Single().prototypeIndex);
     }
 
     static Rigidbody Buoy(Vector3 at)
