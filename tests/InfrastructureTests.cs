@@ -169,6 +169,8 @@ public class InfrastructureTests : Scene
         finally
         {
             address.SetValue(null, old);
+            // A fresh process has no login status, which single-player needs.
+            TwilightSparkle.Status = null;
             server.Close();
         }
     }

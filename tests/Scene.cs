@@ -13,6 +13,9 @@ public abstract class Scene : IDisposable
         Host.Reset();
         Host.Echo = false;
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        // Nor message boxes, which the game keeps in static stacks: one left open would take a later test's click.
+        foreach (var stack in new[] { "messageBoxes", "infoBoxes" })
+            ((System.Collections.IList)typeof(MessageBox).GetField(stack, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
     /// <summary>Builds objects as a scene file would: scripts wake once all of it is there.</summary>
