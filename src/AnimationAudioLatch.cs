@@ -108,12 +108,12 @@ public class AnimationAudioLatch : MonoBehaviour
 	{
 		for (int i = 0; i < _latches.Length; i++)
 		{
-			var x = _latches[i];
-			if (x.Check(_trans))
+			var latch = _latches[i];
+			if (latch.Check(_trans))
 			{
                 // Casts down along the root's own down axis, at most 1 unit; no hit means no sound
                 // or dust.
-                Ray ray = new Ray(x.Transform.position + x.ResetPlane.Position, -_trans.up);
+                Ray ray = new Ray(latch.Transform.position + latch.ResetPlane.Position, -_trans.up);
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit, 1f))
 				{

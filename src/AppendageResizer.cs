@@ -52,8 +52,7 @@ public class AppendageResizer : MonoBehaviour
 	{
 		for (int i = 0; i < _appendages.Length; i++)
 		{
-			Appendage app = _appendages[i];
-			app.SetSize(scalar);
+			_appendages[i].SetSize(scalar);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The maximum priority is meant to register the AUDIO section before LoadSettings reads from it.
 /// </summary>
-[StartupHook("AddDictionaryData", Priority = 2147483647)]
+[StartupHook("AddDictionaryData", Priority = int.MaxValue)]
 [StartupHook("LoadSettings")]
 public static class AudioSettings
 {

@@ -45,16 +45,15 @@ public class BodyColorer : HairColorer
 		
 		for (int i = 0; i < extraMats.Length; i++)
 		{
-			int mat = extraMats[i];
-			SetColor(newColor, mat);
+			SetColor(newColor, extraMats[i]);
 		}
 		
 		UEx.ColorSpace.HSV hsv = ColorX.GetHSV(newColor);
 		hsv.Value -= .1f;
-		var newCol = hsv.GetColor();
+		var outlineColor = hsv.GetColor();
 		
-		SetColor(newCol, mainMatIndex, "_OutlineColor");
-		SetColor(newCol, cutieMatIndex, "_OutlineColor");
+		SetColor(outlineColor, mainMatIndex, "_OutlineColor");
+		SetColor(outlineColor, cutieMatIndex, "_OutlineColor");
 	}
 	
 	/// <summary>

@@ -22,9 +22,9 @@ public class CameraFacingBillboard : MonoBehaviour
             return;
         }
         // The pitch is taken after the yaw is applied, so it is measured against the turned axes.
-        float Yang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.up);
-        trans.Rotate(Vector3.up, Yang, Space.Self);
-        float Zang = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.right);
-        trans.Rotate(Vector3.right, Zang, Space.Self);
+        float yawAngle = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.up);
+        trans.Rotate(Vector3.up, yawAngle, Space.Self);
+        float pitchAngle = UEx.Vector3X.AngleAroundAxis(trans.forward, Camtrans.position - trans.position, trans.right);
+        trans.Rotate(Vector3.right, pitchAngle, Space.Self);
     }
 }

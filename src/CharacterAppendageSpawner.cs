@@ -286,32 +286,32 @@ public class CharacterAppendageSpawner : MonoBehaviour
             SpawnMane("Manes/" + CharacterPropertiesLookupTables.GetMane(PonyData.Mane));
             SpawnTail("Tails/" + CharacterPropertiesLookupTables.GetTail(PonyData.Tail));
 
-            var colorer = Mane.GetComponent<HairColorer>();
-            var colorer1 = Tail.GetComponent<HairColorer>();
+            var maneColorer = Mane.GetComponent<HairColorer>();
+            var tailColorer = Tail.GetComponent<HairColorer>();
 
             // Hair color 0 and hair color 1 go to channels 0 and 1 of both the mane and the tail.
             Color col = PonyData.hairColor0;
-            colorer.SetColor(col, 0);
-            colorer1.SetColor(col, 0);
+            maneColorer.SetColor(col, 0);
+            tailColorer.SetColor(col, 0);
 
             col = PonyData.hairColor1;
-            colorer.SetColor(col, 1);
-            colorer1.SetColor(col, 1);
+            maneColorer.SetColor(col, 1);
+            tailColorer.SetColor(col, 1);
 
         }
         
-		var InventoryBehaviour = transform.root.GetComponent<InventoryBehaviour>();
-		if(InventoryBehaviour)
+		var inventoryBehaviour = transform.root.GetComponent<InventoryBehaviour>();
+		if(inventoryBehaviour)
 		{
 			// Subscribes first, then replays the items already worn, using the array index as the
 			// wear slot. This way items put on before Start also appear.
-			InventoryBehaviour.ItemWorn += WearItem;
+			inventoryBehaviour.ItemWorn += WearItem;
 			
-			for(byte i = 0; i < InventoryBehaviour.ThisInventory.WornItems.Length; i++)
+			for(byte i = 0; i < inventoryBehaviour.ThisInventory.WornItems.Length; i++)
 			{
-				if(InventoryBehaviour.ThisInventory.WornItems[i] != null)
+				if(inventoryBehaviour.ThisInventory.WornItems[i] != null)
 				{
-					WearItem(InventoryBehaviour.ThisInventory.WornItems[i].ID, i);
+					WearItem(inventoryBehaviour.ThisInventory.WornItems[i].ID, i);
 				}
 			}
 		}

@@ -956,7 +956,7 @@ public partial class CharacterCreator : MonoBehaviour
     {
         // '>' falls outside the three ranges below. When decoding, any value from 62 to 63 comes
         // back as a space.
-        const char unknown = (char)'>';
+        const char unknown = '>';
 
         // Letters and digits map onto 0–61 so they fit in 6 bits: 'a'..'z' is 0–25, 'A'..'Z' is
         // 26–51, and '0'..'9' is 52–61. For example, 'C' becomes 28.

@@ -4,7 +4,6 @@ using LoE.Shared;
 using PNet;
 using PNetU;
 using System;
-using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -110,8 +109,7 @@ public class ChatBox
     public static string ColorToHex(Color32 color)
     {
         // Formats as #RRGGBBAA, e.g. opaque red becomes "#FF0000FF".
-        string hex = "#" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
-        return hex;
+        return "#" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
     }
 
     public static string StripHtmlTags(string message)
@@ -162,9 +160,9 @@ public class ChatBox
                     if (i + 7 < message.Length)
                     {
                         bool colorValid = true;
-                        foreach (char c0 in message.Substring(i + 2, 6))
+                        foreach (char hexDigit in message.Substring(i + 2, 6))
                         {
-                            if ((c0 < 'a' || c0 > 'f') && (c0 < 'A' || c0 > 'F') && (c0 < '0' || c0 > '9'))
+                            if ((hexDigit < 'a' || hexDigit > 'f') && (hexDigit < 'A' || hexDigit > 'F') && (hexDigit < '0' || hexDigit > '9'))
                             {
                                 colorValid = false;
                                 break;
