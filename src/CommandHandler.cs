@@ -499,7 +499,7 @@ public class CommandHandler : MonoBehaviour
 				return "Syntax: /whisper PlayerName Message";
 			}
 
-			Net.RPC( 15, new PNet.ByteSerializer((byte)ChatType.Whisper), new StringSerializer(receiverPartialName), new StringSerializer(msg) );
+			Net.RPC( PacketType.ChatMessage, new PNet.ByteSerializer((byte)ChatType.Whisper), new StringSerializer(receiverPartialName), new StringSerializer(msg) );
 			return string.Empty;
 		});
 		
@@ -588,7 +588,7 @@ public class CommandHandler : MonoBehaviour
 			"/stuck", delegate(CommandProcessor cmd)
 			{
 				// Uses the shared ASerializable instances instead of new serializers.
-				Net.RPC( 15, ASerializable<ByteSerializer, byte>.Instance.Update((byte)ChatType.SupportWhisper), ASerializable<StringSerializer, string>.Instance.Update("unstuck me"));
+				Net.RPC( PacketType.ChatMessage, ASerializable<ByteSerializer, byte>.Instance.Update((byte)ChatType.SupportWhisper), ASerializable<StringSerializer, string>.Instance.Update("unstuck me"));
 				return string.Empty;
 			}
 		);
@@ -679,7 +679,7 @@ public class CommandHandler : MonoBehaviour
 			if(cmd.Process(out playerName, 1))
 			{
 				// invite player to the party :D
-				Net.RPC( 20, new ByteSerializer(33), new StringSerializer(playerName) );
+				Net.RPC( (byte)GroupRPCs.Group, new ByteSerializer((byte)GroupRPCs.Party_Invite), new StringSerializer(playerName) );
 				return "Invited " + playerName + " to join your party.";
 			} else {
 				return "Invalid parameters. You have to specify who you want to invite!";
@@ -698,7 +698,7 @@ public class CommandHandler : MonoBehaviour
 			string memberName;
 			if(cmd.Process(out memberName, 1))
 			{
-				Net.RPC( 20, new ByteSerializer(30), new IntSerializer(-1), new StringSerializer(memberName) );
+				Net.RPC( (byte)GroupRPCs.Group, new ByteSerializer((byte)GroupRPCs.Party_Join), new IntSerializer(-1), new StringSerializer(memberName) );
 				return string.Empty;
 			} else {
 				return "Invalid parameters. You have to specify a party member.";
@@ -709,7 +709,7 @@ public class CommandHandler : MonoBehaviour
 
 #region /leaveparty
 		Register("/leaveparty", delegate(CommandProcessor cmd) {
-			Net.RPC( 20, new PNet.ByteSerializer(31));
+			Net.RPC( (byte)GroupRPCs.Group, new PNet.ByteSerializer((byte)GroupRPCs.Party_Leave));
 			return string.Empty;
 		});
 		
@@ -895,12 +895,12 @@ public class CommandHandler : MonoBehaviour
 			string targetString;
 			string name = string.Empty;
 			
-			Transform camTrans = Player.local.trans;
+			Transform playerTrans = Player.local.trans;
 			// Each remaining argument is a separate target, and each gets the same point: 1.5
 			// units ahead of and 0.5 up from the local player.
 			while(cmd.Process(out targetString,1))
 			{
-				Net.RPC(206, new StringSerializer(targetString), new Vector3Serializer(camTrans.position + camTrans.up*0.5f + camTrans.forward*1.5f));
+				Net.RPC(206, new StringSerializer(targetString), new Vector3Serializer(playerTrans.position + playerTrans.up*0.5f + playerTrans.forward*1.5f));
 				name += targetString + ", ";
 			}
 			
@@ -1080,10 +1080,10 @@ public class CommandHandler : MonoBehaviour
 			// player was before.
 			if (cmd.Length == 0)
 			{
-				NetworkCharacterController camScript = Player.local.ncc;
+				NetworkCharacterController ncc = Player.local.ncc;
 				Vector3 currPos = Player.local.trans.position; 
-				Player.local.trans.position = camScript.lastLoc;
-				camScript.lastLoc = currPos;
+				Player.local.trans.position = ncc.lastLoc;
+				ncc.lastLoc = currPos;
 				return "You teleported yourself back.";
 			}
 		
@@ -1091,10 +1091,10 @@ public class CommandHandler : MonoBehaviour
 			{
 				if (cmd.Process(out playerObject, out playerName))
 				{
-					NetworkCharacterController camScript = playerObject.ncc;
+					NetworkCharacterController ncc = playerObject.ncc;
 					// Another player is moved through their own network view to their stored last
 					// position, and the move is sent to all clients.
-					camScript.netview.RPC(201, UnityEngine.RPCMode.All, new Vector3Serializer(camScript.lastLoc) );
+					ncc.netview.RPC(201, UnityEngine.RPCMode.All, new Vector3Serializer(ncc.lastLoc) );
 					return "You teleported " + playerName + " back.";
 				}
 				else if (playerName == Player.local.name)
@@ -1229,14 +1229,14 @@ public class CommandHandler : MonoBehaviour
 		
 		Register("/kick", 3, delegate(CommandProcessor cmd) {
 			
-			string data;
-            if (cmd.Process(out data, 1))
+			string name;
+            if (cmd.Process(out name, 1))
             {
                 // The name is compared exactly as typed against the local name before it is sent.
-                if (data != Player.local.name)
+                if (name != Player.local.name)
                 {
-                    Net.RPC(200, new StringSerializer(data));
-                    return "attempting kick of " + data;
+                    Net.RPC(200, new StringSerializer(name));
+                    return "attempting kick of " + name;
                 }
                 else
                 {
@@ -1255,11 +1255,11 @@ public class CommandHandler : MonoBehaviour
 		
 		Register("/whois", 3, delegate(CommandProcessor cmd) {
 			
-			string data;
-            if (cmd.Process(out data, 1))
+			string name;
+            if (cmd.Process(out name, 1))
             {
-                Net.RPC(202, new ByteSerializer(0), new ByteSerializer(1), new StringSerializer(data));
-                return "Looking for " + data + " ...";
+                Net.RPC(202, new ByteSerializer(0), new ByteSerializer(1), new StringSerializer(name));
+                return "Looking for " + name + " ...";
             }
             else
             {
@@ -1272,11 +1272,11 @@ public class CommandHandler : MonoBehaviour
 			
 		Register("/ponies", 3, delegate(CommandProcessor cmd) {
 			
-			string result;
-			if (cmd.Process(out result, 1))
+			string name;
+			if (cmd.Process(out name, 1))
 			{
-				Net.RPC( 1, new StringSerializer( result ) );
-				return "Looking up " + result + "'s ponies ...";
+				Net.RPC( 1, new StringSerializer( name ) );
+				return "Looking up " + name + "'s ponies ...";
 			}else
 				return "Please provide a name to search for.";
 		});
@@ -1451,15 +1451,15 @@ public class CommandHandler : MonoBehaviour
 		if(!Player.local.trans) return;
 		
 		GUI.skin = null;
-        Quaternion temp = Player.local.trans.rotation;
+        Quaternion rotation = Player.local.trans.rotation;
         GUI.Box(new Rect(10, 10, 250, 50), 
 			"position: " + 
                 Player.local.trans.position.ToString("F3") + "\n" +
 			"rotation: " + 
-                temp.x.ToString("F3") + " " +
-                temp.y.ToString("F3") + " " +
-                temp.z.ToString("F3") + " " +
-                temp.w.ToString("F3") );
+                rotation.x.ToString("F3") + " " +
+                rotation.y.ToString("F3") + " " +
+                rotation.z.ToString("F3") + " " +
+                rotation.w.ToString("F3") );
 	}
 
 	#endregion
