@@ -34,10 +34,9 @@ public class Combat : MonoBehaviour
 		_netview = GetComponent<PNetU.NetworkView>();
 		// Every Stats value gets an entry starting at 100/100/0. The named fields are then pointed
 		// at these entries, which replaces their initializers, so RPC updates reach them.
-		foreach(Stats stat in Enum.GetValues(typeof(Stats)).Cast<Stats>())
+		foreach(Stats stat in Enum.GetValues(typeof(Stats)))
 		{
-			var curStat = new Stat(stat, 100, 100, 0);
-			_stats.Add(stat, curStat);
+			_stats.Add(stat, new Stat(stat, 100, 100, 0));
 		}
 
 		Health = _stats[Stats.HealthCurrent];

@@ -74,16 +74,16 @@ public static class CommandProcessorExtension
     public static string ReplaceAllCaps(this string str, string from, string to)
     {
         from = from.ToLower();
-        string str2 = str.ToLower();
-        int count = str2.Count(from);
+        string lowered = str.ToLower();
+        int count = lowered.Count(from);
         int offset = 0;
         for (int i = 0; i < count; i++)
         {
-            int index = str2.IndexOf(from);
+            int index = lowered.IndexOf(from);
             // The match is removed from the lowered copy so the next IndexOf finds the following
             // match. Indexes in the copy then lag the real string by the removed text, and offset
             // adds back to.Length per replacement. For example, "Ab ab" with "ab"→"X" gives "X X".
-            str2 = str2.Remove(index, from.Length);
+            lowered = lowered.Remove(index, from.Length);
             str = str.Remove(index + offset, from.Length).Insert(index + offset, to);
             offset += to.Length;
         }

@@ -32,9 +32,9 @@ public class Controller : MonoBehaviour {
             // Keeps picking random tiles until one actually starts moving. Skipping the tile that
             // just moved stops it sliding straight back.
             while (progress == 0) {
-                int ran = Mathf.RoundToInt(Random.Range(0, 9));
-                if (cubePlanes[ran] != null && cubePlanes[ran].parent != toMove) {
-                    moveTile(cubePlanes[ran].parent);
+                int randomIndex = Mathf.RoundToInt(Random.Range(0, 9));
+                if (cubePlanes[randomIndex] != null && cubePlanes[randomIndex].parent != toMove) {
+                    moveTile(cubePlanes[randomIndex].parent);
                 }
             }
             timer -= Time.deltaTime;
@@ -116,11 +116,11 @@ public class Controller : MonoBehaviour {
     /// <summary>
     /// The index, and with it the next button label, only changes if at least one tile exists.
     /// </summary>
-    void setPicture(int num) {
+    void setPicture(int picIndex) {
         foreach (Transform t in cubePlanes) {
             if (t != null) {
-                t.renderer.material.mainTexture = pics[num];
-                index = num;
+                t.renderer.material.mainTexture = pics[picIndex];
+                index = picIndex;
             }
         }
     }

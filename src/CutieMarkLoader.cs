@@ -23,10 +23,10 @@ public class CutieMarkLoader : MonoBehaviour
 			return;
 		}
 		
-		var p = ncc.ponyData;
+		var ponyData = ncc.ponyData;
 		// ID 0 means no mark, so nothing is loaded.
-		if (p.CutieMarks[0].ID != 0)
-			LoadCutieMark(p.CutieMarks[0].Filepath);
+		if (ponyData.CutieMarks[0].ID != 0)
+			LoadCutieMark(ponyData.CutieMarks[0].Filepath);
 	}
 	
 	public void LoadCutieMark(string filepath)

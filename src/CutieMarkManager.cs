@@ -108,8 +108,7 @@ public class CutieMarkManager : MonoBehaviour
                 }
                 // Revalidates the disk copy, sending its last write time as If-Modified-Since.
                 HTTP.Request r = new HTTP.Request("get", WEB_IMAGE_LOCATION + filename);
-                System.DateTime wt = System.IO.File.GetLastWriteTimeUtc(localFilePath);
-                r.AddHeader("IF-Modified-Since", Rfc822DateTime.ToString(wt));
+                r.AddHeader("IF-Modified-Since", Rfc822DateTime.ToString(System.IO.File.GetLastWriteTimeUtc(localFilePath)));
                 r.Send();
                 while (!r.isDone)
                 {

@@ -203,7 +203,7 @@ public class DayNightController : MonoBehaviour {
             // span, so blend is 0 at night. It ramps from 0 to 1 over the first and last half hour
             // of daylight. For example, hour 17.75 gives 0.25 and blend 0.5.
             var tillNewDay = Mathf.Min(hour - 6.0f, 18.0f - hour);  
-            if(tillNewDay >= 0f && tillNewDay <= 0.5f)
+            if(tillNewDay >= 0f && tillNewDay <= blendInDur)
                 blend = tillNewDay / blendInDur;
             else if(tillNewDay < 0f)
                 blend = 0f;
@@ -227,8 +227,7 @@ public class DayNightController : MonoBehaviour {
                     else
                         RenderSettings.skybox.SetColor("_Tint", Color.Lerp(Color.red, Color.gray, 1f - blend));
                     RenderSettings.skybox.SetFloat("_Blend", 1f - blend);
-                    Color fogColor = Color.Lerp(m_NightFogColor, m_FogColor, blend);
-                    RenderSettings.fogColor = fogColor;
+                    RenderSettings.fogColor = Color.Lerp(m_NightFogColor, m_FogColor, blend);
                     RenderSettings.ambientLight = Color.Lerp(_nightAmbientColor, _ambientColor, blend);
                 } else {
                     RenderSettings.skybox.SetColor("_Tint", Color.gray);
@@ -284,13 +283,13 @@ public class DayNightController : MonoBehaviour {
         void CreateSkyObjects() {
             // A second camera, placed far below the world and limited to the Orbs layer, draws the
             // sky objects. Its depth of -2 makes it render before the main camera.
-            var camObj = gameObject.AddComponent<Camera>();
-            camObj.transform.position = new Vector3(0, -5000, 0);
-            camObj.renderingPath = RenderingPath.VertexLit;
-            camObj.cullingMask = (1 << LayerMask.NameToLayer("Orbs"));
-            camObj.depth = -2;
+            var orbCam = gameObject.AddComponent<Camera>();
+            orbCam.transform.position = new Vector3(0, -5000, 0);
+            orbCam.renderingPath = RenderingPath.VertexLit;
+            orbCam.cullingMask = (1 << LayerMask.NameToLayer("Orbs"));
+            orbCam.depth = -2;
 
-            m_orbCamTrans = camObj.transform;
+            m_orbCamTrans = orbCam.transform;
 
             m_orbs = new GameObject("Orbs").transform;
             m_orbs.transform.position = m_orbCamTrans.position;
@@ -424,10 +423,9 @@ public class DayNightController : MonoBehaviour {
             {
                 return;
             }
-            String s = infoText.text;
             // Reads text like "north:x,y;" from the map info. Exactly two comma-separated numbers
             // are needed, otherwise the north setting is ignored.
-            Match northVector = Regex.Match(s, @"(?<=north:)[\s\S]+?(?=;)");
+            Match northVector = Regex.Match(infoText.text, @"(?<=north:)[\s\S]+?(?=;)");
 
             if (northVector.Success)
             {
@@ -487,8 +485,8 @@ public class DayNightController : MonoBehaviour {
             }));
         }
 
-        internal void SetOffset(double p) {
-            timeOffset = p;
+        internal void SetOffset(double offset) {
+            timeOffset = offset;
         }
     #endregion
 }

@@ -151,9 +151,9 @@ public class DfChatBox : MonoBehaviour
         saveTimer = 1f;
     }
 
-    private void SizeChanged(dfControl control, Vector2 pos)
+    private void SizeChanged(dfControl control, Vector2 size)
     {
-        GuiSettings.settings.ChatBounds.width = pos.x;
+        GuiSettings.settings.ChatBounds.width = size.x;
         // Height is only stored while expanded, so a minimized panel's height never replaces the
         // remembered full height.
         if (_minimizeButton.IsVisible)
@@ -336,10 +336,10 @@ public class DfChatBox : MonoBehaviour
             // ChatTextOnLinkClicked reads it back.
             stringBuilder.Append("<a href=\"").Append(current.CharacterId).Append(";").Append(ChatBox.StripHtmlTags(current.name)).Append("\">");
             stringBuilder.Append("<font color=\"").Append(ChatBox.ColorToHex(timeColor)).Append("\">[").Append(current.Time.ToShortTimeString()).Append("]</font>");
-            string empty = ChatBox.StripHtmlTags(current.name);
+            string senderName = ChatBox.StripHtmlTags(current.name);
             // Only System text keeps its markup; player text is stripped before display.
             string body = current.chatType == ChatType.System ? current.text : ChatBox.StripHtmlTags(current.text);
-            stringBuilder.Append("<font color=\"").Append(ChatBox.ColorToHex(color)).Append("\"><b>").Append(empty).Append((empty == string.Empty) ? string.Empty : ": ").Append("</b>").Append("</a>").Append(body).Append("</font>");
+            stringBuilder.Append("<font color=\"").Append(ChatBox.ColorToHex(color)).Append("\"><b>").Append(senderName).Append((senderName == string.Empty) ? string.Empty : ": ").Append("</b>").Append("</a>").Append(body).Append("</font>");
         }
         // The scroll value and maximum are taken before the new text so LateUpdate can restore the
         // reading position once the label has resized.

@@ -26,8 +26,8 @@ public static class DfExtensions
         {
             throw new ArgumentOutOfRangeException("spriteHeight", "must be a multiple of the texture's height");
         }
-        GameObject obj = new GameObject("AtlasObject", typeof(dfAtlas));
-        dfAtlas newAtlas = obj.GetComponent<dfAtlas>();
+        GameObject atlasObject = new GameObject("AtlasObject", typeof(dfAtlas));
+        dfAtlas newAtlas = atlasObject.GetComponent<dfAtlas>();
         newAtlas.Material = new Material((Shader)Resources.Load("GUI/DaikonShader"));
         newAtlas.Material.mainTexture = atlasTexture;
         int textureWidth = newAtlas.Material.mainTexture.width;

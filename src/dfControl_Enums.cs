@@ -410,7 +410,7 @@ public enum dfAnchorStyle
 
 	Right = 8,
 
-	All = 1 | 2 | 4 | 8,
+	All = Top | Bottom | Left | Right,
 
 	CenterHorizontal = 64,
 
