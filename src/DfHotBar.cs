@@ -57,8 +57,7 @@ public class DfHotBar : MonoBehaviour
         slots = new DfHotbarTile[TOTAL_SLOTS];
         for (int i = 0; i < TOTAL_SLOTS; i++)
         {
-            var t = _itemsScroll.AddPrefab(_itemPrefab);
-            slots[i] = t.GetComponent<DfHotbarTile>();
+            slots[i] = _itemsScroll.AddPrefab(_itemPrefab).GetComponent<DfHotbarTile>();
         }
         RegisterCommands();
     }
@@ -69,14 +68,14 @@ public class DfHotBar : MonoBehaviour
         {
             int slot = i;
             // Slot 9 binds to key "slot0", matching number keys from 1 to 0.
-            int name = (slot + 1) % 10; //Give a 0-9 range instead of 1-10
-            KeyCallback.Instance.RegisterToKey("slot" + name, KeyEvent.Up,
+            int keyNumber = (slot + 1) % 10; //Give a 0-9 range instead of 1-10
+            KeyCallback.Instance.RegisterToKey("slot" + keyNumber, KeyEvent.Up,
                 () =>
                 {
                     // _slotGroup is read when the key is pressed, so the key fires the slot in
                     // whichever group is visible at that moment.
-                    int group = _slotGroup*10 + slot;
-                    slots[group].OnClick(null,new dfMouseEventArgs(null,dfMouseButtons.Left,1, new Ray(), new Vector2(),0));
+                    int slotIndex = _slotGroup*SLOTS_PER_ROW + slot;
+                    slots[slotIndex].OnClick(null,new dfMouseEventArgs(null,dfMouseButtons.Left,1, new Ray(), new Vector2(),0));
                 });
         }
     }
