@@ -22,7 +22,7 @@ public class DfReticle : MonoBehaviour
         _follow = GetComponent<dfFollowObject>();
     }
 
-    private void Handler(GameObject target)
+    private void ShowTarget(GameObject target)
     {
         if (target == null)
         {
@@ -46,18 +46,18 @@ public class DfReticle : MonoBehaviour
 
     private void Update()
     {
-        // Handler runs only when the target changes, not every frame.
+        // ShowTarget runs only when the target changes, not every frame.
         if (_lastGobj != Targeting.Instance.Target)
         {
             _lastGobj = Targeting.Instance.Target;
-            Handler(Targeting.Instance.Target);
+            ShowTarget(Targeting.Instance.Target);
         }
 
         // Hides the panel if the target became null without a change being seen, including a
         // destroyed target object comparing equal to null.
         if (_lastGobj == null && _panel.IsVisible)
         {
-            Handler(null);
+            ShowTarget(null);
         }
 
         // _combat is kept from the last target with a Combat component, so without one the bars

@@ -19,8 +19,7 @@ public class DfRightInteractSupportBehaviour : MonoBehaviour
 	void Start () {
         // The last instance to run Start becomes Instance, and the others skip Update and OnGUI.
         Instance = this;
-		dfControl _ctrl = GetComponent<dfControl>();
-		dfcam = _ctrl.GetCamera();
+		dfcam = GetComponent<dfControl>().GetCamera();
 	}
 	
 	// Update is called once per frame

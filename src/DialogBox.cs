@@ -78,8 +78,7 @@ public class DialogBox : HUDWindow
 
         public override bool Equals(object obj)
         {
-            Actor a = obj as Actor;
-            return Equals(a);
+            return Equals(obj as Actor);
         }
 
         public void Update(Actor actor)
@@ -414,7 +413,7 @@ public class DialogBox : HUDWindow
         dialogPixHeight = Mathf.Clamp(dialogPixHeight, 0, 512);
         // Keeps at least 266 pixels below the views for text and options; the height is cut to fit
         // and scaled again if the view would be narrower than a half.
-        if (dialogPixHeight + 266 > (float)hudHeight)
+        if (dialogPixHeight + 266 > hudHeight)
         {
             dialogPixHeight = hudHeight - 266;
             float x = dialogPixHeight * (825F / 512F);
@@ -454,17 +453,17 @@ public class DialogBox : HUDWindow
             int optionsHeight = Mathf.Clamp(hudHeight - optionsY, 133, 200);
             // Option panel is half a speaker area wide, at least 400 and at most the area plus 20.
             float optionWidth = Mathf.Clamp(subAreaSize / 2f, 400, subAreaSize + 20);
-            Rect sraa = new Rect(subAreaSize - optionWidth / 2, optionsY, optionWidth, optionsHeight);
+            Rect optionsRect = new Rect(subAreaSize - optionWidth / 2, optionsY, optionWidth, optionsHeight);
             int supravertMargin = choiceOverlayStyle.margin.vertical;
-            GUI.BeginGroup(sraa);
+            GUI.BeginGroup(optionsRect);
             if (dialogOptions.Length > 1)
             {
                 float tabBottomSpace = choiceTabStyle.fixedHeight - supravertMargin + choiceTabStyle.margin.vertical;
                 Rect backgroundRect = new Rect(
                     choiceBackground.margin.left + choiceOverlayStyle.padding.left,
                     choiceBackground.margin.top + choiceOverlayStyle.padding.top,
-                    sraa.width - choiceBackground.margin.horizontal - choiceOverlayStyle.padding.horizontal,
-                    sraa.height - choiceBackground.margin.vertical - tabBottomSpace - choiceOverlayStyle.padding.vertical);
+                    optionsRect.width - choiceBackground.margin.horizontal - choiceOverlayStyle.padding.horizontal,
+                    optionsRect.height - choiceBackground.margin.vertical - tabBottomSpace - choiceOverlayStyle.padding.vertical);
                 GUI.DrawTexture(backgroundRect, choiceBackground.normal.background);
 
                 GUIStyle scrollArrowBackground;
@@ -521,8 +520,8 @@ public class DialogBox : HUDWindow
                 GUI.Box(new Rect(
                     choiceOverlayStyle.margin.left,
                     0,
-                    sraa.width - choiceOverlayStyle.margin.horizontal,
-                    sraa.height - supravertMargin - choiceTabStyle.fixedHeight - choiceTabStyle.margin.vertical),
+                    optionsRect.width - choiceOverlayStyle.margin.horizontal,
+                    optionsRect.height - supravertMargin - choiceTabStyle.fixedHeight - choiceTabStyle.margin.vertical),
                             string.Empty, choiceOverlayStyle);
                 
                 // Draw tabs
@@ -538,8 +537,8 @@ public class DialogBox : HUDWindow
                 Rect choiceWhackRect = new Rect(
                     choiceBackground.margin.left + choiceOverlayStyle.padding.left,
                     choiceBackground.margin.top + choiceOverlayStyle.padding.top,
-                    sraa.width - choiceBackground.margin.horizontal - choiceOverlayStyle.padding.horizontal,
-                    sraa.height - choiceBackground.margin.vertical - choiceOverlayStyle.padding.vertical);
+                    optionsRect.width - choiceBackground.margin.horizontal - choiceOverlayStyle.padding.horizontal,
+                    optionsRect.height - choiceBackground.margin.vertical - choiceOverlayStyle.padding.vertical);
                 GUI.DrawTexture(choiceWhackRect, choiceBackground.normal.background);
                 int startSize = skin.button.fontSize;
                 int size = FindFittingFontSize(choiceWhackRect, skin.button, dialogOptions[choiceIndex], 20, 1);
@@ -553,8 +552,8 @@ public class DialogBox : HUDWindow
                 GUI.Box(new Rect(
                     choiceOverlayStyle.margin.left,
                     0,
-                    sraa.width - choiceOverlayStyle.margin.horizontal,
-                    sraa.height - supravertMargin),
+                    optionsRect.width - choiceOverlayStyle.margin.horizontal,
+                    optionsRect.height - supravertMargin),
                             string.Empty, choiceOverlayStyle);
             }
             GUI.EndGroup();
@@ -668,8 +667,8 @@ public class DialogBox : HUDWindow
         while (max >= min)
         {
             int searchIndex = min + (max - min) / 2;
-            string textFits2 = string.Join(" ", words, 0, searchIndex);
-            textAreaContents.text = textFits2;
+            string textFits = string.Join(" ", words, 0, searchIndex);
+            textAreaContents.text = textFits;
             curHeight = overlayStyle.CalcHeight(textAreaContents, dialogArea.width);
             // A fit is a height within one line of the box height; too short searches more words,
             // too tall fewer.
@@ -681,7 +680,7 @@ public class DialogBox : HUDWindow
             {
                 // If the search ends with no fit the length stays as it was; a zero length then
                 // makes DrawActor search again next frame.
-                actor.DialogDisplayLength = textFits2.Length;
+                actor.DialogDisplayLength = textFits.Length;
                 break;
             }
         }
@@ -702,11 +701,11 @@ public class DialogBox : HUDWindow
         {
             int searchIndex = minSize + (maxSize - minSize) / 2;
             fontStyle.fontSize = searchIndex;
-            float curWidth = fontStyle.CalcHeight(textAreaContents, textArea.width);
-            float curHeight = fontStyle.lineHeight;
-            if (curWidth + curHeight < textArea.height)
+            float textHeight = fontStyle.CalcHeight(textAreaContents, textArea.width);
+            float lineHeight = fontStyle.lineHeight;
+            if (textHeight + lineHeight < textArea.height)
                 minSize = searchIndex + 1;
-            else if (curWidth > textArea.height)
+            else if (textHeight > textArea.height)
                 maxSize = searchIndex - 1;
             else
             {

@@ -90,39 +90,39 @@ public static class EGUI
         GUIContent content = new GUIContent(text);
         // Uses the shared skin label style, so its text colour is put back after the two-colour
         // draw leaves it set to insideColor.
-        GUIStyle style1 = GUI.skin.label;
-        Color color = style1.normal.textColor;
-        Rect position = GUILayoutUtility.GetRect(content, style1, guiLayoutOptions);
-        DrawOutline(position, text, style1, outlineColor, insideColor);
-        style1.normal.textColor = color;
+        GUIStyle labelStyle = GUI.skin.label;
+        Color color = labelStyle.normal.textColor;
+        Rect position = GUILayoutUtility.GetRect(content, labelStyle, guiLayoutOptions);
+        DrawOutline(position, text, labelStyle, outlineColor, insideColor);
+        labelStyle.normal.textColor = color;
     }
 
     public static void GUILayoutDrawOutline(string text, Color outlineColor, params GUILayoutOption[] guiLayoutOptions)
     {
         GUIContent content = new GUIContent(text);
-        GUIStyle style1 = GUI.skin.label;
-        Rect position = GUILayoutUtility.GetRect(content, style1, guiLayoutOptions);
-        DrawOutline(position, text, style1, outlineColor);
+        GUIStyle labelStyle = GUI.skin.label;
+        Rect position = GUILayoutUtility.GetRect(content, labelStyle, guiLayoutOptions);
+        DrawOutline(position, text, labelStyle, outlineColor);
     }
 
     public static void GUILayoutDrawBGColoredLabel(string text, Color textColor, Color background, params GUILayoutOption[] guiLayoutOptions)
     {
         // Both colours are saved and restored so the tint applies only to this one label.
-        Color temp = GUI.contentColor;
-        Color temp2 = GUI.backgroundColor;
+        Color oldContentColor = GUI.contentColor;
+        Color oldBackgroundColor = GUI.backgroundColor;
         GUI.backgroundColor = background;
         GUI.contentColor = textColor;
         GUILayout.Label(text, guiLayoutOptions);
-        GUI.backgroundColor = temp2;
-        GUI.contentColor = temp;
+        GUI.backgroundColor = oldBackgroundColor;
+        GUI.contentColor = oldContentColor;
     }
 
     public static void GUILayoutDrawBGColoredLabel(string text, Color background, params GUILayoutOption[] guiLayoutOptions)
     {
-        Color temp = GUI.backgroundColor;
+        Color oldBackgroundColor = GUI.backgroundColor;
         GUI.backgroundColor = background;
         GUILayout.Label(text, guiLayoutOptions);
-        GUI.backgroundColor = temp;
+        GUI.backgroundColor = oldBackgroundColor;
     }
 
     #endregion

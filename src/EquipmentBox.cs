@@ -29,7 +29,7 @@ public class EquipmentBox : HUDWindow
 	Vector2 descriptionScroll = new Vector2();
 
 	GameObject ncamGobj;
-	Camera camera1;
+	Camera equipmentCamera;
 
 	Rect camRect;
 
@@ -183,26 +183,26 @@ public class EquipmentBox : HUDWindow
 	private void CreateEquipmentCamera()
 	{
 		ncamGobj = new GameObject ("equipmentCamera");
-		camera1 = ncamGobj.AddComponent<Camera>();
+		equipmentCamera = ncamGobj.AddComponent<Camera>();
 		Transform trans = ncamGobj.transform;
 		trans.parent = Player.local.trans;
 		trans.localPosition = new Vector3(-0.5234145f, 0.5823364f, 0.429719f);
 		trans.localEulerAngles = new Vector3(0, 131.1f,0);
 
-		camera1.orthographic = true;
-		camera1.clearFlags = CameraClearFlags.SolidColor;
-		camera1.backgroundColor = XKCDColors.AlmostBlack;
-		camera1.orthographicSize = 0.7f;
-		camera1.farClipPlane = 1.5f;
-		camera1.nearClipPlane = 0.05f;
+		equipmentCamera.orthographic = true;
+		equipmentCamera.clearFlags = CameraClearFlags.SolidColor;
+		equipmentCamera.backgroundColor = XKCDColors.AlmostBlack;
+		equipmentCamera.orthographicSize = 0.7f;
+		equipmentCamera.farClipPlane = 1.5f;
+		equipmentCamera.nearClipPlane = 0.05f;
 		// Layer 17 only, the same layer the player is moved to while the window is open.
-		camera1.cullingMask = 131072; // 2^17
-		camera1.depth = 2;
+		equipmentCamera.cullingMask = 131072; // 2^17
+		equipmentCamera.depth = 2;
 
 		float multiplier = Mathf.Min(Screen.width/originalWidth, Screen.height/originalHeight);
 		float scale = multiplier > 1f ? 1f : multiplier;
 		// This rectangle is temporary; OnDraw replaces pixelRect with camRect on every frame.
-		camera1.pixelRect = new Rect(106*scale, (((float)Screen.height-eqBgStyle.border.bottom)/2+320f)*scale, 382*multiplier, ((float)Screen.height-eqBgStyle.border.bottom*multiplier)/2*scale);
+		equipmentCamera.pixelRect = new Rect(106*scale, (((float)Screen.height-eqBgStyle.border.bottom)/2+320f)*scale, 382*multiplier, ((float)Screen.height-eqBgStyle.border.bottom*multiplier)/2*scale);
 	}
 
 	public override void OnDraw()
@@ -219,7 +219,7 @@ public class EquipmentBox : HUDWindow
 		// The matrix is restored before the camera rect is set, so the scaling affects only the
 		// IMGUI window.
 		GUI.matrix = old;
-		if (camera1) camera1.pixelRect = camRect;
+		if (equipmentCamera) equipmentCamera.pixelRect = camRect;
 	}
 
 	/// <summary>
@@ -248,7 +248,7 @@ public class EquipmentBox : HUDWindow
 		else
 		{
 			CInput.QuickEnable();
-			// Destroy runs at the end of the frame; camera1 compares as null once it is gone.
+			// Destroy runs at the end of the frame; equipmentCamera compares as null once it is gone.
 			UnityEngine.Object.Destroy(Instance.ncamGobj);
 			if (Player.local != null && Player.local.trans != null)
 			{

@@ -160,8 +160,7 @@ public class EyeSolver : MonoBehaviour
         float eyePitch = 0f;
         float lookAngleLeft = 0f;
         float lookAngleRight = 0f;
-        float vx = 0;
-        float vz = 0;
+        float rightEyePitch = 0;
 
         // A zero vector means there is nothing to solve; the eyes fall back to the default UVs and
         // dots of 1.
@@ -186,7 +185,7 @@ public class EyeSolver : MonoBehaviour
             eyeYaw = UEx.Vector3X.AngleAroundAxis(EyeForwardBone.forward, LookTarget, EyeForwardBone.up);
             lookAngleRight = UEx.Vector3X.AngleAroundAxis(EyeForwardBone.forward, cLookTarget, EyeForwardBone.up);
             eyePitch = UEx.Vector3X.AngleAroundAxis(EyeForwardBone.forward, LookTarget, -EyeForwardBone.right);
-            vz = UEx.Vector3X.AngleAroundAxis(EyeForwardBone.forward, cLookTarget, -EyeForwardBone.right);
+            rightEyePitch = UEx.Vector3X.AngleAroundAxis(EyeForwardBone.forward, cLookTarget, -EyeForwardBone.right);
             //cleanup orientation
             EyeForwardBone.rotation = rot;
 
@@ -199,7 +198,7 @@ public class EyeSolver : MonoBehaviour
             lookAngleRight = Mathf.Clamp(lookAngleRight, maxRightLeftAngle, maxRightRightAngle);
 
             eyePitch = Mathf.Clamp(eyePitch, maxDownAngle, maxUpAngle);
-            vz = Mathf.Clamp(vz, maxDownAngle, maxUpAngle);
+            rightEyePitch = Mathf.Clamp(rightEyePitch, maxDownAngle, maxUpAngle);
         }
         else
         {
@@ -239,14 +238,14 @@ public class EyeSolver : MonoBehaviour
             float lfrac = Mathf.Abs(eyePitch / maxDownAngle);
             ly = UVOffset.Lerp(leftDefault, leftLowerMax, lfrac);
         }
-        if (vz > 0)
+        if (rightEyePitch > 0)
         {
-            float rfrac = Mathf.Abs(vz / maxUpAngle);
+            float rfrac = Mathf.Abs(rightEyePitch / maxUpAngle);
             ry = UVOffset.Lerp(rightDefault, rightUpperMax, rfrac);
         }
         else
         {
-            float rfrac = Mathf.Abs(vz / maxDownAngle);
+            float rfrac = Mathf.Abs(rightEyePitch / maxDownAngle);
             ry = UVOffset.Lerp(rightDefault, rightLowerMax, rfrac);
         }
 
@@ -290,8 +289,8 @@ public class EyeSolver : MonoBehaviour
     {
         // Start is called by hand so the materials and bones exist when this runs in the editor.
         Start();
-        Vector2 olof = lmat.mainTextureOffset;
-        Vector2 olsc = lmat.mainTextureScale;
+        Vector2 oldLeftOffset = lmat.mainTextureOffset;
+        Vector2 oldLeftScale = lmat.mainTextureScale;
 
         lmat.mainTextureOffset = leftDefault.offset;
         lmat.mainTextureScale = leftDefault.scale;
@@ -333,7 +332,7 @@ public class EyeSolver : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        lmat.mainTextureOffset = olof;
-        lmat.mainTextureScale = olsc;
+        lmat.mainTextureOffset = oldLeftOffset;
+        lmat.mainTextureScale = oldLeftScale;
     }
 }

@@ -195,15 +195,15 @@ public class GUIController : MonoBehaviour {
 	/// The material is swapped but its colour is carried across, because bucket matching and the
 	/// halo read the material colour.
 	/// </summary>
-	void selectNew(Transform obj) {
+	void selectNew(Transform fruit) {
 		if(selected != null) {
 			Color color = selected.renderer.material.color;
 			selected.renderer.material = defaultMaterial;
 			selected.renderer.material.color = color;
 		}
-		selected = obj;
-		Color colors = selected.renderer.material.color;
+		selected = fruit;
+		Color newColor = selected.renderer.material.color;
 		selected.renderer.material = selectedMaterial;
-		selected.renderer.material.color = colors;
+		selected.renderer.material.color = newColor;
 	}
 }

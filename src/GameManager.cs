@@ -52,16 +52,14 @@ public class GameManager : MonoBehaviour
             var netView = pony.GetComponent<PNetU.NetworkView>();
             var netChar = pony.GetComponent<NetworkCharacterController>();
 
-            var unetView = typeof(PNetU.NetworkView);
-            unetView.GetProperty("IsMine").SetValue(netView, true, null);
+            typeof(PNetU.NetworkView).GetProperty("IsMine").SetValue(netView, true, null);
             // Switched off so the local-only view does not attempt to synchronise state.
             netView.StateSynchronization = NetworkStateSynchronization.Off;
 
             // Entry 0 gives the local character a cutie mark to look up.
             var charDictionary = new Dictionary<int, CutieMark> { { 0, new CutieMark(0, string.Empty, string.Empty, string.Empty) } };
 
-            var ldat = typeof(StaticData);
-            ldat.GetField("cutieMarks", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, charDictionary);
+            typeof(StaticData).GetField("cutieMarks", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, charDictionary);
 
             var data = new PonyData()
             {
@@ -75,11 +73,11 @@ public class GameManager : MonoBehaviour
 
             netChar.ponyData = data;
 
-            var unetChar = typeof(NetworkCharacterController);
+            var netCharType = typeof(NetworkCharacterController);
             // ApplyNetworkCharacter must run after ponyData is assigned, and before
             // FinishedCreating.
-            unetChar.GetMethod("ApplyNetworkCharacter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(netChar, null);
-            unetChar.GetMethod("FinishedCreating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(netChar, null);
+            netCharType.GetMethod("ApplyNetworkCharacter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(netChar, null);
+            netCharType.GetMethod("FinishedCreating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(netChar, null);
 
             CInput.ApplicationLoad();
             DayNightController.LevelLoaded(Application.loadedLevel);
