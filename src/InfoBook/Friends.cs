@@ -43,8 +43,7 @@ namespace InfoBook
 
         public override bool DrawPage(Rect pageArea, int pageNumber)
         {
-            var area = pageArea;
-            GUILayout.BeginArea(area);
+            GUILayout.BeginArea(pageArea);
 
             GUILayout.Label("Friends");
             GUILayout.Space(15);
@@ -67,7 +66,7 @@ namespace InfoBook
                     {
                         // RPC 20 with a 21 byte header carries friend status changes. Accepting
                         // sends Friended with names only, no DatabaseID.
-                        Net.RPC(20, new ByteSerializer((byte) 21),
+                        Net.RPC((byte)GroupRPCs.Group, new ByteSerializer((byte)GroupRPCs.AddFriend),
                             new FriendStatus
                             {
                                 FriendUserName = friendStatus.Value.FriendUserName,
@@ -82,7 +81,7 @@ namespace InfoBook
                         // The current entry is copied into a local before it goes into the
                         // message.
                         var status = friendStatus;
-                        Net.RPC(20, new ByteSerializer((byte) 21),
+                        Net.RPC((byte)GroupRPCs.Group, new ByteSerializer((byte)GroupRPCs.AddFriend),
                             new FriendStatus
                             {
                                 OnlineStatus = OnlineStatus.UnFriended,
@@ -113,7 +112,7 @@ namespace InfoBook
                             "Are you sure you want to remove " + friendStatus.Value.FriendCharacterName +
                             " from your friends?", () =>
                             {
-                                Net.RPC(20, new ByteSerializer((byte) 21),
+                                Net.RPC((byte)GroupRPCs.Group, new ByteSerializer((byte)GroupRPCs.AddFriend),
                                     new FriendStatus
                                     {
                                         OnlineStatus = OnlineStatus.UnFriended,
@@ -144,7 +143,7 @@ namespace InfoBook
             // Sends the typed names with no check, so an empty field is sent as it is.
             if (GUILayout.Button("Send Friend Request"))
             {
-                Net.RPC(20, new ByteSerializer((byte) 21),
+                Net.RPC((byte)GroupRPCs.Group, new ByteSerializer((byte)GroupRPCs.AddFriend),
                     new FriendStatus
                     {
                         FriendUserName = _userNameSearch,
