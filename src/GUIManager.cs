@@ -100,9 +100,9 @@ public class GUIManager : MonoBehaviour
         // Update are forwarded by hand.
         hudObjects.ForEach(item => item.Awake());
 
-        foreach (string gos in GameObjectsToLoadFromResources)
+        foreach (string resourcePath in GameObjectsToLoadFromResources)
         {
-            GameObject go = (GameObject)Instantiate(Resources.Load(gos, typeof(GameObject)));
+            GameObject go = (GameObject)Instantiate(Resources.Load(resourcePath, typeof(GameObject)));
             go.transform.parent = transform;
             GUIGameObjects.Add(go);
         }

@@ -102,9 +102,7 @@ public class InventoryBehaviour : NetBehaviour
 				                .ToArray();
 
 
-			var stringList = string.Join("\n", nameAmount);
-
-			return "Inventory:\n" + stringList;
+			return "Inventory:\n" + string.Join("\n", nameAmount);
 		});
 
 		CommandHandler.Register("/giveitem", true, LocalGiveItem);
@@ -273,9 +271,7 @@ public class InventoryBehaviour : NetBehaviour
 	[Rpc(16)]
 	private void AddBits(NetIncomingMessage msg)
 	{
-		int bits = msg.ReadInt32();
-
-		inventory.Bits = bits;
+		inventory.Bits = msg.ReadInt32();
 	}
 
 	[Rpc(4)]
@@ -365,8 +361,7 @@ public class InventoryBehaviour : NetBehaviour
 
 	private string LocalAddItem(CommandProcessor cmd)
 	{
-		string needsdebug = "additem cmd arr length: " + cmd.args.Length;
-		Debug.Log(needsdebug);
+		Debug.Log("additem cmd arr length: " + cmd.args.Length);
 		foreach (string word in cmd.args)
 		{
 			Debug.Log ("eee: " + word);

@@ -145,8 +145,7 @@ public class InventoryBox : GWindow
 				}
 				if (item != null)
 				{
-					int itemId = (int) item.ItemID;
-					Item iData = StaticData.Items[itemId];
+					Item iData = StaticData.Items[item.ItemID];
 					Rect isr = new Rect(marginX + bagIconStyle.padding.left, marginY + bagIconStyle.padding.top, bagIconStyle.padding.right, bagIconStyle.padding.bottom);
 					GUI.DrawTextureWithTexCoords(isr, InventoryBehaviour.ItemAtlas, iData.GetTexCoords(InventoryBehaviour.ItemAtlas));
 					GUI.Label(isr, item.Amount + "\n" + iData.Name);
@@ -292,7 +291,7 @@ public class InventoryBox : GWindow
 	{
 		// Skips drawing the popup for ClickTimeout ms after any click, so the click that opened it
 		// does not also press its button.
-		if ((DateTime.Now - LastClick).TotalMilliseconds <= (double) ClickTimeout) return;
+		if ((DateTime.Now - LastClick).TotalMilliseconds <= ClickTimeout) return;
 
 		GUI.skin = DialogBox.Instance.skin;
 
@@ -301,10 +300,6 @@ public class InventoryBox : GWindow
 			popupRect = new Rect(RelLastMouseClickPos.x, RelLastMouseClickPos.y, ShopGfx.pxPopupW, ShopGfx.pxPopupH);
 			GUI.BeginGroup(popupRect);
 			GUI.DrawTexture(new Rect(0, 0, ShopGfx.pxPopupW, ShopGfx.pxPopupH), popupBG);
-
-			string title;
-
-			title = "Do thing";
 
 			// The shared skin's label style is changed in place, so its old values are saved here
 			// and restored after the title.

@@ -21,7 +21,6 @@ public static class InventoryExtensions
 		// to reach the bottom edge of the cell.
 		float itemColumnTexCoords = ((float) 1.0 - (((float) (itemRow*64)/(float) atlas.height))) - itemColumnPer;
 
-		var returnTexCoords = new Rect(itemRowTexCoords, itemColumnTexCoords, itemRowPer, itemColumnPer);
-		return returnTexCoords;
+		return new Rect(itemRowTexCoords, itemColumnTexCoords, itemRowPer, itemColumnPer);
 	}
 }

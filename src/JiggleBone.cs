@@ -41,8 +41,7 @@ public class JiggleBone : MonoBehaviour
     [ContextMenu("Figure Up Vector")]
     void FigureUpVector()
     {
-        Vector3 locx = transform.position + Vector3.up;
-        UpVector = locx - transform.position - transform.forward;
+        UpVector = transform.position + Vector3.up - transform.position - transform.forward;
     }
 
     void LateUpdate()

@@ -72,13 +72,13 @@ public class LOD : MonoBehaviour
 
 	void Start () {
         thisTransform = transform;
-        foreach (LODObject obj in lods)
+        foreach (LODObject lod in lods)
         {
             // Thresholds are squared in place, once, to match the squared distances. A minDistance
             // of 10 becomes 100.
-            obj.minDistance *= obj.minDistance;
-            obj.SetRenderer();//Cache the lod object's renderer while the object is still active
-            obj.SetRenderState(false);
+            lod.minDistance *= lod.minDistance;
+            lod.SetRenderer();//Cache the lod object's renderer while the object is still active
+            lod.SetRenderState(false);
         }
         currentLod = lods.Last();
         currentLod.SetRenderState(true);

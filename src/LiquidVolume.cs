@@ -32,30 +32,30 @@ public class LiquidVolume : MonoBehaviour
 		Leave(coll.gameObject);
 	}
 
-	private void Enter(GameObject collider)
+	private void Enter(GameObject other)
 	{
-		SwimBehavior component = collider.GetComponent<SwimBehavior>();
+		SwimBehavior swimBehavior = other.GetComponent<SwimBehavior>();
 		// Objects without SwimBehavior neither splash nor change swim state.
-		if ((bool)component)
+		if (swimBehavior)
 		{
-			component.OnLiquidVolumeEnter(this);
-			Vector3 position = collider.transform.position;
+			swimBehavior.OnLiquidVolumeEnter(this);
+			Vector3 position = other.transform.position;
 			// Splash is raised by splashOffset above the entering object's pivot, 0.85 by default.
 			position.y += splashOffset;
-			GameObject original = Object.Instantiate(splashParticleEffect) as GameObject;
-			original.transform.position = position;
+			GameObject splash = Object.Instantiate(splashParticleEffect) as GameObject;
+			splash.transform.position = position;
 			// Each splash is destroyed after five seconds, whether or not its particles have
 			// finished.
-			Object.Destroy(original, 5f);
+			Object.Destroy(splash, 5f);
 		}
 	}
 
-	private void Leave(GameObject collider)
+	private void Leave(GameObject other)
 	{
-		SwimBehavior component = collider.GetComponent<SwimBehavior>();
-		if ((bool)component)
+		SwimBehavior swimBehavior = other.GetComponent<SwimBehavior>();
+		if (swimBehavior)
 		{
-			component.OnLiquidVolumeExit();
+			swimBehavior.OnLiquidVolumeExit();
 		}
 	}
 }

@@ -253,8 +253,7 @@ public class LocomotionAnimationBehaviour : AnimationBehaviour
 
     void Update()
     {
-        var vel = align.velocity;
-        var velM = vel.magnitude;
+        var velM = align.velocity.magnitude;
 
         if(cc == null)
         {

@@ -288,8 +288,8 @@ public class MainCamera : MonoBehaviour
 		{
 			// This eases yaw and pitch back toward 0 at 4 times the angle per second, capped at
 			// the current magnitude so it never overshoots past zero.
-			current.x = current.x - Mathf.Min((float)Math.Abs(current.x), (float)Math.Abs((Mathf.DeltaAngle(current.x, 0) * 4) * Time.deltaTime)) * Mathf.Sign(current.x);
-			current.y = current.y - Mathf.Min((float)Math.Abs(current.y), (float)Math.Abs((Mathf.DeltaAngle(current.y, 0) * 4) * Time.deltaTime)) * Mathf.Sign(current.y);
+			current.x = current.x - Mathf.Min(Math.Abs(current.x), Math.Abs((Mathf.DeltaAngle(current.x, 0) * 4) * Time.deltaTime)) * Mathf.Sign(current.x);
+			current.y = current.y - Mathf.Min(Math.Abs(current.y), Math.Abs((Mathf.DeltaAngle(current.y, 0) * 4) * Time.deltaTime)) * Mathf.Sign(current.y);
 		}
 
 		Quaternion rotation;
@@ -304,7 +304,7 @@ public class MainCamera : MonoBehaviour
 			//The other code multiplies this if by 0.0174532924F.  I am not 100% I understand this magic number but I figured it out.  (There are 360 degrees in a circle, and 2pi radians.  one radian equals 57.29578 degrees.  very close to the forementioned number.)
 
 			rotation = Quaternion.Euler(defaultAngle + current.y +
-											Mathf.Sin(transform.eulerAngles.z*0.017453292F)*
+											Mathf.Sin(transform.eulerAngles.z*Mathf.Deg2Rad)*
 												(transform.eulerAngles.z <= 180 ? 
 												transform.eulerAngles.z : transform.eulerAngles.z - 360), current.x, -transform.eulerAngles.z);
 		}
@@ -377,8 +377,7 @@ public class MainCamera : MonoBehaviour
 			overrideZoomFrame = false;
 		}
 
-		var position = (camTrans.localRotation*new Vector3(0, 0, -current.z) + target.localPosition);
-		camTrans.localPosition = position;
+		camTrans.localPosition = camTrans.localRotation*new Vector3(0, 0, -current.z) + target.localPosition;
 	}
 
 	public float OverrideZoom { set { overrideZoom = value; } }

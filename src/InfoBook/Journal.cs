@@ -38,8 +38,7 @@ namespace InfoBook
 
         public override bool DrawPage(Rect pageArea, int pageNumber)
         {
-            var area = pageArea;
-            GUILayout.BeginArea(area);
+            GUILayout.BeginArea(pageArea);
             
             GUILayout.Label("Journal Entries");
             GUILayout.Space(15);
