@@ -148,10 +148,10 @@ public class NetworkMenu
 
 	void GotNavPath(NetIncomingMessage netIncomingMessage)
 	{
-		var obj = new ObjectArraySerializer<Vector3Serializer>();
-		obj.OnDeserialize(netIncomingMessage);
+		var path = new ObjectArraySerializer<Vector3Serializer>();
+		path.OnDeserialize(netIncomingMessage);
 
-		Vector3[] nodes = obj.items.Select(p=>p.vector3).ToArray();
+		Vector3[] nodes = path.items.Select(p=>p.vector3).ToArray();
 
 		NavMeshScene.Instance.SetNavigationPath(nodes);
 	}
@@ -286,12 +286,12 @@ public class NetworkMenu
 		var s = new Vector3Serializer();
 
 		s.OnDeserialize(msg);
-		var v3 = s.vector3;
+		var minCorner = s.vector3;
 		// The same serializer is read twice: first the minimum corner, then the maximum.
 		s.OnDeserialize(msg);
-		var v32 = s.vector3;
+		var maxCorner = s.vector3;
 
-		var bounds = new Bounds() { min = v3, max = v32 };
+		var bounds = new Bounds() { min = minCorner, max = maxCorner };
 		
 		PositionRotationSynchronization.RoomBounds = bounds;
 	}
@@ -349,10 +349,10 @@ public class NetworkMenu
 		{
 			Debug.Log("dialog options");
 		}
-		var obj = new ObjectArraySerializer<StringSerializer>();
-		obj.OnDeserialize(msg);
+		var options = new ObjectArraySerializer<StringSerializer>();
+		options.OnDeserialize(msg);
 
-		DialogBox.Instance.SetDialogOptions(obj.items.Select(s => s.Value).ToArray());
+		DialogBox.Instance.SetDialogOptions(options.items.Select(s => s.Value).ToArray());
 	}
 
 	void SetDialogMessage(NetIncomingMessage msg)
@@ -370,9 +370,9 @@ public class NetworkMenu
 		{
 			npcView = null;
 		}
-		var fu = (Emotions)msg.ReadUInt16();
+		var emotion = (Emotions)msg.ReadUInt16();
 
-		DialogBox.Instance.SetDialogMessage(message, sender, fu, npcView);
+		DialogBox.Instance.SetDialogMessage(message, sender, emotion, npcView);
 	}
 
 	void BeginDialog(NetIncomingMessage msg)
@@ -414,32 +414,32 @@ public class NetworkMenu
 		if (Application.loadedLevelName == "Characters")
 		{
 			CharacterCreator.CloseBusyInfo();
-			var errorMsg = msg.ReadString();
-			MessageBox.OK("Info", errorMsg);
+			var announcement = msg.ReadString();
+			MessageBox.OK("Info", announcement);
 			return;
 		}
 		else
 		{
-			var errorMsg = msg.ReadString();
+			var announcement = msg.ReadString();
 			float timer = msg.ReadFloat();
-			GUIManager.Announce(errorMsg, timer);
+			GUIManager.Announce(announcement, timer);
 		   
 			ChatMessage chatMsg = new ChatMessage()
 			{
 				chatType = ChatType.Admin,
 				name = "[Announcement]",
-				text = "[Announcement]" + ": " + errorMsg
+				text = "[Announcement]" + ": " + announcement
 			};
 			ChatBox.Instance.OnReceiveMessage(chatMsg);
 		}
 	}
 
-	void ProcessJournals(NetIncomingMessage obj)
+	void ProcessJournals(NetIncomingMessage msg)
 	{
-		var qd = new QuestData();
-		qd.OnDeserialize(obj);
+		var questData = new QuestData();
+		questData.OnDeserialize(msg);
 
-		foreach (var journal in qd.Journals)
+		foreach (var journal in questData.Journals)
 		{
 			InfoBook.Journal.JournalEntries[journal.Key] = journal.Value;
 		}
@@ -507,9 +507,9 @@ public class NetworkMenu
 		switch (rpc)
 		{
 			case GroupRPCs.CharNameStatus:
-				var os = new ObjectArraySerializer<FriendStatus>();
-				os.OnDeserialize(msg);
-				foreach (var _friend in os.items)
+				var statuses = new ObjectArraySerializer<FriendStatus>();
+				statuses.OnDeserialize(msg);
+				foreach (var _friend in statuses.items)
 				{
 					var friend = _friend;
 					switch (friend.OnlineStatus)
