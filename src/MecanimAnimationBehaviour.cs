@@ -182,9 +182,6 @@ public class MecanimAnimationBehaviour : AnimationBehaviour
     {
         animator.SetFloat(_rotYSpeed, tracker.angularVelocitySmoothed.y);
 
-        var vel = tracker.velocity;
-        var velM = vel.magnitude;
-
         if(_cc == null)
         {
             return;

@@ -56,13 +56,13 @@ public class MecanimParameterTransition : MonoBehaviour
 
 		var transitionInfo = _animator.GetAnimatorTransitionInfo(0);
 
-		Transition value;
+		Transition transition;
 		// The transition's user name hash must match a configured transition name.
-		if (!_transitions.TryGetValue(transitionInfo.userNameHash, out value))
+		if (!_transitions.TryGetValue(transitionInfo.userNameHash, out transition))
 			return;
 
 		_isTransitioning = true;
-		value.SetValue(_animator);
+		transition.SetValue(_animator);
 	}
 
 	private abstract class Transition

@@ -98,8 +98,7 @@ public partial class Menu : MonoBehaviour
 
         // The stored flag is 1 for saved and anything else for not saved. The username is restored
         // only when saving was on.
-        int s = PlayerPrefs.GetInt(SAVEPWORD, 0);
-        savePassword = s == 1 ? true : false;
+        savePassword = PlayerPrefs.GetInt(SAVEPWORD, 0) == 1;
         if (savePassword)
             username = PlayerPrefs.GetString(UNAMEPREF, UNAMEPREF);
 
@@ -232,10 +231,10 @@ public partial class Menu : MonoBehaviour
             // The panel width is at least 200 px or 15% of the screen, whichever is larger, with
             // its right edge at 94% of the width. Its height is capped at 520 px. For example, on
             // a 1920x1080 screen it is 288 wide, starting at x 1516.8, and 520 high.
-            Rect a = new Rect(Screen.width * 0.94f - System.Math.Max(200f, Screen.width*0.15f), Screen.height * 0.33f, System.Math.Max(200f, Screen.width*0.15f), System.Math.Min(520f, Screen.height*0.66999996f));
+            Rect panelRect = new Rect(Screen.width * 0.94f - System.Math.Max(200f, Screen.width*0.15f), Screen.height * 0.33f, System.Math.Max(200f, Screen.width*0.15f), System.Math.Min(520f, Screen.height*0.66999996f));
 
-            GUI.DrawTexture(a, transparentBg, ScaleMode.StretchToFill);
-            GUILayout.BeginArea(new Rect(a.x + 5, a.y + 5, a.width - 10, a.height - 10));
+            GUI.DrawTexture(panelRect, transparentBg, ScaleMode.StretchToFill);
+            GUILayout.BeginArea(new Rect(panelRect.x + 5, panelRect.y + 5, panelRect.width - 10, panelRect.height - 10));
             currentMenu();
             GUILayout.EndArea();
         }
@@ -314,10 +313,10 @@ public partial class Menu : MonoBehaviour
     {
         // The debug login connects straight to a local server on port 14000 with an empty session
         // key and shows the logging-in status.
-        int rand_int = 4; 
+        int gAccess = 4; 
         TwilightSparkle.logdata = new LoginData();
         TwilightSparkle.logdata.sessionkey = String.Empty;
-        TwilightSparkle.logdata.gameAccess = new MicrosoftWindowsDefender<int> (ref rand_int, 1.0f);
+        TwilightSparkle.logdata.gameAccess = new MicrosoftWindowsDefender<int> (ref gAccess, 1.0f);
         TwilightSparkle.lastLoginData = TwilightSparkle.logdata;
         TwilightSparkle.ChoseServer(new ServerInfo() { Location = "localhost", Port = 14000 }, TwilightSparkle.logdata);
         currentMenu = LoggingIn;
@@ -471,8 +470,7 @@ public partial class Menu : MonoBehaviour
         {
             foreach (var inputControl in controlsToDraw)
             {
-                bool b = DrawControlObject(inputControl.Value);
-                if (b)
+                if (DrawControlObject(inputControl.Value))
                 {
                     // The key name is remembered here so InputGrab can find the control on later
                     // frames. The click is consumed so it does not reach InputGrab as a fresh
@@ -506,32 +504,32 @@ public partial class Menu : MonoBehaviour
 
     string FormatControlText(InputControl control)
     {
-        string s = String.Empty;
+        string text = String.Empty;
         // The checks run in a fixed order and each later match overwrites the text, so a checkbox,
         // then a joystick axis, then a mouse axis takes priority over a key.
         if (control.useButton && control.button != KeyCode.None)
         {
-            s = control.button.ToString();
+            text = control.button.ToString();
         }
         if (control.useMouseButton && (int)(control.mouseButton) != (int)MouseButton.None)
         {
-            s = control.mouseButton.ToString();
+            text = control.mouseButton.ToString();
         }
         if (control.useMouseAxis)
         {
-            s = control.mouseAxis.ToString();
+            text = control.mouseAxis.ToString();
         }
         if (control.useJoyAxis)
         {
-            s = control.joyAxis.ToString();
+            text = control.joyAxis.ToString();
         }
         if (control.useCheckbox)
         {
             // Checkbox state is kept in the button field, so anything other than CheckboxOn shows
             // as Off.
-            s = control.button == CheckboxOn ? "On" : "Off";
+            text = control.button == CheckboxOn ? "On" : "Off";
         }
-        return s;
+        return text;
     }
 
     bool DrawControlObject(InputControl control)
@@ -542,10 +540,10 @@ public partial class Menu : MonoBehaviour
 
         GUILayout.FlexibleSpace();
 
-        bool b = GUILayout.Button(FormatControlText(control));
+        bool clicked = GUILayout.Button(FormatControlText(control));
 
         GUILayout.EndHorizontal();
-        return b;
+        return clicked;
     }
 
     /// <summary>

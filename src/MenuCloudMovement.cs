@@ -38,9 +38,9 @@ public class MenuCloudMovement : MonoBehaviour
         transTime = UnityEngine.Random.Range(minAcrossTime, maxAcrossTime);
         startTime = Time.time;
 
-        bool rand = ExtRandom<bool>.SplitChance();
+        bool rightToLeft = ExtRandom<bool>.SplitChance();
         float y = UnityEngine.Random.Range(bottomLeft.y, topRight.y);
-        if (rand)
+        if (rightToLeft)
         {
             startPos = new Vector2(topRight.x, y);
             endPos = new Vector2(bottomLeft.x, y);

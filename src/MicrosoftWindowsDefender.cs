@@ -53,15 +53,15 @@ public class MicrosoftWindowsDefender<T>
         // Every copy must be non-null, because a null dictionary key throws. T's Equals and
         // GetHashCode decide agreement.
         var hashTable = new Dictionary<T, int>();
-        foreach (var f in copies)
+        foreach (var copy in copies)
         {
-            if (hashTable.ContainsKey(f))
+            if (hashTable.ContainsKey(copy))
             {
-                hashTable[f]++;
+                hashTable[copy]++;
             }
             else
             {
-                hashTable.Add(f, 1);
+                hashTable.Add(copy, 1);
             }
         }
 
@@ -70,12 +70,12 @@ public class MicrosoftWindowsDefender<T>
             // Majority wins. If 6 copies hold 5 and 2 hold 9, then 5 is restored everywhere. In a
             // tie, the first value enumerated is kept.
             highestCount = 0;
-            foreach (var h in hashTable)
+            foreach (var tally in hashTable)
             {
-                if (h.Value > highestCount)
+                if (tally.Value > highestCount)
                 {
-                    currentValue = h.Key;
-                    highestCount = h.Value;
+                    currentValue = tally.Key;
+                    highestCount = tally.Value;
                 }
             }
             for (int i = 0; i < copies.Length; i++)

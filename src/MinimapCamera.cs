@@ -220,10 +220,10 @@ public class MinimapCamera : MonoBehaviour
 		// Unity clamps GUI.depth, so this large value keeps the minimap drawn behind other OnGUI
 		// windows.
 		GUI.depth = 32768;
-		GUIStyle style = (GUIStyle)"box";
+		GUIStyle style = "box";
 		// The camera viewport is taken from the "box" style's border and margin values, so
 		// changing that skin style moves and resizes the rendered map.
-		this.minimapCamera.pixelRect = new Rect((float)style.border.left, (float)(Screen.height - style.border.top - style.margin.top), (float)style.margin.top, (float)style.margin.left);
+		this.minimapCamera.pixelRect = new Rect(style.border.left, Screen.height - style.border.top - style.margin.top, style.margin.top, style.margin.left);
 		GUI.BeginGroup(new Rect(5f, 2f, 156f, 171f));
 		GUI.DrawTexture(new Rect(0f, 0f, 156f, 171f), style.normal.background);
 
@@ -341,8 +341,8 @@ public class MinimapCamera : MonoBehaviour
 	/// </summary>
 	private void AdjustTimeCircle()
 	{
-		float curTime = (DayNightController.Instance.CurTime / 24f) * 360.0f;
-		curTime += TimeCircleRotationOffset;
-		TimeCircle.localEulerAngles = new Vector3(0f, curTime, 0f);
+		float dialAngle = (DayNightController.Instance.CurTime / 24f) * 360.0f;
+		dialAngle += TimeCircleRotationOffset;
+		TimeCircle.localEulerAngles = new Vector3(0f, dialAngle, 0f);
 	}
 }

@@ -56,8 +56,8 @@ public class NavEditor
 			// Every editor action is RPC 210 with a leading byte choosing the operation; the
 			// server must read the same layout.
 			if (vert != null)
-				Net.RPC((byte)210
-					, new ByteSerializer((byte)52)
+				Net.RPC(210
+					, new ByteSerializer(52)
 					, new IntSerializer(vert.index)
 					, new Vector3Serializer(Player.local.trans.position));
 		}
@@ -146,9 +146,9 @@ public class NavEditor
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit))
 			{
-				var selectedVert = NavMeshScene.Instance.SelectVertex(hit.point);
+				var vertexSelected = NavMeshScene.Instance.SelectVertex(hit.point);
 				// Vertex selection wins; a node is selected only when no vertex was hit.
-				if (!selectedVert)
+				if (!vertexSelected)
 					NavMeshScene.Instance.SelectNode(hit.point);
 			}
 		}
