@@ -150,7 +150,7 @@ public class PM_EnemyMovement : MonoBehaviour {
 			else{
 				// If left is blocked go right (4), otherwise left (3); the up/down branch below
 				// mirrors this.
-				direction = (dir)(checkDir(dir.left) ? 4 : 3);
+				direction = checkDir(dir.left) ? dir.right : dir.left;
 			}
 		}
 		else{
@@ -158,7 +158,7 @@ public class PM_EnemyMovement : MonoBehaviour {
 				direction = (dir)Random.Range(1,3);
 			}
 			else{
-				direction = (dir)(checkDir(dir.up) ? 2 : 1);
+				direction = checkDir(dir.up) ? dir.down : dir.up;
 			}
 		}
 		turnedLastFrame = true;

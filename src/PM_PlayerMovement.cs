@@ -109,7 +109,7 @@ public class PM_PlayerMovement : MonoBehaviour
 			// restore it.
 			trans.Translate(0f, -2f, 0f);
 			if(super){
-				SoundFXManager.playSound(3);
+				SoundFXManager.playSound(PonyMuncherSoundFX.eatBigDot);
 				PM_GameControl.points += 100;
 				PM_GameControl.antiCheatPoints -= 100;
 				foreach(GameObject go in GameObject.FindGameObjectsWithTag("Enemy")){
@@ -118,7 +118,7 @@ public class PM_PlayerMovement : MonoBehaviour
 			}
 			else{
 				dots++;
-				SoundFXManager.playSound(2);
+				SoundFXManager.playSound(PonyMuncherSoundFX.eatDot);
 				PM_GameControl.points += 10;
 				PM_GameControl.antiCheatPoints -= 10;
 				// Win when every child of dotParent has been eaten; power dots are not counted.
@@ -144,13 +144,13 @@ public class PM_PlayerMovement : MonoBehaviour
 		}
 		else if(col.transform.tag == "Enemy"){
 			if(!col.transform.GetComponent<PM_EnemyLogic>().ohno){
-				SoundFXManager.playSound(4);
+				SoundFXManager.playSound(PonyMuncherSoundFX.death);
 				PM_GameControl.dead = true;
 				// Death freezes play for 2 seconds before losing a life.
 				Invoke("reset", 2);
 			}
 			else{
-				SoundFXManager.playSound(1);
+				SoundFXManager.playSound(PonyMuncherSoundFX.eatParasprite);
 				col.gameObject.GetComponent<PM_EnemyMovement>().MoveToStart();
 				col.gameObject.GetComponent<PM_EnemyLogic>().Ohno(false);
 				PM_GameControl.points += 250;
