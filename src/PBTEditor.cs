@@ -467,9 +467,9 @@ public partial class PBTEditor
                 this.guiCache[task][paramIndex] = null;
             }
         }
-        Object obj = this.guiCache[task][paramIndex];
+        Object cachedDropDown = this.guiCache[task][paramIndex];
 
-        if (obj == null)
+        if (cachedDropDown == null)
         {
             task.ParameterValues[paramIndex] = GUILayout.TextArea(value);
             if (GUILayout.Button("D", GUILayout.ExpandWidth(false)))
@@ -481,7 +481,7 @@ public partial class PBTEditor
         }
         else
         {
-            DropDownBox<string> selector = (DropDownBox<string>) obj;
+            DropDownBox<string> selector = (DropDownBox<string>) cachedDropDown;
             selector.OnGUI(GUI.skin.button, GUI.skin.customStyles[1], GUI.skin.customStyles[0]);
             // Writes the dropdown choice back every frame, so a new dropdown turns an empty value
             // into the first enum name.
@@ -734,17 +734,17 @@ public partial class PBTEditor
         // serialize the current PBT and store it in current PBT
         // also send the task to the server. the server will reply
         // with a FULLPBT state. It serves as a aknowledgement for us.
-        var sayStream = new MemoryStream();
-        var sayWriter = new XmlTextWriter(sayStream, Encoding.UTF8);
-        sayWriter.Formatting = Formatting.Indented;
-        sayWriter.Indentation = 2;
+        var stream = new MemoryStream();
+        var writer = new XmlTextWriter(stream, Encoding.UTF8);
+        writer.Formatting = Formatting.Indented;
+        writer.Indentation = 2;
 
-        PBTEdit.PBT.Serialize(sayWriter, rootTask);
-        sayWriter.Close();
+        PBTEdit.PBT.Serialize(writer, rootTask);
+        writer.Close();
 
         // Stores the saved bytes so the server's FULLPBT echo matches them byte for byte and skips
         // a reload that would rebuild the tree.
-        this.currentPBT = sayStream.ToArray();
+        this.currentPBT = stream.ToArray();
 
         if (filename != null)
         {
@@ -768,11 +768,11 @@ public partial class PBTEditor
     private void SelectTypeSet(string dataType)
     {
         // load the editor world
-        var sayStream = new MemoryStream(typeSets[dataType]);
-        var sayReader = new XmlTextReader(sayStream);
-        sayReader.XmlResolver = null;
-        types = PBT.GetTaskTypes(sayReader);
-        sayReader.Close();
+        var stream = new MemoryStream(typeSets[dataType]);
+        var reader = new XmlTextReader(stream);
+        reader.XmlResolver = null;
+        types = PBT.GetTaskTypes(reader);
+        reader.Close();
 
         // alphabetically order taskitems
         foreach(var cat in types.TaskTypeCategories)
@@ -844,15 +844,14 @@ public partial class PBTEditor
         this.guiCache.Clear();
 
         // print full pbt to debug for now
-        var m = Encoding.UTF8.GetString(byteArraySerializer.Value);
-        Debug.Log(filename + ":\n" + m);
+        Debug.Log(filename + ":\n" + Encoding.UTF8.GetString(byteArraySerializer.Value));
 
         // load the editor world
-        var sayStream = new MemoryStream(byteArraySerializer.Value);
-        var sayReader = new XmlTextReader(sayStream);
-        sayReader.XmlResolver = null;
-        this.rootTask = PBT.Deserialize(sayReader, types);
-        sayReader.Close();
+        var stream = new MemoryStream(byteArraySerializer.Value);
+        var reader = new XmlTextReader(stream);
+        reader.XmlResolver = null;
+        this.rootTask = PBT.Deserialize(reader, types);
+        reader.Close();
     }
 
     public void ReceivePBTTypes(Lidgren.Network.NetIncomingMessage msg)
@@ -866,8 +865,7 @@ public partial class PBTEditor
             typeSets[stringSerializer.Value] = byteArraySerializer.Value;
 
             // print full pbt types to debug for now
-            var m = Encoding.UTF8.GetString(byteArraySerializer.Value);
-            Debug.Log(stringSerializer.Value + ":\n" + m);
+            Debug.Log(stringSerializer.Value + ":\n" + Encoding.UTF8.GetString(byteArraySerializer.Value));
         }
 
         // A single type set is picked automatically. stringSerializer still holds the last key

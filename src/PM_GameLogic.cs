@@ -22,11 +22,11 @@ public class PM_GameLogic : MonoBehaviour {
 		}
 		// One dot per whole-unit cell from -boundary to +boundary inclusive wherever nothing is in
 		// the 0.49 sphere, e.g. boundary 10 gives a 21 by 21 grid.
-		for(float xx = -outsideBoundary; xx <= outsideBoundary; xx++){
-			for(float yy = -outsideBoundary; yy <= outsideBoundary; yy++){
-				if(!Physics.CheckSphere(new Vector3(xx, 0.5f, yy), 0.49f)){
-					Transform go = Instantiate(pacDot, new Vector3(xx,0.5f,yy), Quaternion.Euler(0,180,0)) as Transform;
-					go.parent = pacDotParent;
+		for(float x = -outsideBoundary; x <= outsideBoundary; x++){
+			for(float z = -outsideBoundary; z <= outsideBoundary; z++){
+				if(!Physics.CheckSphere(new Vector3(x, 0.5f, z), 0.49f)){
+					Transform dot = Instantiate(pacDot, new Vector3(x,0.5f,z), Quaternion.Euler(0,180,0)) as Transform;
+					dot.parent = pacDotParent;
 				}
 			}
 		}

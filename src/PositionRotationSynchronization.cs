@@ -40,7 +40,7 @@ public class PositionRotationSynchronization : MonoBehaviour
         }
     }
 
-    private SortedQueue<PositionRotationSynchronization.State> states = new SortedQueue<PositionRotationSynchronization.State>((PositionRotationSynchronization.State arg1, PositionRotationSynchronization.State arg2) => arg2.Time.CompareTo(arg1.Time));
+    private SortedQueue<PositionRotationSynchronization.State> states = new SortedQueue<PositionRotationSynchronization.State>((PositionRotationSynchronization.State a, PositionRotationSynchronization.State b) => b.Time.CompareTo(a.Time));
     private const float PI_2 = 6.2831855f;
 
     [SerializeField]

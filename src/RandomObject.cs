@@ -6,13 +6,13 @@ public class RandomObject : MonoBehaviour
     {
         // The upper bound of the int Range is exclusive, so exactly one child stays active; with
         // no children nothing happens.
-        int obj = UnityEngine.Random.Range(0, transform.childCount);
-        int it = 0;
+        int keptIndex = UnityEngine.Random.Range(0, transform.childCount);
+        int childIndex = 0;
         foreach (Transform child in transform)
         {
-            if (it != obj)
+            if (childIndex != keptIndex)
                 child.gameObject.SetActive(false);
-            ++it;
+            ++childIndex;
         }
     }
 }

@@ -125,10 +125,10 @@ public class RigidbodyController : MonoBehaviour
             Vector3 center = _coll.bounds.center;
             // coordA and coordB are the centres of the capsule's end spheres; a contact nearest
             // one end counts as below or above, otherwise as a side.
-            Vector3 horizontalOffset = _trans.up * ( _coll.height - _coll.radius * 2f ) * 0.5f;
-            horizontalOffset = Vector3.Scale( horizontalOffset, _trans.localScale );
-            coordA = center - horizontalOffset;
-            coordB = center + horizontalOffset;
+            Vector3 axisOffset = _trans.up * ( _coll.height - _coll.radius * 2f ) * 0.5f;
+            axisOffset = Vector3.Scale( axisOffset, _trans.localScale );
+            coordA = center - axisOffset;
+            coordB = center + axisOffset;
         }
 
         Debug.DrawLine( coordA, coordB, Color.green );

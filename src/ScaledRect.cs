@@ -46,12 +46,11 @@ public class ScaledRect {
 	/// On a 1920x1080 screen, x=512 maps to 960 and y=374 maps to 540.
 	/// </summary>
 	public Rect AsRect() {
-		Rect r = new Rect(
+		return new Rect(
 			x * Screen.width / customWidth,
 			y * Screen.height / customHeight,
 			width * Screen.width / customWidth,
 			height * Screen.height / customHeight);
-		return r;
 	}
 	
 	public static implicit operator Rect(ScaledRect r) {

@@ -265,9 +265,9 @@ public class ShopBox : HUDWindow
 
             // IMGUI measures y from the top and Input from the bottom, so y is flipped and then
             // made relative to the box.
-            var mpos_vector2 = UnityEngine.Input.mousePosition;
-            float      mposx = mpos_vector2.x, 
-                       mposy = Screen.height - mpos_vector2.y,
+            var mousePosition = UnityEngine.Input.mousePosition;
+            float      mposx = mousePosition.x, 
+                       mposy = Screen.height - mousePosition.y,
                        ypos = mposy - ShopGfx.pxAbsBoxTop,
                        xpos = mposx - ShopGfx.pxAbsBoxLeft;
 
@@ -287,8 +287,7 @@ public class ShopBox : HUDWindow
             {
                 GUI.DrawTexture(ShopGfx.RelBoxRect, ShopGfx.Bg);
             }
-            int visibleItmVert = (int)Math.Floor((ShopGfx.pxItmBoxH + ShopGfx.pxItmPadY) / ShopGfx.pxItmHeight),
-                itemIndex = 0;
+            int itemIndex = 0;
             // Rebuilt every frame so that OnItemClick and the total below index the same array
             // that is on screen.
             Items = shop.Items.Values.ToArray();
@@ -388,20 +387,19 @@ public class ShopBox : HUDWindow
                 
                 float avatarOffset = ShopGfx.pxDialogFgPieceW -10;
                 float avatarYOffset = 30; 
-                UnityEngine.Texture2D _bg;
+                UnityEngine.Texture2D portrait;
                 // A 2D portrait turns off the avatar camera, if one was made. Otherwise, the camera
                 // renders the 3D avatar into a screen rectangle.
-                if (DialogBox.Use2DAvatar(_shopBehaviour.actor.name, out _bg))
+                if (DialogBox.Use2DAvatar(_shopBehaviour.actor.name, out portrait))
                 {
                     if (actor.Camera) actor.Camera.enabled = false;
-                    GUI.DrawTexture(new Rect(ShopGfx.AbsDialogRect.xMin, ShopGfx.AbsDialogRect.yMin - _bg.height, _bg.width, _bg.height), _bg);
+                    GUI.DrawTexture(new Rect(ShopGfx.AbsDialogRect.xMin, ShopGfx.AbsDialogRect.yMin - portrait.height, portrait.width, portrait.height), portrait);
                 }
                 else
                 {
                     //simple 3d avatar
                     float height = ShopGfx.AbsDialogRect.height;
                     float aspectWidthHeight = 0.62060606f;
-                    var rect = ShopGfx.AbsDialogRect;
                     float distance = 1/ aspectWidthHeight * height;
                     actor.Camera.enabled = true;
                     actor.Camera.pixelRect = new Rect(
@@ -448,14 +446,14 @@ public class ShopBox : HUDWindow
                 Rect scrollRect = new Rect(ShopGfx.AbsDialogRect.xMin + avatarOffset, ShopGfx.AbsDialogRect.yMin + avatarYOffset, ShopGfx.AbsDialogRect.width - 2 * avatarOffset, ShopGfx.AbsDialogRect.height - 2 * avatarYOffset),
                     textRect = new Rect(0, 0, scrollRect.width * 3f / 4, scrollRect.height*2 );
 
-                TextAnchor _ = GUI.skin.label.alignment;
+                TextAnchor savedAlignment = GUI.skin.label.alignment;
                 GUI.skin.label.alignment = TextAnchor.UpperCenter;
                 // The text area is twice the visible height and has a vertical scrollbar, so long
                 // descriptions can be scrolled.
                 dialogScroll = GUI.BeginScrollView(scrollRect, dialogScroll, textRect, false, true);
                 GUI.Label(textRect, message);
                 GUI.EndScrollView();
-                GUI.skin.label.alignment = _;
+                GUI.skin.label.alignment = savedAlignment;
 
                 GUI.skin.label.normal.textColor = prevcolor;
                 GUI.skin.label.fontSize = prevfontsize;
