@@ -113,7 +113,7 @@ public class SkillBehaviour : MonoBehaviour
 		return SkillProcessor.ComputeTarget( this, skillID, GetSkillLevel(skillID), out target, ref hitObject );
 	}
 
-	[PNet.RpcAttribute(61)]
+	[PNet.RpcAttribute(PRpc.PerformMagic)]
 	void RpcPerformMagic(NetIncomingMessage msg)
 	{
 		int skillId = msg.ReadInt32();
@@ -127,8 +127,7 @@ public class SkillBehaviour : MonoBehaviour
 		// deserialized position is used.
 		if ( msg.RemainingBits == 16 && PNetU.NetworkView.Find(ref msg, ref targetNetView) )
 		{
-			var hitObject = targetNetView.gameObject;
-			this.PerformSkill( skillId, skillLevel, hitObject );
+			this.PerformSkill( skillId, skillLevel, targetNetView.gameObject );
 		}
 		else
 		{
@@ -150,14 +149,14 @@ public class SkillBehaviour : MonoBehaviour
         // skill level and does not touch the hotbar.
         if(msg.ReadByte() == 0)
 		{
-            var d = new DictionarySerializer<int, int>();
-            d.OnDeserialize(msg);
-			_skills = d.dictionary;
+            var serializer = new DictionarySerializer<int, int>();
+            serializer.OnDeserialize(msg);
+			_skills = serializer.dictionary;
 			foreach(var kvp in _skills)
 			{
-				var sk=StaticData.Skills[kvp.Key];
-				var skup=sk.GetLevelOrDefault(kvp.Value);
-				DfHotBar.Instance.AddSlot(new SkillTile(kvp.Key, skup));
+				var skill=StaticData.Skills[kvp.Key];
+				var upgrade=skill.GetLevelOrDefault(kvp.Value);
+				DfHotBar.Instance.AddSlot(new SkillTile(kvp.Key, upgrade));
 			}
 		}
 		else

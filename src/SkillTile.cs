@@ -25,7 +25,7 @@ internal class SkillTile : StickyHotbarTile
 
 	protected float endTime;
 
-	private Vector3 tar;
+	private Vector3 targetPosition;
 
 	protected SkillState state;
 
@@ -48,8 +48,8 @@ internal class SkillTile : StickyHotbarTile
 		{
 			beginTime = Time.time;
 			state = SkillState.Perform;
-			tar = Player.local.trans.position;
-			Player.local.skill.Perform(skillID, tar);
+			targetPosition = Player.local.trans.position;
+			Player.local.skill.Perform(skillID, targetPosition);
 		}
 		else
 		{
@@ -69,22 +69,22 @@ internal class SkillTile : StickyHotbarTile
 			{
 				break;
 			}
-			PNetU.NetworkView component = target.GetComponent<PNetU.NetworkView>();
+			PNetU.NetworkView targetView = target.GetComponent<PNetU.NetworkView>();
 			// Skills that require a character wait for a target carrying a NetworkView.
-			if (definition.TargetShapes.Contains(TargetShape.OnlyRequiresCharacter) && component == null)
+			if (definition.TargetShapes.Contains(TargetShape.OnlyRequiresCharacter) && targetView == null)
 			{
 				break;
 			}
 			beginTime = Time.time;
-			tar = location;
+			targetPosition = location;
 			state = SkillState.Perform;
-			if ((bool)component)
+			if (targetView)
 			{
 				// While flying the tile still moves on to Perform and Cooldown, but nothing is
 				// sent.
 				if (Player.local.flightMode != FlightMode.Flying)
 				{
-					Player.local.skill.Perform(skillID, component);
+					Player.local.skill.Perform(skillID, targetView);
 				}
 			}
 			else if (Player.local.flightMode != FlightMode.Flying)
