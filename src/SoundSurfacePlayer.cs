@@ -128,8 +128,7 @@ public class SoundSurfacePlayer : MonoBehaviour, IRayHitEvent
                 }
             }
 
-            var surface = terrainSurface.GetSurface( layer );
-            this.PlayAudio( surface );
+            this.PlayAudio( terrainSurface.GetSurface( layer ) );
         }
         else
         {

@@ -28,9 +28,7 @@ public class SpawnInCircle : MonoBehaviour {
 
             
 
-            Vector3 loc = new Vector3(new_x,new_y,new_z);
-
-            childTransform.localPosition = loc;
+            childTransform.localPosition = new Vector3(new_x,new_y,new_z);
         }
     }
 

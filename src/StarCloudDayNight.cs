@@ -29,8 +29,7 @@ public class StarCloudDayNight : MonoBehaviour {
     {
         // Star alpha follows the curve sampled at the day/night controller's normalized time. The
         // original RGB is kept and only alpha changes.
-        float NormalizedTime = _dnc.NormalizedTime;
-        float Visibility = _visibility.Evaluate(NormalizedTime);
+        float Visibility = _visibility.Evaluate(_dnc.NormalizedTime);
 
         Color targetColor = _origiColor;
         targetColor.a = Visibility;

@@ -69,7 +69,7 @@ public class StepParticle : MonoBehaviour, IRayHitEvent {
         }
     }
     
-    void OnSurfaceImpact(Vector3 hitPoint, Transform transform1, PhysicMaterial hitMaterial)
+    void OnSurfaceImpact(Vector3 hitPoint, Transform hitObject, PhysicMaterial hitMaterial)
     {
         if (!enabled)
         {
@@ -84,9 +84,9 @@ public class StepParticle : MonoBehaviour, IRayHitEvent {
         Terrain terrain = null;
         SoundSurface testSurface = null;
 
-        testSurface = transform1.GetComponent<SoundSurface>();
+        testSurface = hitObject.GetComponent<SoundSurface>();
 
-        terrain = transform1.GetComponent<Terrain>();
+        terrain = hitObject.GetComponent<Terrain>();
         
         // Priority goes SoundSurface component, then physics material, then terrain splat. A
         // material with no mapping emits nothing and never falls through to the terrain check.
@@ -106,8 +106,8 @@ public class StepParticle : MonoBehaviour, IRayHitEvent {
         else if (terrain != null)
         {
             
-            TerrainSurface meadow = terrain.GetComponent<TerrainSurface>();
-            if (meadow == null)
+            TerrainSurface terrainSurface = terrain.GetComponent<TerrainSurface>();
+            if (terrainSurface == null)
             {
                 EmitParticles(Surface.None, hitPoint);
                 return;
@@ -145,8 +145,7 @@ public class StepParticle : MonoBehaviour, IRayHitEvent {
             }
 
             // Lookup dictionary between index of the terrain array and terrain material name
-            Surface surfaceSample = meadow.GetSurface(terrainIndex);
-            EmitParticles(surfaceSample, hitPoint);
+            EmitParticles(terrainSurface.GetSurface(terrainIndex), hitPoint);
         }
         else
         {

@@ -61,9 +61,9 @@ public class Targeting : MonoBehaviour
         Messenger.RemoveListener<Targetable>(Targetable.TargetEvent, Handler);
     }
 
-    private void Handler(Targetable arg1)
+    private void Handler(Targetable targetable)
     {
-        Target = arg1.gameObject;
+        Target = targetable.gameObject;
     }
 
     /// <summary>

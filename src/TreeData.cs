@@ -14,19 +14,19 @@ public class TData {
     public void RemoveTrees(Vector3 position, float radius, int treeType) {
         // Matches are gathered first and removed afterwards, so the list is not changed while the
         // loop indexes it.
-        List<MyTreeInstance> listinstallation = new List<MyTreeInstance>();
+        List<MyTreeInstance> treesToRemove = new List<MyTreeInstance>();
         for (int i = 0; i<treeInstances.Count; i++) {
             Vector3 treepos = treeInstances[i].position;
             float dist = (treepos - position).magnitude;
             // Strict comparison: a tree exactly at the radius distance is kept. Only trees of
             // treeType go.
             if (dist<radius && treeInstances[i].prototypeIndex == treeType) {
-                listinstallation.Add(treeInstances[i]);
+                treesToRemove.Add(treeInstances[i]);
             }
         }
-        foreach (MyTreeInstance rm in listinstallation)
-            treeInstances.Remove(rm);
-        listinstallation = null;
+        foreach (MyTreeInstance tree in treesToRemove)
+            treeInstances.Remove(tree);
+        treesToRemove = null;
     }
     /// <summary>
     /// Empties the list in place, so existing references see it empty.
